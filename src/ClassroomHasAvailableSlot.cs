@@ -1,0 +1,20 @@
+using Common;
+using GoapBrain;
+
+namespace Game
+{
+
+	[Group("Game.Student")]
+	internal class ClassroomHasAvailableSlot : ComponentConditionResolver<Student>
+	{
+		/// <summary>
+		/// base.Resolve runs first so CachedComponent is filled before it is read.
+		/// </summary>
+		protected override bool Resolve(GoapAgent agent)
+		{
+			base.Resolve(agent);
+			return CachedComponent.ClassroomHasAvailableSlot;
+		}
+	}
+
+}

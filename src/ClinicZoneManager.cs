@@ -1,0 +1,6 @@
+namespace Game{
+	class ClinicZoneManager : ZonesStaffAssignmentManager<Nurse, Clinic>{
+		public ClinicZoneManager(){
+		}
+	}
+}

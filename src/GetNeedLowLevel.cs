@@ -1,0 +1,37 @@
+using GoapBrain;
+
+namespace Game {
+
+    [Common.Group("Game.CharacterNeeds")]
+    class GetNeedLowLevel : ComponentAction<CharacterNeeds> {
+
+        #region Inputs
+        public Common.NamedString needName {
+            get; set;
+        }
+
+        [Common.EditorHint("Selection")]
+        public Common.NamedFloat result {
+            get; set;
+        }
+        #endregion
+
+        #region Constructors
+        public GetNeedLowLevel() {
+
+        }
+        #endregion
+
+        #region Methods
+
+        public override GoapResult Start(GoapAgent agent) {
+
+            base.Start(agent);
+
+            result.Value = CachedComponent.GetNeed(needName.Value).LowLevel;
+
+            return GoapResult.SUCCESS;
+        }
+        #endregion
+    }
+}

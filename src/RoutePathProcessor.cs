@@ -1,0 +1,16 @@
+namespace Game {
+
+    /// <summary>
+    /// A RoutePathProcessor observes a route's path mover.
+    /// </summary>
+    public abstract class RoutePathProcessor : AcademiaComponent, PathMoverObserver {
+
+        public abstract void OnPathReached(Tile path);
+
+        /// <summary>
+        /// When true, traversal of the route should pause.
+        /// </summary>
+        public abstract bool SuspendRouteTraversal { get; }
+
+    }
+}

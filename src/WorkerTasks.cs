@@ -1,0 +1,6 @@
+using Common.Utils;
+using GoapBrain;
+using UnityEngine;
+
+namespace Game {
+}
