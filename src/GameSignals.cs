@@ -70,6 +70,7 @@ namespace Game
 		/// </summary>
 		public static readonly Signal ADD_OBJECT = new Signal("AddObject");
 		public static readonly Signal OBJECT_ADDED = new Signal("ObjectAdded");
+		public const string PARAMETER_OBJECT_DATA = "ObjectData";
 		public static readonly Signal REMOVE_OBJECT = new Signal("RemoveObject");
 		public static readonly Signal DISMANTLE_OBJECT = new Signal("DismantleObject");
 		public static readonly Signal OBJECT_REMOVED = new Signal("ObjectRemoved");

@@ -1,4 +1,5 @@
 using Common;
+using Common.Utils;
 
 namespace Game
 {

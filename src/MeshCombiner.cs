@@ -1,5 +1,6 @@
 using UnityEngine;
 using Common;
+using Game;
 using Common.Fsm;
 using Common.Fsm.Action;
 using Common.Signal;

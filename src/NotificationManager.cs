@@ -81,7 +81,7 @@ namespace Game{
 		/// Entry point for other code. Null parameters or resolver are left out of the signal, so
 		/// the entry keeps them null.
 		/// </summary>
-		public static void AddNotification(string textId, object[] parameters, INotificationFocusResolver focusResolver){
+		public static void AddNotification(string textId, object[] parameters = null, INotificationFocusResolver focusResolver = null){
 			Signal signal = GameSignals.ADD_NOTIFICATION;
 			signal.ClearParameters();
 			signal.AddParameter("TextId", textId);

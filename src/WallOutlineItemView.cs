@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Common;
+using Game;
 
 /// <summary>
 /// Chooses one of 16 cells in a 4x4 wall atlas from which of the four neighbouring tiles also hold
@@ -128,7 +129,7 @@ class WallOutlineItemView : TileItemView
             PrepareUvMaps();
         }
 
-        TileGrid grid = TileUtils.ResolveTileGrid();
+        Game.TileGrid grid = TileUtils.ResolveTileGrid();
 
         tileQuad.CreateMesh(grid.TileWorldWidth, grid.TileWorldHeight);
 
@@ -151,11 +152,11 @@ class WallOutlineItemView : TileItemView
         }
     }
 
-    public void UpdateUvs(TileGrid grid, bool updateNeighbors)
+    public void UpdateUvs(Game.TileGrid grid, bool updateNeighbors)
     {
         tileQuad.SetUvs(ResolveUvs(grid, updateNeighbors));
     }
-    private Vector2[] ResolveUvs(TileGrid grid, bool updateNeighbors)
+    private Vector2[] ResolveUvs(Game.TileGrid grid, bool updateNeighbors)
     {
         bool hasUp = HasWall(grid, 0, 1, updateNeighbors);
         bool hasDown = HasWall(grid, 0, -1, updateNeighbors);
@@ -176,7 +177,7 @@ class WallOutlineItemView : TileItemView
         return UV_MAP[NONE];
     }
 
-    private bool HasWall(TileGrid grid, int neighborX, int neighborY, bool updateNeighbors)
+    private bool HasWall(Game.TileGrid grid, int neighborX, int neighborY, bool updateNeighbors)
     {
         Tile neighbor = grid.GetTile(tile.Cell.x + neighborX, tile.Cell.y + neighborY);
 
@@ -209,7 +210,7 @@ class WallOutlineItemView : TileItemView
 
         return false;
     }
-    private IEnumerator UpdateNeighborUvs(TileGrid grid, TileItem item)
+    private IEnumerator UpdateNeighborUvs(Game.TileGrid grid, TileItem item)
     {
         yield return null;
 

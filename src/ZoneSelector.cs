@@ -68,7 +68,7 @@ namespace Game {
         /// Begins a drag at the tile under the mouse; outside the grid nothing starts and the old
         /// start and end stay.
         /// </summary>
-        public void StartZone(Color highlighterColor, string layer, string dimensionChangeSignalName, string zoneTypeId) {
+        public void StartZone(Color highlighterColor, string layer, string dimensionChangeSignalName, string zoneTypeId = null) {
             this.highlighterColor = highlighterColor;
             this.layer = layer;
             this.zoneTypeId = zoneTypeId;
