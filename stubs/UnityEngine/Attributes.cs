@@ -79,5 +79,9 @@ namespace UnityEngine
 
 namespace UnityEngine.Assertions
 {
-    // The game imports this namespace but uses nothing from it.
+    // The game imports this namespace but uses nothing from it; a namespace with no type is not
+    // written into the built library, so one type keeps it there.
+    internal static class Placeholder
+    {
+    }
 }

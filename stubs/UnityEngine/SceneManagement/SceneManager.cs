@@ -44,6 +44,11 @@ namespace UnityEngine.SceneManagement
     {
         private static readonly List<string> loaded = new List<string>();
 
+        internal static void ClearLoaded()
+        {
+            loaded.Clear();
+        }
+
         /// <summary>Loads a scene now, unloading the others.</summary>
         public static void LoadScene(string sceneName)
         {
