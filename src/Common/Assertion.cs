@@ -92,6 +92,14 @@ public static class Assertion
     {
         Assert(!string.IsNullOrEmpty(text), "Unexpected empty string: " + name, null);
     }
+
+    /// <summary>
+    /// Fails when the text is null or empty, naming the object it concerns.
+    /// </summary>
+    public static void AssertNotEmpty(string text, UnityEngine.Object context)
+    {
+        Assert(!string.IsNullOrEmpty(text), "Unexpected empty string.", context);
+    }
 }
 
 /// <summary>

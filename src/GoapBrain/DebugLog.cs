@@ -11,6 +11,12 @@ namespace GoapBrain {
 
         public DebugLog() {}
 
+        public DebugLog(string text) : this() {
+            this.text = new NamedString();
+            this.text.Name = "text";
+            this.text.Value = text;
+        }
+
         public NamedString text {get; set;}
 
         public override GoapResult Start(GoapAgent agent) {

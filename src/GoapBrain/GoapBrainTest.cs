@@ -34,7 +34,7 @@ namespace GoapBrain
 
         /// <summary>
         /// Registers the action in Domain, so call it only after Awake. With logName set, a
-        /// DebugLogAction named after the action is added.
+        /// DebugLog named after the action is added.
         /// </summary>
         protected GoapAction CreateAction(string name, string effectName, bool value, bool logName = true)
         {
@@ -42,7 +42,7 @@ namespace GoapBrain
             result.AddEffect(effectName, value);
             if (logName)
             {
-                result.AddAtomAction(new DebugLogAction(name));
+                result.AddAtomAction(new DebugLog(name));
             }
 
             this.Domain.AddAction(result);

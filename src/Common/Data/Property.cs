@@ -33,6 +33,7 @@ namespace Common
         public string Value
         {
             get { return value; }
+            set { this.value = value; }
         }
     }
 }
