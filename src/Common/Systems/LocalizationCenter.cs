@@ -3,14 +3,24 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// The game's texts by id, read on first use from StreamingAssets/Localization/English.txt:
-/// one "Id=Text" a line, the text running to the end of the line.
+/// The game's texts by id, read on first use from StreamingAssets/Localization/(language).txt:
+/// one "Id=Text" a line, the text running to the end of the line. The language is English until
+/// SetLanguage changes it.
 /// </summary>
 public static class LocalizationCenter
 {
-    public const string FILE = "/Localization/English.txt";
+    private static string LANGUAGE = "English";
 
     private static Dictionary<string, string> TEXTS;
+
+    /// <summary>
+    /// Switches to the texts of the language with the code; they are read on the next lookup.
+    /// </summary>
+    public static void SetLanguage(string code)
+    {
+        LANGUAGE = code;
+        TEXTS = null;
+    }
 
     /// <summary>
     /// The text for the id; the id itself when there is none.
@@ -37,7 +47,7 @@ public static class LocalizationCenter
     private static Dictionary<string, string> Load()
     {
         Dictionary<string, string> texts = new Dictionary<string, string>();
-        foreach (string line in File.ReadAllLines(Application.streamingAssetsPath + FILE))
+        foreach (string line in File.ReadAllLines(Application.streamingAssetsPath + "/Localization/" + LANGUAGE + ".txt"))
         {
             int separator = line.IndexOf('=');
             if (separator > 0)
