@@ -36,7 +36,7 @@ namespace Game
             if (OpenRoute.WaypointCount == 0) return false;
 
             var routeAtPosition = RouteManager.GetRouteAt(RouteType, position);
-            Assertion.AssertNotNull(routeAtPosition, null);
+            Assertion.AssertNotNull(routeAtPosition);
             // Compared by reference, so only the open route itself counts; a tile on another route
             // of this type is rejected.
             if ((object)routeAtPosition != (object)OpenRoute) return false;

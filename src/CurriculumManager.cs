@@ -57,5 +57,12 @@ namespace Game {
 				this.subjects.Add(subjectData);
 			}
 		}
+
+		/// <summary>
+		/// The first subject with the id, or null when the curriculum has none.
+		/// </summary>
+		public SubjectData Find(string subjectId) {
+			return subjects.Find(subject => subject.Id == subjectId);
+		}
 	}
 }

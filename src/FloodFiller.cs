@@ -44,6 +44,13 @@ namespace Game {
 			disconnectedQueue.Enqueue(tile);
 		}
 
+		/// <summary>
+		/// True when no tile waits to be labeled, i.e. the last fill has finished.
+		/// </summary>
+		public bool IsDone {
+			get { return connectedQueue.Count == 0 && disconnectedQueue.Count == 0; }
+		}
+
 		public void Start(int timestamp) {
 			if(disconnectedQueue.Count <= 0) {
 				return;

@@ -642,6 +642,7 @@ namespace Game
 			AddStringMapping(FIRE_WORKER);
 			AddStringMapping(TOGGLE_ON_HIRE_WORKER);
 			AddStringMapping(FIRE_JANITOR);
+			AddStringMapping(FIRE_PRINCIPAL);
 			AddStringMapping(TOGGLE_ON_HIRE_JANITOR);
 			AddStringMapping(OPEN_TITLE_SCREEN);
 			AddStringMapping(CLOSE_TITLE_SCREEN);

@@ -6,7 +6,7 @@ namespace Game {
     /// Offers a zone slot for urinating only when the base zone-slot check passes and, for non-male
     /// characters, the slot holds a toilet cubicle.
     /// </summary>
-    class HasUrinateSlot : HasAvailableZoneSlot {
+    class HasUrinateSlot : HasSlotInZone {
 
         #region Constructors
 

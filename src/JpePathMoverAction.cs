@@ -8,7 +8,7 @@ namespace Game
     /// GOAP action that searches a path with jump point search and then walks it, stepping through
     /// a state machine.
     /// </summary>
-    abstract class JpePathMoverAction : ComponentAction<Character>
+    public abstract class JpePathMoverAction : ComponentAction<Character>
     {
         private readonly PathMover pathMover;
 

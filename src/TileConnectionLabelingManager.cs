@@ -257,6 +257,18 @@ namespace Game
 			}
 		}
 
+		/// <summary>
+		/// True once the initial fill has run and no fill is in progress, so every tile's label
+		/// is current.
+		/// </summary>
+		public bool LabelingDone
+		{
+			get
+			{
+				return initialFloodFillDone && floodFiller.IsDone;
+			}
+		}
+
 		private void Update()
 		{
 			floodFiller.Update();

@@ -56,5 +56,15 @@ namespace Common
             angles.z = angle;
             transform.localEulerAngles = angles;
         }
+
+        /// <summary>
+        /// Sets the local rotation's y angle in degrees.
+        /// </summary>
+        public static void SetLocalYEuler(this Transform transform, float angle)
+        {
+            Vector3 angles = transform.localEulerAngles;
+            angles.y = angle;
+            transform.localEulerAngles = angles;
+        }
     }
 }
