@@ -1,3 +1,4 @@
+using Common.Time;
 using JalnoRix.AStar;
 using UnityEngine;
 
@@ -73,7 +74,8 @@ namespace Game
         /// </summary>
         public void Update()
         {
-            float step = speed * Time.deltaTime;
+            // World time, so walking follows the game's pause and speed.
+            float step = speed * TimeReferencePool.GetInstance().Get(TimeReferenceManager.WORLD).DeltaTime;
             while (!done && !failed)
             {
                 Vector3 position = self.position;

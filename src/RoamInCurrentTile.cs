@@ -1,3 +1,4 @@
+using Common.Time;
 using Common.Fsm;
 using UnityEngine;
 
@@ -35,7 +36,7 @@ namespace Game
         {
             if (rest > 0f)
             {
-                rest -= Time.deltaTime;
+                rest -= TimeReferencePool.GetInstance().Get(TimeReferenceManager.WORLD).DeltaTime;
                 if (rest <= 0f)
                 {
                     ResolveTarget();
@@ -45,7 +46,7 @@ namespace Game
 
             Transform self = character.SelfTransform;
             Vector3 delta = target - self.position;
-            float step = character.FinalMoveSpeed * Time.deltaTime;
+            float step = character.FinalMoveSpeed * TimeReferencePool.GetInstance().Get(TimeReferenceManager.WORLD).DeltaTime;
             if (delta.magnitude <= step)
             {
                 self.position = target;

@@ -29,6 +29,7 @@ namespace Game
         private int schoolPopulation;
 
         private SchoolData schoolData = new SchoolData();
+        private LearningProcessor learningProcessor;
 
         private InstanceWriter writer = new InstanceWriter(typeof(SchoolData));
         private InstanceLoader loader = new InstanceLoader(typeof(SchoolData));
@@ -44,6 +45,7 @@ namespace Game
             schoolData.Funds = STARTING_FUNDS.Value;
 
             signalIntegrity = GetComponent<SignalIntegrityHandler>();
+            learningProcessor = new LearningProcessor(studentManager, teachersManager);
 
             signalIntegrity.Add(GameSignals.PREPARE_NEW_STUDENTS, SpawnNewStudents);
             signalIntegrity.Add(GameSignals.USE_FUNDS, UseFunds);
@@ -55,6 +57,7 @@ namespace Game
             signalIntegrity.Add(GameSignals.SCHOOL_YEAR_STARTED, ResolveSchoolPopulation);
 
             signalIntegrity.Add(GameSignals.GRANT_COMPLETED, OnGrantCompleted);
+            signalIntegrity.Add(GameSignals.HOUR_CHANGED, parameters => learningProcessor.Execute((int) parameters.GetParameter("Hour")));
 
             QuerySystem.RegisterResolver("GetFunds",
                 request => schoolData.Funds);

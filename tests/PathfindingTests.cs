@@ -1,3 +1,4 @@
+using Common.Time;
 using System;
 using System.Collections.Generic;
 using Common.Query;
@@ -206,6 +207,7 @@ namespace Tests
             Transform walker = new GameObject("Walker").transform;
             walker.position = start.Cell.BottomCenterWorldPosition;
             PathMover mover = new PathMover("Walker", StandardReachability.Instance);
+            TimeReferencePool.GetInstance().Add(TimeReferenceManager.WORLD);
 
             mover.Start(walker, 2f, path, goal);
             for (int i = 0; i < 100 && !mover.IsDone; i++)

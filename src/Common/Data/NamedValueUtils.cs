@@ -10,10 +10,10 @@ namespace Common
     {
         /// <summary>
         /// Sets every writable public property of the type whose type is a NamedValue: to the
-        /// shared value of that name in the parent library when it holds one of that type (so
-        /// objects built from one library read and write the same value), else to a copy of the
-        /// value stored under the property's name, else to a new value named after the property.
-        /// The parent library may be null.
+        /// shared value in the parent library named as the value stored under the property's name
+        /// (or as the property, when none is stored) when it holds one of that type, so objects
+        /// built from one library read and write the same value; else to a copy of the stored
+        /// value, else to a new value named after the property. The parent library may be null.
         /// </summary>
         public static void InjectNamedProperties(NamedValueLibrary parentLibrary, NamedValueLibrary variables, Type type, object instance)
         {
@@ -24,8 +24,8 @@ namespace Common
                     continue;
                 }
 
-                NamedValue shared = parentLibrary == null ? null : parentLibrary.Get(property.Name);
                 NamedValue stored = variables == null ? null : variables.Get(property.Name);
+                NamedValue shared = parentLibrary == null ? null : parentLibrary.Get(stored == null ? property.Name : stored.Name);
                 NamedValue value;
                 if (shared != null && property.PropertyType.IsInstanceOfType(shared))
                 {
