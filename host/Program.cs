@@ -3,14 +3,13 @@ using System;
 namespace Host
 {
     /// <summary>
-    /// The start: does the engine's part for the game's scripts.
+    /// The start: does the engine's part for the game's scripts, playing the lines typed on stdin.
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
-            Console.WriteLine("The start is not built yet.");
-            return 0;
+            return new Session(Console.In, Console.Out).Run();
         }
     }
 }

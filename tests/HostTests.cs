@@ -1,0 +1,182 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The jobs played as a person types them into the start (host/): each test plays a script of
+    /// input lines from the beginning and reads what the screen printed.
+    /// </summary>
+    [Collection("EngineStandIn")]
+    public class HostTests : IDisposable
+    {
+        /// <summary>
+        /// From the start to the title screen: the splash's 3 s, the fade out (1 s) and in (2 s).
+        /// </summary>
+        private const string TO_TITLE = "seed 1\nwait 6.5\n";
+
+        /// <summary>
+        /// From the title to a new school named Test High, through the new-school screen and its fade.
+        /// </summary>
+        private const string NEW_SCHOOL = TO_TITLE + "click NewGame\nwait 3.5\ntype Name Test High\ntype Motto Learn and grow\n"
+            + "click Play\nwait 4\n";
+
+        /// <summary>
+        /// Walls with a door gap, a floor, the door, time for the workers at the fastest speed, then the
+        /// freshman classroom zone and two student chairs in it.
+        /// </summary>
+        private const string CLASSROOM = NEW_SCHOOL + "click BuildToggle\nclick Wall\ndrag 22 5 24 5\ndrag 26 5 28 5\n"
+            + "drag 22 11 28 11\ndrag 22 6 22 10\ndrag 28 6 28 10\nclick Floor\ndrag 23 6 27 10\nclick Door\ntile 25 5\nclick\n"
+            + "key 3\nwait 40\nclick ZonesToggle\nclick Classroom\nclick Freshman\ndrag 23 6 27 10\nclick ObjectsToggle\n"
+            + "click Student chair\ntile 24 7\nclick\ntile 26 7\nclick\nwait 1\n";
+
+        /// <summary>
+        /// The first candidate of the hiring panel, dropped into the classroom.
+        /// </summary>
+        private const string TEACHER = CLASSROOM + "click StaffToggle\nclick Teacher\nclick Hire\ntile 25 9\nclick\nclick StaffToggle\nwait 2\n";
+
+        private readonly string saves = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
+
+        public HostTests()
+        {
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, saves);
+        }
+
+        public void Dispose()
+        {
+            EngineStandIn.Reset();
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, null);
+            Directory.Delete(saves, true);
+        }
+
+        /// <summary>
+        /// What the n-th input line starting with the command ("show", "map") printed: the lines after it
+        /// up to the next input line.
+        /// </summary>
+        private static string Printed(string output, string command, int n)
+        {
+            int start = 0;
+            for (int i = 0; i <= n; i++)
+            {
+                start = output.IndexOf("\n> " + command, start, StringComparison.Ordinal) + 1;
+                start = output.IndexOf('\n', start) + 1;
+            }
+            int end = output.IndexOf("\n> ", start - 1, StringComparison.Ordinal);
+            return end < 0 ? output.Substring(start) : output.Substring(start, end + 1 - start);
+        }
+
+        private static int Number(string text, string pattern)
+        {
+            return int.Parse(Regex.Match(text, pattern).Groups[1].Value.Replace(",", ""));
+        }
+
+        [Fact]
+        public void TheSplashLeadsThroughTheFadeToTheTitleScreen()
+        {
+            string output = Session.Play("show\nwait 3.5\nshow\n" + TO_TITLE + "show\n");
+
+            Assert.Contains("-- DevSplash", Printed(output, "show", 0));
+            Assert.DoesNotContain("TitleScreenCanvas", Printed(output, "show", 0));
+            Assert.Contains("-- FadeCanvas", Printed(output, "show", 1));
+            string title = Printed(output, "show", 2);
+            Assert.DoesNotContain("DevSplash", title);
+            Assert.DoesNotContain("FadeCanvas", title);
+            Assert.Contains("-- TitleScreenCanvas", title);
+            Assert.Contains("[NewGame] New game", title);
+        }
+
+        [Fact]
+        public void ANewSchoolOpensOnTheDefaultMapWithItsNameFundsWorkersAndFirstSave()
+        {
+            string output = Session.Play(TO_TITLE + "click NewGame\nwait 3.5\ntype Name Test High\nclick Play\nwait 4\nshow\n"
+                + "type Motto Learn and grow\nclick Play\nwait 4\nshow\nmap\n");
+
+            Assert.Contains("Give your school a name and a motto.", Printed(output, "show", 0));
+            string game = Printed(output, "show", 1);
+            Assert.Contains("-- Hud", game);
+            Assert.Contains("Test High  Learn and grow", game);
+            // The starting funds of the default map and the first grant's advance.
+            Assert.Equal(520000, Number(game, @"Funds:  ([\d,]+)"));
+            Assert.Equal(2, Regex.Matches(game, @"\n  Worker ").Count);
+            Assert.Contains("zone EnterExitZone", Printed(output, "map", 0));
+            Assert.Contains("zone WorkersQuartersZone", Printed(output, "map", 0));
+            Assert.True(File.Exists(Path.Combine(saves, "Saves", "Test High.xml")));
+        }
+
+        [Fact]
+        public void WorkersBuildTheOrderedWallsAndTheClassroomIsUsable()
+        {
+            string output = Session.Play(CLASSROOM + "map 22 5 7 7\nshow\n");
+
+            string map = Printed(output, "map", 0);
+            Assert.Contains(" 5 ###|###", map);
+            Assert.Contains("11 #######", map);
+            Assert.Contains(" 7 #:a:a:#", map);
+            Assert.Contains("a StudentChair", map);
+            Assert.Contains("zone ClassZone", map);
+            Assert.DoesNotContain("(unusable)", map);
+            Assert.Contains("Freshmen Classroom", Printed(output, "show", 0));
+            Assert.True(Number(Printed(output, "show", 0), @"Funds:  ([\d,]+)") < 520000);
+        }
+
+        [Fact]
+        public void AHiredTeacherJoinsTheClassroomAndCompletesTheFirstGrant()
+        {
+            string output = Session.Play(TEACHER + "show\n");
+
+            string screen = Printed(output, "show", 0);
+            Assert.Contains("Teachers:  1", screen);
+            // The teacher stands in the classroom (23 6 to 27 10), where it was dropped.
+            Match teacher = Regex.Match(screen, @"\n  Teacher [A-Za-z ]+ at (\d+) (\d+)\n");
+            Assert.InRange(int.Parse(teacher.Groups[1].Value), 23, 27);
+            Assert.InRange(int.Parse(teacher.Groups[2].Value), 6, 10);
+            Assert.Contains("YouCanStartSchoolYear", screen);
+            Assert.Contains("[StartSchoolYear] Start school year", screen);
+        }
+
+        [Fact]
+        public void StartingTheYearEnrolsStudentsWhoComeToClassTheNextDay()
+        {
+            string output = Session.Play(TEACHER + "click StartSchoolYear\nwait 1\nshow\nwait 100\nshow\n");
+
+            string started = Printed(output, "show", 0);
+            Assert.True(Number(started, @"Students:  (\d+)") > 0);
+            Assert.DoesNotContain("[StartSchoolYear]", started);
+            // In the next morning's class the students sit on the classroom's two chairs.
+            string inClass = Printed(output, "show", 1);
+            Assert.Contains("Day 2, ", inClass);
+            Assert.Matches(@"\n  Student [A-Za-z ]+ at 24 7\n", inClass);
+            Assert.Matches(@"\n  Student [A-Za-z ]+ at 26 7\n", inClass);
+        }
+
+        [Fact]
+        public void ADayPassesAndItsCashflowIsPaid()
+        {
+            string output = Session.Play(TEACHER + "click StartSchoolYear\nwait 1\nshow\nwait 190\nshow\n");
+
+            string started = Printed(output, "show", 0);
+            string later = Printed(output, "show", 1);
+            Assert.True(Number(later, @"Day (\d+),") > Number(started, @"Day (\d+),"));
+            Assert.NotEqual(Number(started, @"Funds:  ([\d,]+)"), Number(later, @"Funds:  ([\d,]+)"));
+        }
+
+        [Fact]
+        public void ASavedGameComesBackWhenLoaded()
+        {
+            string output = Session.Play(CLASSROOM + "key Escape\nclick SettingsPanel/Save\nclick SavePanel/Save\nclick Yes\nclick Ok\n"
+                + "click SavePanel/Back\nclick SettingsPanel/Close\nclick ZonesToggle\nclick Library\ndrag 30 8 33 11\nmap\n"
+                + "key Escape\nclick SettingsPanel/Load\nclick Test High\nclick LoadPanel/Load\nwait 4\nshow\nmap\n");
+
+            Assert.Contains("zone LibraryZone", Printed(output, "map", 0));
+            string loaded = Printed(output, "map", 1);
+            Assert.DoesNotContain("zone LibraryZone", loaded);
+            Assert.Contains("zone ClassZone", loaded);
+            Assert.Contains(" 7       #:a:a:#", loaded);
+            Assert.Contains("Test High  Learn and grow", Printed(output, "show", 0));
+        }
+    }
+}
