@@ -40,9 +40,6 @@ namespace Host
             "seed N              restart the random numbers from N (to replay a game exactly)\n" +
             "quit                end the game";
 
-        private static readonly PropertyInfo QUIT_REQUESTED =
-            typeof(Application).GetProperty("QuitRequested", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
-
         private readonly TextReader input;
         private readonly TextWriter output;
         private bool quit;
@@ -108,17 +105,7 @@ namespace Host
         /// </summary>
         public void Start()
         {
-            DestroyLeftovers();
             EngineStandIn.Reset();
-            // The player's hands start off the keys and buttons, whatever an earlier world left held.
-            foreach (KeyCode key in Enum.GetValues(typeof(KeyCode)))
-            {
-                EngineStandIn.SetKey(key, false);
-            }
-            for (int button = 0; button < 3; button++)
-            {
-                EngineStandIn.SetMouseButton(button, false);
-            }
             SceneBuilder.AllRoots.Clear();
             InspectorCall.EDITS.Clear();
             Scenes.Register();
@@ -129,29 +116,6 @@ namespace Host
                 Console.Error.WriteLine("Not in this build: " + string.Join(", ", SceneBuilder.Missing));
             }
             output.WriteLine("Started. Type 'help' for the input lines.");
-        }
-
-        /// <summary>
-        /// Destroys what an earlier world left alive: a singleton its OnDestroy asked for while the world was
-        /// torn down (Schedule asks ScheduleManager.Instance) is made after EngineStandIn.Reset took the
-        /// objects, so it outlives it and keeps listening.
-        /// </summary>
-        private static void DestroyLeftovers()
-        {
-            foreach (Type type in typeof(GameSignals).Assembly.GetTypes())
-            {
-                if (type.ContainsGenericParameters)
-                {
-                    continue;
-                }
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                {
-                    if (typeof(Component).IsAssignableFrom(field.FieldType) && field.GetValue(null) is Component component && component != null)
-                    {
-                        UnityEngine.Object.DestroyImmediate(component.gameObject);
-                    }
-                }
-            }
         }
 
         /// <summary>
@@ -174,7 +138,7 @@ namespace Host
                 output.WriteLine("error: " + cause.Message);
                 Console.Error.WriteLine(cause);
             }
-            if (QUIT_REQUESTED != null && (bool)QUIT_REQUESTED.GetValue(null))
+            if (EngineStandIn.QuitRequested)
             {
                 quit = true;
             }

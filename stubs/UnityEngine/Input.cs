@@ -34,6 +34,14 @@ namespace UnityEngine
         /// <summary>Whether the mouse button went up this frame.</summary>
         public static bool GetMouseButtonUp(int button) => releasedButtons.Contains(button);
 
+        /// <summary>Releases every key and button; a new world starts with none held.</summary>
+        internal static void ResetState()
+        {
+            heldKeys.Clear();
+            heldButtons.Clear();
+            EndFrame();
+        }
+
         /// <summary>Clears the down/up edges; the frame loop calls it after each frame.</summary>
         internal static void EndFrame()
         {

@@ -74,14 +74,20 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets every timer and coroutine; the clock goes back to zero.</summary>
         internal static void Reset()
         {
-            foreach (GameObject go in objects.ToArray())
+            // An OnDestroy may make new objects (a singleton asked for while tearing down), so the
+            // roots are taken again until none is left.
+            for (int pass = 0; pass < 4 && objects.Count > 0; pass++)
             {
-                if (go.transform.parent == null)
+                foreach (GameObject go in objects.ToArray())
                 {
-                    DestroyNow(go);
+                    if (go.transform.parent == null)
+                    {
+                        DestroyNow(go);
+                    }
                 }
             }
             objects.Clear();
+            Input.ResetState();
             behaviours.Clear();
             coroutines.Clear();
             invokes.Clear();
