@@ -494,7 +494,7 @@ namespace Game
 		public static readonly Signal ZONE_REQUIREMENTS_CHECKED = new Signal("ZoneRequirementsChecked");
 
 		/// <summary>
-		/// Principal and office channels, none name-registered.
+		/// Principal and office channels. Only FIRE_PRINCIPAL is name-registered, as the other fire channels are.
 		/// </summary>
 		public static readonly Signal HIRE_PRINCIPAL = new Signal("HirePrincipal");
 		public static readonly Signal FIRE_PRINCIPAL = new Signal("FirePrincipal");
