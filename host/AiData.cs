@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using Common;
+using Common.Math;
 using Common.Xml;
 using Game;
 using GoapBrain;
@@ -12,7 +13,9 @@ namespace Host
     /// The AI of each character type as its prefab's inspector holds it: the GoapDomain's data
     /// (shared values, condition resolvers, actions with their atom actions) and the GoalSelector's
     /// goals with their considerations, read from StreamingAssets/BaseGame/AI/&lt;type&gt;.xml.
-    /// A Var is a string unless its type says int, float or bool.
+    /// A Var is a string unless its type says int, float or bool. A property's Var with
+    /// shared="NAME" binds the property to the domain's Var NAME, so one atom action's output is
+    /// another's input.
     /// </summary>
     public static class AiData
     {
@@ -106,7 +109,12 @@ namespace Host
             ClassData data = new ClassData(node.GetAttribute("class"));
             foreach (SimpleXmlNode child in node.Children)
             {
-                data.Variables.Add(ReadVar(child));
+                NamedValue value = ReadVar(child);
+                if (child.HasAttribute("shared"))
+                {
+                    value.Name = child.GetAttribute("shared");
+                }
+                data.Variables.Add(child.GetAttribute("name"), value);
             }
             return data;
         }
@@ -124,6 +132,9 @@ namespace Host
                     break;
                 case "bool":
                     value = new NamedBool { Value = node.GetAttributeAsBool("value") };
+                    break;
+                case "tile":
+                    value = new NamedIntVector2 { Value = new IntVector2(node.GetAttributeAsInt("x"), node.GetAttributeAsInt("y")) };
                     break;
                 default:
                     value = new NamedString { Value = node.GetAttribute("value") };

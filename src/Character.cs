@@ -142,9 +142,18 @@ namespace Game
             get { return moveSpeed * moveSpeedMultiplier; }
         }
 
+        /// <summary>
+        /// Saved, so a loaded character stands where it stood; setting it does not turn it.
+        /// </summary>
+        [Persist]
         public Vector3 WorldPosition
         {
             get { return selfTransform.position; }
+            set
+            {
+                selfTransform.position = value;
+                lastPosition = value;
+            }
         }
 
         public Transform SelfTransform

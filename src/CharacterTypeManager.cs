@@ -16,6 +16,15 @@ namespace Game
         private readonly List<T> characters = new List<T>();
         private readonly IdGenerator idGenerator = new IdGenerator();
 
+        /// <summary>
+        /// Subclasses call base.Awake first, as for any SignalHandlerAcademiaComponent.
+        /// </summary>
+        protected override void Awake()
+        {
+            base.Awake();
+            AddSignalListener(GameSignals.CLEAR_ALL, ClearAll);
+        }
+
         public int CharacterCount
         {
             get { return characters.Count; }
@@ -88,6 +97,19 @@ namespace Game
             signal.Dispatch();
 
             character.Recycle();
+        }
+
+        /// <summary>
+        /// Before a load every hired character is removed as if fired; ids then start again from
+        /// zero, so the loaded characters keep theirs.
+        /// </summary>
+        private void ClearAll(ISignalParameters parameters)
+        {
+            for (int i = characters.Count - 1; i >= 0; --i)
+            {
+                Remove(characters[i]);
+            }
+            idGenerator.Reset();
         }
 
         /// <summary>

@@ -123,5 +123,35 @@ namespace Tests
             Assert.Same(table, grid.ResolveTileAtWorld(character.WorldPosition));
             Assert.True(food.Value > 50f, "food " + food.Value);
         }
+
+        /// <summary>
+        /// A Var with shared="ClassStay" binds the Study action's atoms through the domain's
+        /// ClassStay: ConvertWorldToRealMinutes writes the class stay's game minutes in seconds and
+        /// StayInClass waits that long.
+        /// </summary>
+        [Fact]
+        public void TheStudyActionStaysTheGameMinutesConvertedToSeconds()
+        {
+            GameObject student = new GameObject("Student");
+            student.SetActive(false);
+            GoapDomain domain = student.AddComponent<GoapDomain>();
+            SceneBuilder.Add<GoalSelector>(student, "goapAgent", student.AddComponent<GoapAgent>());
+            AiData.ApplyTo(student, "Student");
+            domain.Prepare();
+
+            ConditionActionsSet learned = domain.ConditionActionsMap.Find("Learned");
+            GoapAction study = null;
+            for (int i = 0; i < learned.GetActionCount(true); i++)
+            {
+                study = learned.GetAction(true, i).Name == "Study" ? learned.GetAction(true, i) : study;
+            }
+            ConvertWorldToRealMinutes convert = (ConvertWorldToRealMinutes)study.GetAtomActionAt(0);
+            StayInClass stay = (StayInClass)study.GetAtomActionAt(1);
+            convert.Start(student.GetComponent<GoapAgent>());
+
+            Assert.Equal(40f, convert.gameWorldMinutes.Value);
+            Assert.True(stay.duration.Value > 0f);
+            Assert.Equal(convert.result.Value, stay.duration.Value);
+        }
     }
 }

@@ -31,7 +31,7 @@ namespace Tests
         /// </summary>
         private const string CLASSROOM = NEW_SCHOOL + "click BuildToggle\nclick Wall\ndrag 22 5 24 5\ndrag 26 5 28 5\n"
             + "drag 22 11 28 11\ndrag 22 6 22 10\ndrag 28 6 28 10\nclick Floor\ndrag 23 6 27 10\nclick Door\ntile 25 5\nclick\n"
-            + "key 3\nwait 40\nclick ZonesToggle\nclick Classroom\nclick Freshman\ndrag 23 6 27 10\nclick ObjectsToggle\n"
+            + "key 3\nwait 80\nclick ZonesToggle\nclick Classroom\nclick Freshman\ndrag 23 6 27 10\nclick ObjectsToggle\n"
             + "click Student chair\ntile 24 7\nclick\ntile 26 7\nclick\nwait 1\n";
 
         /// <summary>
@@ -134,14 +134,14 @@ namespace Tests
             Match teacher = Regex.Match(screen, @"\n  Teacher [A-Za-z ]+ at (\d+) (\d+)\n");
             Assert.InRange(int.Parse(teacher.Groups[1].Value), 23, 27);
             Assert.InRange(int.Parse(teacher.Groups[2].Value), 6, 10);
-            Assert.Contains("YouCanStartSchoolYear", screen);
+            Assert.Contains("You can start the school year.", screen);
             Assert.Contains("[StartSchoolYear] Start school year", screen);
         }
 
         [Fact]
         public void StartingTheYearEnrolsStudentsWhoComeToClassTheNextDay()
         {
-            string output = Session.Play(TEACHER + "click StartSchoolYear\nwait 1\nshow\nwait 100\nshow\n");
+            string output = Session.Play(TEACHER + "click StartSchoolYear\nwait 1\nshow\nwait 40\nshow\n");
 
             string started = Printed(output, "show", 0);
             Assert.True(Number(started, @"Students:  (\d+)") > 0);
