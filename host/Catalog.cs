@@ -51,7 +51,7 @@ namespace Host
             new object[] { "Toilet", 1, 1, SEAT },
             new object[] { "CanteenTable", 2, 1, SEAT, SEAT },
             new object[] { "Refrigerator", 1, 1, BLOCKER },
-            new object[] { "FoodCounter", 1, 1, BLOCKER },
+            new object[] { "FoodCounter", 1, 2, BLOCKER, SLOT },
             new object[] { "KitchenSink", 1, 1, BLOCKER },
             new object[] { "PlateCounter", 1, 1, BLOCKER },
             new object[] { "ClinicBed", 1, 1, SEAT },
@@ -88,7 +88,9 @@ namespace Host
                 string id = (string)entry[0];
                 object[] cells = new object[entry.Length - 3];
                 System.Array.Copy(entry, 3, cells, 0, cells.Length);
-                items.Add(Item(id, "Objects", "AnimatedObjectTileItemView", null, (int)entry[1], (int)entry[2], cells,
+                string view = id == "Refrigerator" || id == "FoodCounter" ? "MultipleModeTileItemView"
+                    : id == "KitchenSink" ? "KitchenSinkView" : "AnimatedObjectTileItemView";
+                items.Add(Item(id, "Objects", view, null, (int)entry[1], (int)entry[2], cells,
                     "DownSprite", id, "UpSprite", id, "LeftSprite", id, "RightSprite", id));
             }
             foreach (object[] zone in ZONES)
@@ -97,7 +99,8 @@ namespace Host
             }
             // The build panel's buttons that place nothing, for their descriptions.
             foreach (string tool in new[] { "Demolish", "Dismantle", "Erase", "RemoveAllDirt", "ZoneEdit", "ClassroomSubPanel", "ToiletSubPanel",
-                "HireTeacher", "HireWorker", "HireJanitor", "HireNurse", "HireCook", "HirePrincipal" })
+                "HireTeacher", "HireWorker", "HireJanitor", "HireNurse", "HireCook", "HirePrincipal", "JanitorRoutes", "AddJanitorRoute",
+                "EditJanitorRoute", "DeleteJanitorRoute" })
             {
                 items.Add(Item(tool, "", null, null, 0));
             }

@@ -9,7 +9,7 @@ namespace Host
     /// <summary>
     /// An editor-wired call of a control, as the engine keeps it: the target component and its method
     /// name, hooked when the control wakes. A button calls it on click, a toggle with its new value (a
-    /// property is named "set_Name"), a text box with the typed text. Instantiate copies it with the
+    /// property is named "set_Name"), a text box with the typed text, a slider with its new value. Instantiate copies it with the
     /// target remapped into the copy, so a prefab's controls call their own copy's components.
     /// </summary>
     public sealed class InspectorCall : MonoBehaviour
@@ -18,6 +18,11 @@ namespace Host
         /// What a text box calls when the player has typed into it.
         /// </summary>
         public static readonly Dictionary<InputField, Action<string>> EDITS = new Dictionary<InputField, Action<string>>();
+
+        /// <summary>
+        /// What a slider calls when the player has moved it (every call wired on it, in order).
+        /// </summary>
+        public static readonly Dictionary<Slider, Action<float>> SLIDES = new Dictionary<Slider, Action<float>>();
 
         [SerializeField] private Component target;
         [SerializeField] private string method;
@@ -50,6 +55,12 @@ namespace Host
             else if (toggle != null)
             {
                 toggle.onValueChanged.AddListener(value => info.Invoke(component, new object[] { value }));
+            }
+            else if (GetComponent<Slider>() != null)
+            {
+                Action<float> slid;
+                SLIDES.TryGetValue(GetComponent<Slider>(), out slid);
+                SLIDES[GetComponent<Slider>()] = slid + (value => info.Invoke(component, new object[] { value }));
             }
             else
             {

@@ -69,11 +69,23 @@ namespace Host
         }
 
         /// <summary>
-        /// Types the text into the named text box.
+        /// Types the text into the named text box, or moves the named slider to the value typed.
         /// </summary>
         public static void Type(string name, string text)
         {
-            InputField field = FindUi(name, go => go.GetComponent<InputField>() != null).GetComponent<InputField>();
+            GameObject control = FindUi(name, go => go.GetComponent<InputField>() != null || go.GetComponent<Slider>() != null);
+            Slider slider = control.GetComponent<Slider>();
+            if (slider != null)
+            {
+                slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+                Action<float> slid;
+                if (InspectorCall.SLIDES.TryGetValue(slider, out slid))
+                {
+                    slid(slider.value);
+                }
+                return;
+            }
+            InputField field = control.GetComponent<InputField>();
             field.text = text;
             Action<string> edited;
             if (InspectorCall.EDITS.TryGetValue(field, out edited))

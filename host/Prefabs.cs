@@ -28,6 +28,15 @@ namespace Host
             return go;
         }
 
+        /// <summary>
+        /// A subview's place for each of the four orientations (at the object's centre).
+        /// </summary>
+        private static object[] Orientations()
+        {
+            return new object[] { New("ObjectSubview+OrientationEntry", "orientation", "Down"), New("ObjectSubview+OrientationEntry", "orientation", "Left"),
+                New("ObjectSubview+OrientationEntry", "orientation", "Up"), New("ObjectSubview+OrientationEntry", "orientation", "Right") };
+        }
+
         private GameObject UiPrefab(string name)
         {
             GameObject go = Prefab(name);
@@ -44,6 +53,7 @@ namespace Host
             BuildViewPrefabs();
             BuildRowPrefabs();
             BuildCharacterPrefabs();
+            BuildStaffThumbnailPrefab();
             buildSelector = BuildSelectorPrefab("BuildSelector");
             negativeBuildSelector = BuildSelectorPrefab("NegativeBuildSelector");
             Set(pool, "prefabs", prefabs.ToArray());
@@ -58,6 +68,25 @@ namespace Host
             Add(single, "SingleTileItemView", "spriteRenderer", single.AddComponent<SpriteRenderer>());
             GameObject objectView = Prefab("AnimatedObjectTileItemView");
             Add(objectView, "AnimatedObjectTileItemView", "spriteRenderer", objectView.AddComponent<SpriteRenderer>(), "animations", new object[0]);
+            // Refrigerators and food counters show whether they are full or empty.
+            GameObject modes = Prefab("MultipleModeTileItemView");
+            Add(modes, "MultipleModeTileItemView", "spriteRenderer", modes.AddComponent<SpriteRenderer>(), "defaultMode", "Empty",
+                "modes", new object[] { New("MultipleModeTileItemView+Mode", "id", "Full", "orientationSprites", new object[0]),
+                    New("MultipleModeTileItemView+Mode", "id", "Empty", "orientationSprites", new object[0]) });
+            // The kitchen sink: four piles each of dirty and clean plates, and the washing.
+            GameObject sink = Prefab("KitchenSinkView");
+            Add(sink, "AnimatedObjectTileItemView", "spriteRenderer", sink.AddComponent<SpriteRenderer>(), "animations", new object[0]);
+            object[] piles = new object[8];
+            for (int i = 0; i < piles.Length; i++)
+            {
+                GameObject pile = Child(sink, (i < 4 ? "Dirty" : "Clean") + (i % 4));
+                pile.AddComponent<SpriteRenderer>();
+                piles[i] = New("ObjectSubview+Subview", "name", pile.name, "viewTransform", pile.transform,
+                    "streamedSprite", Add(pile, "StreamedSprite", "spriteId", "Plate"), "orientations", Orientations());
+            }
+            Add(sink, "ObjectSubview", "subviews", piles);
+            Add(sink, "ParticleEffectSubviewCollection", "effects",
+                new object[] { Add(Child(sink, "Wash"), "ParticleEffectSubview", "effectName", "KitchenSinkWash", "orientations", Orientations()) });
             GameObject floor = Prefab("FloorTileItemView");
             Add(floor, "FloorTileItemView", "tileQuad", Add(floor, "TileQuad"));
             GameObject wall = Prefab("WallTileItemView");
@@ -69,7 +98,7 @@ namespace Host
                 "tileQuadLevel2", Add(Child(dirt, "Level2"), "TileQuad"), "tileQuadLevel3", Add(Child(dirt, "Level3"), "TileQuad"));
             Add(Prefab("DismantleTileItemView"), "DismantleTileItemView", "material", new Material(Shader.Find("Sprites/Default")),
                 "texture", new Texture2D(64, 64, TextureFormat.ARGB32, false));
-            Prefab("DismantleTile").AddComponent<SpriteRenderer>();
+            Add(Prefab("DismantleTile"), "TileQuad");
             Add(Prefab("GroundTileQuad"), "TileQuad");
 
             GameObject zone = Prefab("ZoneView");
@@ -142,11 +171,13 @@ namespace Host
 
             GameObject bullet = UiPrefab("BulletPointEntry");
             GameObject bulletButton = Button(bullet, "Action", "");
+            GameObject bulletSelect;
             Component bulletEntry = Add(bullet, "BulletPointEntry", "label", Label(bullet, "Text"), "highlightBackground", Picture(bullet, "Highlight"),
-                "toggle", Switch(bullet, "Select", "").GetComponent<Toggle>(), "button", bulletButton.GetComponent<Button>(),
+                "toggle", (bulletSelect = Switch(bullet, "Select", "")).GetComponent<Toggle>(), "button", bulletButton.GetComponent<Button>(),
                 "buttonBackground", bulletButton.GetComponent<Image>(), "buttonLabel", LabelOf(bulletButton),
                 "strikethrough", Picture(bullet, "Strikethrough"));
             OnClick(bulletButton, bulletEntry, "DoButtonAction");
+            OnToggle(bulletSelect, bulletEntry, "set_Toggle");
 
             GameObject cashflow = UiPrefab("CashflowRowDisplay");
             Add(cashflow, "CashflowRowDisplay", "rowLabel", Label(cashflow, "Name"), "incomeLabel", Label(cashflow, "Income"),
@@ -158,11 +189,14 @@ namespace Host
             Button(mod, "Up", "Up", modEntry, "MoveUp");
             Button(mod, "Down", "Down", modEntry, "MoveDown");
             GameObject modDev = UiPrefab("ModDevelopmentEntryView");
-            Add(modDev, "ModDevelopmentEntryView", "selectionToggle", Switch(modDev, "Select", "").GetComponent<Toggle>(),
-                "nameLabel", Label(modDev, "Name"));
+            // The mod's name is the toggle's label, so a click on the name selects it.
+            GameObject modDevSelect = Switch(modDev, "Select", "");
+            OnToggle(modDevSelect, Add(modDev, "ModDevelopmentEntryView", "selectionToggle", modDevSelect.GetComponent<Toggle>(),
+                "nameLabel", Label(modDevSelect, "Name")), "set_SelectToggleValue");
 
             GameObject motivation = UiPrefab("MotivationEffectEntry");
             Add(motivation, "MotivationEffectEntry", "label", Label(motivation, "Text"));
+            Add(motivation, "GridRow");
             GameObject header = UiPrefab("TodoHeaderItem");
             Add(header, "TodoHeaderItem", "label", Label(header, "Text"), "infoLabel", Label(header, "Info"));
 
@@ -173,6 +207,7 @@ namespace Host
                 "teacherNameLabel", Label(teacher, "Name"), "faceImage", UiChild(teacher, "Face").AddComponent<RawImage>(),
                 "headImage", UiChild(teacher, "Head").AddComponent<RawImage>(), "bodyImage", UiChild(teacher, "Body").AddComponent<RawImage>(),
                 "assignedIndicator", UiChild(teacher, "Assigned"));
+            Add(teacher, "TeacherMedalsDisplay", "degreeMedals", Medals(teacher));
             OnToggle(teacher, teacherSelector, "ToggleValue");
 
             GameObject requirement = UiPrefab("ZoneRequirementDisplayEntry");
@@ -280,6 +315,8 @@ namespace Host
                 "carriedItem", carried.AddComponent<SpriteRenderer>());
             Add(go, "Schedule");
             Add(go, "GoalSelector", "goapAgent", Get(go, "GoapAgent"));
+            // What the pointer hits to hover and select the character (CharacterSelectionHandler).
+            go.AddComponent<CircleCollider2D>();
             return go;
         }
 

@@ -1,5 +1,6 @@
 using Common.Signal;
 using TMPro;
+using TorsaNex.Steam.UI;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,6 +22,8 @@ namespace Host
             BuildMoney();
             BuildYearEnd();
             BuildPeople();
+            BuildStaffLists();
+            BuildStudentProfile();
             BuildHelpAndMods();
         }
 
@@ -125,6 +128,7 @@ namespace Host
             Component details = Add(Child(ui, "ClassroomDetails"), "ClassroomDetailsPanel", "nameField", name,
                 "yearLevel", Label(classroom, "YearLevel"), "detentionToggle", detention.GetComponent<Toggle>(),
                 "currentTeacherDisplay", CurrentTeacher(classroom, "Teacher"));
+            OnToggle(detention, details, "set_IsDetentionRoom");
             Button(classroom, "PreviousYear", "<", details, "PreviousYearLevel");
             Button(classroom, "NextYear", ">", details, "NextYearLevel");
             Button(classroom, "ChooseTeacher", "Choose teacher", details, "OpenTeacherSelection");
@@ -167,20 +171,31 @@ namespace Host
         private void BuildMenus()
         {
             GameObject settings = Screen("SettingsPanel", "OpenSettingsPanel", "CloseSettingsPanel");
+            // The languages with texts under StreamingAssets/Localization, the same list for the panel and the switcher.
+            object[] languages = { New("LanguageData", "code", "English", "name", "English") };
             GameObject mainMenu = Button(settings, "MainMenu", "Main menu");
             Component handler = Add(Child(ui, "Settings"), "SettingsPanelHandler", "mainMenuButton", mainMenu.GetComponent<Button>(),
                 "languageLabel", Label(settings, "Language", "English"), "buildNumberLabel", Label(settings, "Build"),
-                "languages", new object[0]);
+                "languages", languages);
             OnClick(mainMenu, handler, "DoMainMenu");
             Button(settings, "Save", "Save", handler, "DoSave");
             Button(settings, "Load", "Load", handler, "DoLoad");
             Button(settings, "Quit", "Quit", handler, "DoQuit");
             SignalButton(settings, "Close", "Close", "CloseSettingsPanel");
             GameObject audio = UiChild(settings, "Audio");
-            Add(Child(ui, "AudioSettings"), "AudioSettingsHandler", "musicVolumeSlider", UiChild(audio, "Music").AddComponent<Slider>(),
-                "soundsVolumeSlider", UiChild(audio, "Sounds").AddComponent<Slider>(),
-                "masterVolumeSlider", UiChild(audio, "Master").AddComponent<Slider>(),
-                "schoolBellSlider", UiChild(audio, "SchoolBell").AddComponent<Slider>());
+            Slider[] volumes = { Volume(audio, "Music", "SetBgmVolume"), Volume(audio, "Sounds", "SetSoundsVolume"),
+                Volume(audio, "Master", "SetMasterVolume"), Volume(audio, "SchoolBell", "SetSchoolBellVolume") };
+            Component audioSettings = Add(Child(ui, "AudioSettings"), "AudioSettingsHandler", "musicVolumeSlider", volumes[0],
+                "soundsVolumeSlider", volumes[1], "masterVolumeSlider", volumes[2], "schoolBellSlider", volumes[3]);
+            foreach (Slider volume in volumes)
+            {
+                InspectorCall.Wire(volume.gameObject, audioSettings, "set_" + volume.name + "Volume");
+            }
+            Add(Child(ui, "Bgm"), "BgmHandler", "bgmHandlers", new object[0]);
+            Button(settings, "PreviousLanguage", "<", handler, "DoPreviousLanguage");
+            Button(settings, "NextLanguage", ">", handler, "DoNextLanguage");
+            Add(Child(ui, "Language"), "LanguageSwitcher", "languages", languages);
+            Add(Child(ui, "WorkshopUploader"), "WorkshopItemUploader");
 
             GameObject save = Screen("SavePanel", "OpenSavePanel", "CloseSavePanel");
             Component saver = Files(save, "SavePanelHandler");
@@ -197,6 +212,19 @@ namespace Host
                 "backButton", back.GetComponent<Button>());
             Button(load, "Load", "Load", loader, "DoLoad");
             OnClick(back, loader, "DoBack");
+        }
+
+        /// <summary>
+        /// A volume slider (0 to 1) that sends its value by the named signal when moved.
+        /// </summary>
+        private static Slider Volume(GameObject parent, string name, string signal)
+        {
+            GameObject volume = UiChild(parent, name);
+            Slider slider = volume.AddComponent<Slider>();
+            slider.maxValue = 1f;
+            slider.value = 1f;
+            InspectorCall.Wire(volume, Add(volume, "SliderSignalDispatcher", "signalName", signal), "set_Value");
+            return slider;
         }
 
         /// <summary>
@@ -317,7 +345,7 @@ namespace Host
         private void BuildPeople()
         {
             GameObject context = Hide(Canvas("StaffContext"));
-            GameObject holder = Child(ui, "StaffContext");
+            GameObject holder = UiChild(ui, "StaffContext");
             Component panel = Add(holder, "StaffContextPanel", "pointerInput", Add(holder, "CameraPointerInput", "referenceCamera", worldCamera),
                 "panelHandler", Add(holder, "GuiPanelHandler", "panelRoot", context), "headerLabel", Label(context, "Name"));
             Button(context, "Fire", "Fire", panel, "FireStaff");
@@ -357,12 +385,38 @@ namespace Host
             Button(modDetails, "Unsubscribe", "Unsubscribe", subscribed, "Unsubscribe");
             Button(mods, "Install", "Install", subscribed, "DoInstall");
             SignalButton(mods, "Close", "Close", "CloseModsPanel");
+            SignalButton(mods, "Browse", "Browse the workshop", "OpenModsBrowser");
+            SignalButton(mods, "Develop", "Develop", "OpenModsDevelop");
+
+            GameObject browser = Screen("ModsBrowser", "OpenModsBrowser", "CloseModsBrowser");
+            Add(Child(ui, "ModsBrowser"), "ModsBrowserPanel", "steamWorkshopBrowse", Add<SteamWorkshopUIBrowse>(UiChild(browser, "Items")));
+            SignalButton(browser, "Close", "Close", "CloseModsBrowser");
+
+            GameObject develop = Screen("ModsDevelop", "OpenModsDevelop", "CloseModsDevelop");
+            InputField folder = Field(develop, "Folder");
+            GameObject devList = UiChild(develop, "Mods");
+            GameObject devDetails = UiChild(develop, "Details");
+            GameObject subscribe = Button(devDetails, "Subscribe", "Subscribe");
+            GameObject upload = Button(devDetails, "Upload", "Upload");
+            GameObject updateItem = Button(devDetails, "UpdateItem", "Update");
+            Component developer = Add(Child(ui, "ModsDevelop"), "ModDevelopmentHandler", "pool", pool, "modsDevFolderField", folder,
+                "modListRoot", devList.transform, "toggleGroup", Add<ToggleGroup>(devList), "detailsRoot", devDetails,
+                "previewImage", UiChild(devDetails, "Preview").AddComponent<RawImage>(), "nameField", Field(devDetails, "ModName"),
+                "descriptionField", Field(devDetails, "ModDescription"), "subscribeButton", subscribe.GetComponent<Button>(),
+                "uploadButton", upload.GetComponent<Button>(), "updateButton", updateItem.GetComponent<Button>());
+            OnClick(subscribe, developer, "Subscribe");
+            OnClick(upload, developer, "Upload");
+            OnClick(updateItem, developer, "Upload");
+            Button(develop, "LoadMods", "Load", developer, "DoLoad");
+            Button(devDetails, "SaveMod", "Save", developer, "Save");
+            Button(devDetails, "ReloadMod", "Reload", developer, "Reload");
+            SignalButton(develop, "Close", "Close", "CloseModsDevelop");
         }
 
         private static object[] HelpEntries()
         {
             string[] keys = { "1", "2", "3", "Esc", "Q", "W A S D", "R", "Right mouse" };
-            string[] functions = { "Normal speed", "Fast", "Faster", "Settings", "Remove mode", "Move the camera", "Rotate the object", "Cancel" };
+            string[] functions = { "NormalSpeed", "Fast", "Faster", "Settings", "RemoveMode", "MoveCamera", "RotateObject", "Cancel" };
             object[] entries = new object[keys.Length];
             for (int i = 0; i < keys.Length; i++)
             {

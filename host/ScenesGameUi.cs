@@ -135,7 +135,7 @@ namespace Host
         {
             GameObject toggle = Switch(hud, name, label, group);
             OnToggle(toggle, Add(toggle, "MultipleToggleSignalDispatcher", "signalsOnTrue", new object[] { openSignal },
-                "signalsOnFalse", new object[] { closeSignal, unselectSignal }), "set_ToggleValue");
+                "signalsOnFalse", new object[] { unselectSignal, closeSignal }), "set_ToggleValue");
         }
 
         /// <summary>
@@ -151,6 +151,9 @@ namespace Host
             BuildPanel("StaffPanel", "HireStaff", "OpenHireStaffPanel", "CloseHireStaffPanel", "UnselectHireStaffPanel");
             SubPanel("ClassroomSubPanel", "ClassroomZones", "OpenClassroomSubPanel", "CloseClassroomSubPanel");
             SubPanel("ToiletSubPanel", "ToiletZones", "OpenToiletSubPanel", "CloseToiletSubPanel");
+            Add(BuildPanel("JanitorRoutingSubpanel", "JanitorRouting", "OpenJanitorRoutingSubpanel", "CloseJanitorRoutingSubpanel",
+                "UnselectHireStaffPanel"), "BuildSubPanelHandler", "openSignalName", "OpenJanitorRoutingSubpanel",
+                "closeSignalName", "CloseJanitorRoutingSubpanel", "parentCloseSignalName", "CloseHireStaffPanel");
 
             GameObject pointer = Hide(Canvas("PointerInfo"));
             pointerInfo = Add(pointer, "PointerInfoDisplay", "costLabel", Label(pointer, "Cost"), "dimensionLabel", Label(pointer, "Dimension"));

@@ -139,6 +139,8 @@ namespace Host
             Component janitorTasks = Add(Root("JanitorTasksManager"), "TaskManager");
             Component nurseTasks = Add(Root("NurseTasksManager"), "TaskManager");
 
+            // Before the managers whose objects ask for their slots when added (FoodCounter).
+            Add(Root("CharacterSlotManager"), "CharacterSlotManager");
             Component dirt = Add(Root("DirtManager"), "DirtManager");
             classroomManager = Add(Root("ClassroomManager"), "ClassroomManager", "zoneTypes", new object[] { "ClassZone" },
                 "subjectPool", subjectPool, "studentSlotObjects", new object[] { "StudentChair" });
@@ -154,7 +156,6 @@ namespace Host
             Add(Root("ZoneRoot"), "ZoneManager", "pool", pool);
             Add(Root("ObjectCountManager"), "ObjectCountManager");
             Add(Root("GlobalReservationManager"), "GlobalReservationManager");
-            Add(Root("CharacterSlotManager"), "CharacterSlotManager");
             Add(Root("TileConnectionLabelingManager"), "TileConnectionLabelingManager", "pool", pool);
             GameObject rooms = Root("RoomLabelingManager");
             Add(rooms, "TileConnectionLabelingManager", "pool", pool);

@@ -33,7 +33,7 @@ namespace Host
             "click [NAME]        click the left button where the pointer is, or the UI object named (or labelled) NAME\n" +
             "rclick              click the right button where the pointer is\n" +
             "drag X1 Y1 X2 Y2    press on one tile, move to the other, release\n" +
-            "type NAME TEXT      type TEXT into the text box NAME\n" +
+            "type NAME TEXT      type TEXT into the text box NAME (or move the slider NAME to the value TEXT)\n" +
             "signal NAME         dispatch the named game signal, as a button wired to it would\n" +
             "show                print the screen\n" +
             "map [X Y W H]       print the map from column X, row Y, W tiles wide, H high\n" +
@@ -108,6 +108,7 @@ namespace Host
             EngineStandIn.Reset();
             SceneBuilder.AllRoots.Clear();
             InspectorCall.EDITS.Clear();
+            InspectorCall.SLIDES.Clear();
             Scenes.Register();
             SceneManager.LoadScene(Scenes.MAIN);
             EngineStandIn.Frame(FRAME);

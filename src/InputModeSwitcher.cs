@@ -83,7 +83,7 @@ namespace Game
                 return;
             }
 
-            if (inputMode == InputModes.NOTHING && Input.GetMouseButtonDown(0))
+            if ((inputMode == InputModes.NOTHING || inputMode == InputModes.ZONE_EDIT) && Input.GetMouseButtonDown(0))
             {
                 OpenTileContext();
             }
@@ -230,7 +230,8 @@ namespace Game
 
         /// <summary>
         /// The item shown is the tile's top task, else its item on the first layer of
-        /// TileLayers.ORDERED_LAYERS, else its zone; a tile with none of these opens nothing.
+        /// TileLayers.ORDERED_LAYERS, else its zone (only its zone in zone edit mode); a tile with none
+        /// of these opens nothing.
         /// </summary>
         private void OpenTileContext()
         {
@@ -242,8 +243,10 @@ namespace Game
                 return;
             }
 
-            TileItem item = tile.GetTopTaskItem();
-            for (int i = 0; item == null && i < TileLayers.ORDERED_LAYERS.Length; ++i)
+            // While zones are edited a click picks the zone under the objects.
+            bool zoneEdit = inputMode == InputModes.ZONE_EDIT;
+            TileItem item = zoneEdit ? null : tile.GetTopTaskItem();
+            for (int i = 0; item == null && !zoneEdit && i < TileLayers.ORDERED_LAYERS.Length; ++i)
             {
                 item = tile.GetItem(TileLayers.ORDERED_LAYERS[i]);
             }

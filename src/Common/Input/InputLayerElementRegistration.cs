@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Registers an input layer element with its layer when asked.
+/// Registers an input layer element with its layer on start (a loaded student is never re-initialised),
+/// and again when asked.
 /// </summary>
 public class InputLayerElementRegistration : MonoBehaviour
 {
@@ -11,6 +12,11 @@ public class InputLayerElementRegistration : MonoBehaviour
     private void Awake()
     {
         Assertion.AssertNotNull(element);
+    }
+
+    private void Start()
+    {
+        Register();
     }
 
     public void Register()

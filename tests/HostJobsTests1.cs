@@ -1,0 +1,266 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Jobs J7-J17 played as a person types them into the start (host/). A school with a freshman
+    /// classroom, its teacher and two enrolled students is played and saved once; each test loads that
+    /// save from the title screen and plays its job.
+    /// </summary>
+    [Collection("EngineStandIn")]
+    public class HostJobsTests1 : IDisposable
+    {
+        /// <summary>
+        /// A new school, a walled classroom with two chairs, its teacher, the year started, then saved.
+        /// </summary>
+        private const string SETUP = "seed 1\nwait 6.5\nclick NewGame\nwait 3.5\ntype Name Test High\ntype Motto Learn and grow\n"
+            + "click Play\nwait 4\nclick BuildToggle\nclick Wall\ndrag 22 5 24 5\ndrag 26 5 28 5\ndrag 22 11 28 11\ndrag 22 6 22 10\n"
+            + "drag 28 6 28 10\nclick Floor\ndrag 23 6 27 10\nclick Door\ntile 25 5\nclick\nkey 3\nwait 100\nclick ZonesToggle\n"
+            + "click Classroom\nclick Freshman\ndrag 23 6 27 10\nclick ObjectsToggle\nclick Student chair\ntile 24 7\nclick\ntile 26 7\n"
+            + "click\nwait 1\nclick StaffToggle\nclick Teacher\nclick Hire\ntile 25 9\nclick\nclick StaffToggle\nwait 2\n"
+            + "click StartSchoolYear\nwait 1\nkey Escape\nclick SettingsPanel/Save\nclick SavePanel/Save\nclick Yes\nclick Ok\n"
+            + "click SavePanel/Back\nkey Escape\nshow\n";
+
+        /// <summary>
+        /// From the title screen's load button to the saved school, paused as it was saved.
+        /// </summary>
+        private const string LOAD = "seed 1\nwait 6.5\nclick Load\nclick Test High\nclick LoadPanel/Load\nwait 4\n";
+
+        /// <summary>
+        /// The saved game and the screen at the save, which the loaded game shows again (the characters
+        /// where they stood).
+        /// </summary>
+        private static readonly Lazy<string[]> SAVED = new Lazy<string[]>(() =>
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "host-jobs1-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, folder);
+            string output = Session.Play(SETUP);
+            EngineStandIn.Reset();
+            return new[] { Path.Combine(folder, "Saves", "Test High.xml"), Shown(output, 0) };
+        });
+
+        /// <summary>
+        /// The name and tile ("X Y") of the first character of the type on the saved screen.
+        /// </summary>
+        private static (string Name, string Tile) Saved(string type)
+        {
+            Match match = Regex.Match(SAVED.Value[1], @"\n  " + type + @" ([A-Za-z ]+) at (\d+ \d+)\n");
+            Assert.True(match.Success, "No " + type + " when saved:\n" + SAVED.Value[1]);
+            return (match.Groups[1].Value, match.Groups[2].Value);
+        }
+
+        private readonly string saves = Path.Combine(Path.GetTempPath(), "host-jobs1-" + Guid.NewGuid().ToString("N"));
+
+        public HostJobsTests1()
+        {
+            string saved = SAVED.Value[0];
+            Directory.CreateDirectory(Path.Combine(saves, "Saves"));
+            File.Copy(saved, Path.Combine(saves, "Saves", "Test High.xml"));
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, saves);
+        }
+
+        public void Dispose()
+        {
+            EngineStandIn.Reset();
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, null);
+            Directory.Delete(saves, true);
+        }
+
+        /// <summary>
+        /// What the n-th "show" printed: the lines after it up to the next input line.
+        /// </summary>
+        private static string Shown(string output, int n)
+        {
+            int start = 0;
+            for (int i = 0; i <= n; i++)
+            {
+                start = output.IndexOf("\n> show", start, StringComparison.Ordinal) + 1;
+                start = output.IndexOf('\n', start) + 1;
+            }
+            int end = output.IndexOf("\n> ", start - 1, StringComparison.Ordinal);
+            return end < 0 ? output.Substring(start) : output.Substring(start, end + 1 - start);
+        }
+
+        /// <summary>
+        /// The lines of the named screen ("-- Name") up to the next screen.
+        /// </summary>
+        private static string Screen(string shown, string name)
+        {
+            Match match = Regex.Match(shown, "-- " + name + "\n(.*?)(?=\n-- |$)", RegexOptions.Singleline);
+            Assert.True(match.Success, name + " is not on the screen:\n" + shown);
+            return match.Groups[1].Value;
+        }
+
+        private static int Number(string text, string pattern)
+        {
+            return int.Parse(Regex.Match(text, pattern).Groups[1].Value.Replace(",", "").Replace("+", ""));
+        }
+
+        /// <summary>
+        /// Plays the lines after loading the saved school and fails on any input the game refused.
+        /// </summary>
+        private static string PlayLoaded(string lines)
+        {
+            string output = Session.Play(LOAD + lines);
+            Assert.DoesNotContain("\nerror: ", output);
+            return output;
+        }
+
+        [Fact]
+        public void J7_ClickingTheTeacherOpensItsContextAndFireRemovesIt()
+        {
+            (string teacher, string tile) = Saved("Teacher");
+            string output = PlayLoaded("tile " + tile + "\nclick\nshow\nclick Fire\nwait 1\nshow\n");
+
+            Assert.Contains(teacher + " (Teacher)", Screen(Shown(output, 0), "StaffContext"));
+            string fired = Shown(output, 1);
+            Assert.Contains("Teachers:  0", fired);
+            Assert.DoesNotContain("Teacher " + teacher + " at", fired);
+            Assert.DoesNotContain("-- StaffContext", fired);
+        }
+
+        [Fact]
+        public void J8_TheStaffListsCountEachTypeAndFireAfterConfirmation()
+        {
+            string teacher = Saved("Teacher").Name;
+            string output = PlayLoaded("click StaffList\nshow\nclick StaffPopulation/Teachers/List/StaffThumbnailDisplay/Fire\nshow\n"
+                + "click Yes\nshow\n");
+
+            string lists = Screen(Shown(output, 0), "StaffPopulation");
+            Assert.Contains("Teachers  1", lists);
+            Assert.Contains("Workers  2", lists);
+            Assert.Contains("Janitors  0", lists);
+            Assert.Equal(3, Regex.Matches(lists, @"\[Fire\] Fire").Count);
+            Assert.Contains("Staff:  2", Shown(output, 0));
+            Assert.Contains(teacher + "?", Screen(Shown(output, 1), "ConfirmationModal"));
+            string fired = Shown(output, 2);
+            Assert.Contains("Teachers  0", Screen(fired, "StaffPopulation"));
+            Assert.Contains("Teachers:  0", fired);
+            Assert.DoesNotContain("Teacher " + teacher + " at", fired);
+        }
+
+        [Fact]
+        public void J9_ASecondTeacherIsChosenForTheClassroomInItsDetails()
+        {
+            // The second candidate, dropped outside the classroom, then chosen in the classroom's details.
+            const string HIRE = "click StaffToggle\nclick Teacher\nclick Candidate2\nclick Hire\ntile 31 8\nclick\nclick StaffToggle\n"
+                + "click ZonesToggle\nclick Edit zones\ntile 24 8\nclick\nclick OpenClassroomDetails\nclick ChooseTeacher\nshow\n";
+            string first = Saved("Teacher").Name;
+            string second = Regex.Match(Shown(PlayLoaded(HIRE), 0), @"\n  Teacher ([A-Za-z ]+) at 31 8\n").Groups[1].Value;
+            Assert.NotEqual("", second);
+            string output = PlayLoaded(HIRE + "click " + second + "\nclick TeacherSelector/Select\nshow\n");
+
+            Assert.Contains(first + "  $", Screen(Shown(output, 0), "ClassroomDetails"));
+            Assert.Contains("[ ] SelectTeacherSelector " + second, Screen(Shown(output, 0), "TeacherSelector"));
+            string details = Screen(Shown(output, 1), "ClassroomDetails");
+            Assert.Contains(second + "  $", details);
+            Assert.DoesNotContain(first, details);
+            Assert.DoesNotContain("-- TeacherSelector", Shown(output, 1));
+        }
+
+        [Fact]
+        public void J11_TransfereesAdmittedOnTheLastDayOfTheIntervalArriveNextMorning()
+        {
+            // The saved intake counter set to the interval's last day (TransfereesArrivalDayInterval is 7).
+            string save = Path.Combine(saves, "Saves", "Test High.xml");
+            File.WriteAllText(save, File.ReadAllText(save).Replace("PolledDay=\"0\"", "PolledDay=\"6\""));
+            string output = PlayLoaded("click Transferees\nclick TransfereePanel/Year1/More\nclick TransfereePanel/Year1/More\n"
+                + "click TransfereePanel/Year2/More\nclick TransfereePanel/Year2/Less\nshow\nclick TransfereePanel/Close\nkey 3\nwait 150\nshow\n");
+
+            string panel = Screen(Shown(output, 0), "TransfereePanel");
+            Assert.StartsWith("  2  +200 / day", panel);
+            Assert.Contains("\n  0  +0 / day", panel);
+            Assert.Contains("+200 / day  +200  Tomorrow", panel);
+            // The evening's notice and the next morning's arrival.
+            string arrived = Shown(output, 1);
+            Assert.Contains("2 transferee(s) coming tomorrow", arrived);
+            Assert.Contains("2 transferee(s) arrived", arrived);
+            Assert.Contains("Students:  4", arrived);
+            // Two more freshmen's subsidy.
+            Assert.Equal(Number(Shown(output, 0), @"Cash flow per day:  ([-+\d,]+)") + 200, Number(arrived, @"Cash flow per day:  ([-+\d,]+)"));
+        }
+
+        [Fact]
+        public void J14_TheLastDayOfTheYearEndsInExamsAndTheirResults()
+        {
+            // The saved clock set to the year's last day (DaysPerYear is 365).
+            string save = Path.Combine(saves, "Saves", "Test High.xml");
+            File.WriteAllText(save, Regex.Replace(File.ReadAllText(save), "<DayTimer Day=\"1\"", "<DayTimer Day=\"365\""));
+            string output = PlayLoaded("show\nkey 3\nwait 120\nshow\nclick Continue\nwait 2\nshow\nclick NextYear\nwait 4\nshow\n");
+
+            Assert.StartsWith("Day 365, ", Shown(output, 0));
+            string exams = Shown(output, 1);
+            Assert.StartsWith("Day 1, ", exams);
+            Assert.Contains("[Continue] Continue", Screen(exams, "ExamAnimationScreen"));
+            // After one day of class neither freshman passes: the year's and the total rows read 0 passed, 2 failed.
+            string results = Screen(Shown(output, 2), "YearEndResults");
+            Assert.StartsWith("  0%\n  0  2\n", results);
+            Assert.Contains("[NextYear] Next year", results);
+            string nextYear = Shown(output, 3);
+            Assert.DoesNotContain("-- YearEndResults", nextYear);
+            Assert.Contains("+200: Tuition income", nextYear);
+            Assert.Contains("Students:  2", nextYear);
+        }
+
+        [Fact]
+        public void J15_TheCashflowPanelListsSubsidyAndWagesAndFiringChangesIt()
+        {
+            string output = PlayLoaded("click CashflowPanel\nshow\nclick CashflowPanel/Close\ntile " + Saved("Teacher").Tile
+                + "\nclick\nclick Fire\nshow\n");
+
+            string panel = Screen(Shown(output, 0), "CashflowPanel");
+            Assert.Contains("StudentSubsidy  200", panel);
+            Assert.Contains("Freshmen  200", panel);
+            int teacher = Number(panel, @"\n      Teacher  ([\d,]+)");
+            int workers = Number(panel, @"\n      Worker  ([\d,]+)");
+            Assert.Contains("StaffWages  " + (teacher + workers), panel);
+            Assert.Contains("Total  200  " + (teacher + workers), panel);
+            Assert.Equal(200 - teacher - workers, Number(Shown(output, 0), @"Cash flow per day:  ([-+\d,]+)"));
+            Assert.Equal(200 - workers, Number(Shown(output, 1), @"Cash flow per day:  ([-+\d,]+)"));
+        }
+
+        [Fact]
+        public void J16_ClickingATileAZoneOrAStudentOpensItsContextOrProfile()
+        {
+            string output = PlayLoaded("tile 24 8\nclick\nshow\nclick TileContext/Close\nclick ZonesToggle\nclick Edit zones\ntile 24 8\nclick\n"
+                + "show\nclick TileContext/Close\nclick ZonesToggle\ntile " + Saved("Student").Tile + "\nclick\nshow\nclick StudentProfile/Close\nshow\n");
+
+            string floor = Screen(Shown(output, 0), "TileContext");
+            Assert.Contains("Floor", floor);
+            Assert.Contains("[Dismantle] Dismantle", floor);
+            string zone = Screen(Shown(output, 1), "TileContext");
+            Assert.Contains("[OpenClassroomDetails] Edit classroom", zone);
+            Assert.Contains("[RemoveZone] Remove zone", zone);
+            string profile = Screen(Shown(output, 2), "StudentProfile");
+            Assert.Matches(@"\n  [A-Za-z]+ [A-Za-z]+  .*  Freshmen  Classroom 1\n", profile);
+            Assert.Contains("\n  Math  ", profile);
+            Assert.Contains("\n  Hygiene\n  Bar: ", profile);
+            Assert.Matches(@"\n  Motivation: \d+", profile);
+            Assert.DoesNotContain("-- StudentProfile", Shown(output, 3));
+        }
+
+        [Fact]
+        public void J17_AppliedGrantPaysItsAdvanceShowsItsDetailsAndItsToDoList()
+        {
+            string output = PlayLoaded("show\nclick Grants\nclick GrantsPanel/Available/Entries/BulletPointEntry/Select\nshow\n"
+                + "click GrantsPanel/Available/Entries/BulletPointEntry/Action\nwait 1\nshow\n");
+
+            string chosen = Screen(Shown(output, 1), "GrantsPanel");
+            Assert.Contains("[x] Select", chosen);
+            Assert.Contains("First students  Start the school year and reach 20 students.  $20,000 Advance", chosen);
+            Assert.Equal(2, Regex.Matches(chosen, @"\[Action\] Apply").Count);
+            string applied = Shown(output, 2);
+            Assert.Equal(Number(Shown(output, 0), @"Funds:  ([\d,]+)") + 20000, Number(applied, @"Funds:  ([\d,]+)"));
+            Assert.Contains("+20,000: First students Advance", applied);
+            // The to-do list under the HUD holds the applied grant's requirements.
+            Assert.Contains("Reach 20 students", Screen(applied, "Hud"));
+            Assert.Contains("[Action] Cancel", Screen(applied, "GrantsPanel"));
+            Assert.DoesNotContain("[Action] Apply", Screen(applied, "GrantsPanel"));
+        }
+    }
+}
