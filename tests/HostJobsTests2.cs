@@ -1,0 +1,266 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Common.Math;
+using Common.Query;
+using Game;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// More jobs played as a person types them into the start (host/): each test loads the school made
+    /// once for the class, types the job's lines and reads the screen (or, where the screen cannot show
+    /// it, the game's own queries while the world still stands).
+    /// </summary>
+    [Collection("EngineStandIn")]
+    public class HostJobsTests2 : IClassFixture<HostJobsTests2.School>, IDisposable
+    {
+        /// <summary>
+        /// From the title, the load panel, the school's save and the load's fade.
+        /// </summary>
+        private const string LOAD = "seed 1\nwait 6.5\nclick TitleScreenCanvas/Load\nclick Test High\nclick LoadPanel/Load\nwait 4\n";
+
+        /// <summary>
+        /// A walled, floored room from 22 5 to 28 11 with its door at 25 5, built by the workers.
+        /// </summary>
+        private const string ROOM = "click BuildToggle\nclick Wall\ndrag 22 5 24 5\ndrag 26 5 28 5\ndrag 22 11 28 11\ndrag 22 6 22 10\n"
+            + "drag 28 6 28 10\nclick Floor\ndrag 23 6 27 10\nclick Door\ntile 25 5\nclick\nclick BuildToggle\nkey 3\nwait 80\n";
+
+        /// <summary>
+        /// The new school Test High, played once and saved by the game itself.
+        /// </summary>
+        public sealed class School : IDisposable
+        {
+            public readonly string Saves = Path.Combine(Path.GetTempPath(), "host-jobs2-" + Guid.NewGuid().ToString("N"));
+
+            public School()
+            {
+                Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, Saves);
+                Session.Play("seed 1\nwait 6.5\nclick NewGame\nwait 3.5\ntype Name Test High\ntype Motto Learn and grow\nclick Play\nwait 4\n");
+                EngineStandIn.Reset();
+                Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, null);
+            }
+
+            public void Dispose()
+            {
+                Directory.Delete(Saves, true);
+            }
+        }
+
+        private readonly StringWriter output = new StringWriter();
+        private Session session;
+
+        public HostJobsTests2(School school)
+        {
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, school.Saves);
+        }
+
+        public void Dispose()
+        {
+            if (session != null)
+            {
+                Session.End();
+            }
+            EngineStandIn.Reset();
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, null);
+            Environment.SetEnvironmentVariable(TorsaNex.Steam.SteamWorkshopMain.FOLDER_VARIABLE, null);
+        }
+
+        /// <summary>
+        /// Loads the school (or, unless load, stays on the title) on the first call and types the lines; the
+        /// world stays up for queries until the test ends.
+        /// </summary>
+        private string Play(string script, bool load = true)
+        {
+            if (session == null)
+            {
+                session = new Session(new StringReader(string.Empty), output);
+                session.Start();
+                script = (load ? LOAD : "seed 1\nwait 6.5\n") + script;
+            }
+            foreach (string line in script.Split('\n'))
+            {
+                output.WriteLine("> " + line);
+                session.Do(line.Trim());
+            }
+            return output.ToString();
+        }
+
+        /// <summary>
+        /// What the n-th input line starting with the command printed, up to the next input line.
+        /// </summary>
+        private static string Printed(string text, string command, int n)
+        {
+            int start = 0;
+            for (int i = 0; i <= n; i++)
+            {
+                start = text.IndexOf("\n> " + command, start, StringComparison.Ordinal) + 1;
+                start = text.IndexOf('\n', start) + 1;
+            }
+            int end = text.IndexOf("\n> ", start - 1, StringComparison.Ordinal);
+            return end < 0 ? text.Substring(start) : text.Substring(start, end + 1 - start);
+        }
+
+        private static int Number(string text, string pattern)
+        {
+            return int.Parse(Regex.Match(text, pattern).Groups[1].Value.Replace(",", ""));
+        }
+
+        [Fact]
+        public void APlacedObjectIsDismantledByAWorkerFromItsTileContext()
+        {
+            string text = Play("click ObjectsToggle\nclick Bookshelf\ntile 30 8\nclick\nclick ObjectsToggle\nmap 28 7 6 3\nshow\n"
+                + "tile 30 8\nclick\nshow\nclick Dismantle\nmap 28 7 6 3\nkey 3\nwait 20\nmap 28 7 6 3\n");
+
+            Assert.Contains(" 8 TTa", Printed(text, "map", 0));
+            Assert.Contains("a Bookshelf", Printed(text, "map", 0));
+            Assert.Equal(519500, Number(Printed(text, "show", 0), @"Funds:  ([\d,]+)"));
+            string context = Printed(text, "show", 1);
+            Assert.Contains("-- TileContext", context);
+            Assert.Contains("[Dismantle] Dismantle", context);
+            Assert.Contains(" 8 TT+", Printed(text, "map", 1));
+            Assert.DoesNotContain("Bookshelf", Printed(text, "map", 2));
+            Assert.DoesNotContain("+", Printed(text, "map", 2));
+        }
+
+        [Fact]
+        public void ADrawnJanitorRouteIsGivenToTheHiredJanitor()
+        {
+            string text = Play("click StaffToggle\nclick Janitor\ntile 34 4\nclick\nclick Janitor routes\nclick New route\n"
+                + "tile 30 5\nclick\ntile 34 5\nclick\ntile 34 8\nclick\ntile 30 8\nclick\ntile 30 5\nclick\nclick StaffToggle\nshow\n");
+
+            Assert.Contains("-36,500: Janitor", Printed(text, "show", 0));
+            RouteManager routes = QuerySystem.Query<RouteManager>("GetRouteManager");
+            Route route = routes.GetRouteAt(RouteType.JANITOR, new IntVector2(34, 8));
+            Assert.NotNull(route);
+            Assert.Same(route, routes.GetRouteAt(RouteType.JANITOR, new IntVector2(30, 5)));
+            Janitor janitor = Assert.Single(QuerySystem.Query<System.Collections.Generic.IEnumerable<Janitor>>("GetAllJanitors"));
+            Assert.Same(route, janitor.GetComponent<RouteAgent>().Route);
+        }
+
+        [Fact]
+        public void ADetentionRoomChosenInTheClassroomDetailsCostsItsDailyFee()
+        {
+            string text = Play(ROOM + "click ZonesToggle\nclick Classroom\nclick Freshman\ndrag 23 6 27 10\nclick ObjectsToggle\n"
+                + "click Student chair\ntile 24 7\nclick\nclick ObjectsToggle\nclick ZonesToggle\nclick Edit zones\ntile 25 8\nclick\nshow\n"
+                + "click Edit classroom\nclick Detention\nshow\nclick ClassroomDetails/Close\nclick CashflowPanel\nshow\n");
+
+            Assert.Contains("[OpenClassroomDetails] Edit classroom", Printed(text, "show", 0));
+            Assert.Contains("[x] Detention Detention room", Printed(text, "show", 1));
+            string cashflow = Printed(text, "show", 2);
+            Assert.Contains("DetentionRoom  100", cashflow);
+            Assert.Contains("-300/day", cashflow);
+        }
+
+        [Fact]
+        public void HelpListsTheHotkeysAndTheKeysWork()
+        {
+            string text = Play("click Help\nshow\nclick HelpPanel/Close\nkey Escape\nshow\nclick SettingsPanel/Close\nclick BuildToggle\nkey Q\nshow\n");
+
+            string help = Printed(text, "show", 0);
+            Assert.Contains("-- HelpPanel", help);
+            Assert.Contains("Esc  Settings", help);
+            Assert.Contains("Q  Remove mode", help);
+            Assert.Contains("-- SettingsPanel", Printed(text, "show", 1));
+            Assert.Contains("Demolish  $0", Printed(text, "show", 2));
+        }
+
+        [Fact]
+        public void AClinicWithoutANurseIsNotifiedDailyUntilAHiredNurseTakesIt()
+        {
+            string text = Play(ROOM + "click ZonesToggle\nclick Clinic\ndrag 23 6 27 10\nclick ZonesToggle\nclick ObjectsToggle\n"
+                + "click Clinic bed\ntile 24 8\nclick\nclick Medicine cabinet\ntile 26 9\nclick\nclick ObjectsToggle\nwait 150\nshow\n"
+                + "click Dismiss\nshow\nclick StaffToggle\nclick Nurse\ntile 30 4\nclick\nclick StaffToggle\nwait 30\nshow\n");
+
+            string notification = Regex.Escape("1 Clinic zone(s) without a Nurse");
+            int notified = Regex.Matches(Printed(text, "show", 0), notification).Count;
+            Assert.True(notified > 0);
+            Assert.Equal(notified - 1, Regex.Matches(Printed(text, "show", 1), notification).Count);
+            Match nurse = Regex.Match(Printed(text, "show", 2), @"\n  Nurse [A-Za-z ]+ at (\d+) (\d+)\n");
+            Assert.InRange(int.Parse(nurse.Groups[1].Value), 23, 27);
+            Assert.InRange(int.Parse(nurse.Groups[2].Value), 6, 10);
+        }
+
+        [Fact]
+        public void AFinishedKitchenWithACookGetsTheMorningFoodDelivery()
+        {
+            string text = Play(ROOM + "click ZonesToggle\nclick Kitchen\ndrag 23 6 27 10\nclick ZonesToggle\nclick ObjectsToggle\n"
+                + "click Refrigerator\ntile 23 10\nclick\nclick Food counter\ntile 25 8\nclick\nclick Kitchen sink\ntile 27 10\nclick\n"
+                + "click Plate counter\ntile 27 6\nclick\nclick ObjectsToggle\nclick StaffToggle\nclick Cook\ntile 30 4\nclick\n"
+                + "click StaffToggle\nmap 22 5 7 7\nwait 130\nshow\nclick CashflowPanel\nshow\n");
+
+            string kitchen = Printed(text, "map", 0);
+            Assert.Contains("zone KitchenZone", kitchen);
+            Assert.DoesNotContain("(unusable)", kitchen);
+            // One crate (StockPerFoodCrate 10 covers an empty school), charged at PricePerFoodCrate.
+            Assert.Contains("FoodIngredients  20", Printed(text, "show", 1));
+            Match cook = Regex.Match(Printed(text, "show", 0), @"\n  Cook [A-Za-z ]+ at (\d+) (\d+)\n");
+            Assert.InRange(int.Parse(cook.Groups[1].Value), 23, 27);
+            Assert.InRange(int.Parse(cook.Groups[2].Value), 6, 10);
+        }
+
+        [Fact]
+        public void TheVolumesAndTheLanguageAreSetInTheSettingsAndTheVolumesKept()
+        {
+            string text = Play("key Escape\ntype Music 0.4\ntype Master 0.5\nclick NextLanguage\nshow\n");
+            Assert.Equal(0.4f, GameObject.Find("Bgm").GetComponent<BgmHandler>().LocalVolume);
+            Session.End();
+            session = null;
+            text = Play("key Escape\nshow\n");
+
+            string settings = Printed(text, "show", 0);
+            Assert.Contains("Music: 0.4", settings);
+            Assert.Contains("Master: 0.5", settings);
+            Assert.Contains("English  Build", settings);
+            Assert.Contains("Entrance", settings);
+            Assert.Contains("Music: 0.4", Printed(text, "show", 1));
+        }
+
+        [Fact]
+        public void AWorkshopModIsSubscribedFromTheBrowserAndADevelopedModUploaded()
+        {
+            string workshop = Path.Combine(Path.GetTempPath(), "host-jobs2-workshop-" + Guid.NewGuid().ToString("N"));
+            string develop = Path.Combine(workshop, "Develop");
+            Directory.CreateDirectory(Path.Combine(workshop, "101"));
+            Directory.CreateDirectory(Path.Combine(develop, "MyMod"));
+            File.WriteAllText(Path.Combine(workshop, "101", "WorkshopItemInfo.xml"),
+                "<WorkshopItemInfo><PublishedFileId>101</PublishedFileId><Name>Red Walls</Name><OwnerName>Ann</OwnerName></WorkshopItemInfo>");
+            Environment.SetEnvironmentVariable(TorsaNex.Steam.SteamWorkshopMain.FOLDER_VARIABLE, workshop);
+            try
+            {
+                string text = Play("click Mods\nshow\nclick Browse the workshop\nclick Red Walls\nclick ModsBrowser/Close\nshow\n"
+                    + "click Develop\ntype Folder " + develop + "\nclick LoadMods\nclick MyMod\nshow\nclick Upload\nshow\n", false);
+
+                Assert.DoesNotContain("Red Walls", Printed(text, "show", 0));
+                Assert.Contains("Red Walls", Printed(text, "show", 1));
+                Assert.Contains("[Upload] Upload", Printed(text, "show", 2));
+                Assert.Contains("[UpdateItem] Update", Printed(text, "show", 3));
+                Assert.True(File.Exists(Path.Combine(workshop, "102", "ModData.json")));
+            }
+            finally
+            {
+                Directory.Delete(workshop, true);
+            }
+        }
+
+        [Fact]
+        public void TheCameraMovesWithTheKeysAndComesBackWithTheSave()
+        {
+            Play(string.Empty);
+            WorldCamera camera = GameObject.Find("WorldCamera").GetComponent<WorldCamera>();
+            Vector3 start = camera.WorldPosition;
+            Play("key D\nkey D\nkey W\nkey Escape\nclick SettingsPanel/Save\ntype SavePanel/FileName Camera\nclick SavePanel/Save\n"
+                + "click Ok\nclick SavePanel/Back\nclick SettingsPanel/Close\nkey A\nkey A\nkey A\nkey A\nkey A\n");
+            Vector3 moved = camera.WorldPosition;
+            Play("key Escape\nclick SettingsPanel/Load\nclick Camera\nclick LoadPanel/Load\nwait 4\n");
+
+            Assert.True(moved.x < start.x);
+            Vector3 loaded = camera.WorldPosition;
+            Assert.True(loaded.x > start.x);
+            Assert.True(loaded.y > start.y);
+        }
+    }
+}
