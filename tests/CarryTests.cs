@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using Common.Math;
+using Common.Signal;
+using Common.Utils;
+using Game;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Food crates carried by workers from the delivery truck into a refrigerator, and the dumpster
+    /// emptied by the trash truck's collection.
+    /// </summary>
+    [Collection("EngineStandIn")]
+    public class CarryTests : IClassFixture<HostJobsTests2.School>, IDisposable
+    {
+        public CarryTests(HostJobsTests2.School school)
+        {
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, school.Saves);
+        }
+
+        public void Dispose()
+        {
+            Session.End();
+            EngineStandIn.Reset();
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, null);
+        }
+
+        [Fact]
+        public void AWorkerCarriesTheDeliveredCrateIntoTheKitchensRefrigerator()
+        {
+            Session session = new Session(new StringReader(string.Empty), new StringWriter());
+            session.Start();
+            string script = "seed 1\nwait 6.5\nclick TitleScreenCanvas/Load\nclick Test High\nclick LoadPanel/Load\nwait 4\n"
+                + "click BuildToggle\nclick Wall\ndrag 22 5 24 5\ndrag 26 5 28 5\ndrag 22 11 28 11\ndrag 22 6 22 10\n"
+                + "drag 28 6 28 10\nclick Floor\ndrag 23 6 27 10\nclick Door\ntile 25 5\nclick\nclick BuildToggle\nkey 3\nwait 80\n"
+                + "click ZonesToggle\nclick Kitchen\ndrag 23 6 27 10\nclick ZonesToggle\nclick ObjectsToggle\n"
+                + "click Refrigerator\ntile 23 10\nclick\nclick Food counter\ntile 25 8\nclick\nclick Kitchen sink\ntile 27 10\nclick\n"
+                + "click Plate counter\ntile 27 6\nclick\nclick ObjectsToggle\nclick StaffToggle\nclick Cook\ntile 30 4\nclick\n"
+                + "click StaffToggle\nwait 30";
+            SimpleList<ObjectData> found = new SimpleList<ObjectData>();
+            foreach (string line in script.Split('\n'))
+            {
+                session.Do(line);
+            }
+            ObjectsManager.ResolveNearestObject("Refrigerator", new IntVector2(23, 10), found);
+            Refrigerator refrigerator = Assert.Single(found).GetComponent<Refrigerator>();
+            Assert.Equal(0, refrigerator.ContentAmount);
+
+            session.Do("wait 100");
+
+            Assert.True(refrigerator.IsFull);
+        }
+
+        [Fact]
+        public void TheTrashCollectionEmptiesTheDumpsters()
+        {
+            GameObject go = new GameObject("TrashDumpsterManager");
+            go.SetActive(false);
+            go.AddComponent<SignalIntegrityHandler>();
+            SceneBuilder.Add(go, "TrashDumpsterManager", "objectName", "TrashDumpster");
+            go.SetActive(true);
+            TileItemStaticData data = new TileItemStaticData { ItemId = "TrashDumpster", TileLayer = "Objects" };
+            ObjectData dumpster = new ObjectData(7, data, new IntVector2(2, 2), ObjectOrientation.DOWN, "Objects");
+            GameSignals.OBJECT_ADDED.ClearParameters();
+            GameSignals.OBJECT_ADDED.AddParameter("ObjectData", dumpster);
+            GameSignals.OBJECT_ADDED.Dispatch();
+            dumpster.GetComponent<TrashDumpster>().AddContent(12);
+
+            GameSignals.START_TRASH_COLLECTION.ClearParameters();
+            GameSignals.START_TRASH_COLLECTION.Dispatch();
+
+            Assert.Equal(0, dumpster.GetComponent<TrashDumpster>().Content);
+        }
+    }
+}
