@@ -81,7 +81,7 @@ namespace Host
                 Item("CoconutTree", "Trees", "SingleTileItemView", null, BLOCKER),
                 Item("Bush", "Trees", "SingleTileItemView", null, IMAGE),
                 Item("Litter", "Items", "SingleTileItemView", null, IMAGE),
-                Item("Dirt", "Dirt", "DirtTileItemView", null, IMAGE),
+                Item("Dirt", "Dirt", "DirtTileItemView", null, IMAGE, "TileStartingIndex", "0", "TileCount", "4"),
             };
             foreach (object[] entry in OBJECTS)
             {

@@ -274,6 +274,7 @@ namespace Host
             Add(janitor, "TaskDoer");
             Add(janitor, "RouteAgent");
             Add(janitor, "Janitor", "centerTransform", Center(janitor));
+            Add(janitor, "JanitorRoutePathProcessor");
             LoadAi(janitor, "Janitor");
 
             GameObject nurse = Staff("Nurse", "Nurse");

@@ -15,6 +15,7 @@ namespace Game
         private readonly string name;
         private Reachability<Tile> reachability;
         private bool debugEnabled;
+        private PathMoverObserver observer;
 
         private Transform self;
         private float speed;
@@ -42,6 +43,14 @@ namespace Game
         {
             get { return reachability; }
             set { reachability = value; }
+        }
+
+        /// <summary>
+        /// Told of every tile reached; null tells no one.
+        /// </summary>
+        public PathMoverObserver Observer
+        {
+            set { observer = value; }
         }
 
         /// <summary>
@@ -92,6 +101,10 @@ namespace Game
                 if (debugEnabled)
                 {
                     Debug.Log(name + ": reached " + current.Position);
+                }
+                if (observer != null)
+                {
+                    observer.OnPathReached(current);
                 }
                 TakeNextTile();
             }

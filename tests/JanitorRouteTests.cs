@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Common.Math;
+using Common.Query;
+using Game;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// A hired janitor with a drawn route patrols it, played through the start (host/) like HostJobsTests2.
+    /// </summary>
+    [Collection("EngineStandIn")]
+    public class JanitorRouteTests : IClassFixture<HostJobsTests2.School>, IDisposable
+    {
+        private const string LOAD = "seed 1\nwait 6.5\nclick TitleScreenCanvas/Load\nclick Test High\nclick LoadPanel/Load\nwait 4\n";
+
+        private readonly Session session = new Session(new StringReader(string.Empty), new StringWriter());
+
+        public JanitorRouteTests(HostJobsTests2.School school)
+        {
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, school.Saves);
+            session.Start();
+        }
+
+        public void Dispose()
+        {
+            Session.End();
+            EngineStandIn.Reset();
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, null);
+        }
+
+        private void Play(string script)
+        {
+            foreach (string line in script.Split('\n'))
+            {
+                session.Do(line.Trim());
+            }
+        }
+
+        [Fact]
+        public void AHiredJanitorWalksItsRouteAndCleansTheDirtItFindsOnIt()
+        {
+            Play(LOAD + "click StaffToggle\nclick Janitor\ntile 34 4\nclick\nclick Janitor routes\nclick New route\n"
+                + "tile 30 5\nclick\ntile 34 5\nclick\ntile 34 8\nclick\ntile 30 8\nclick\ntile 30 5\nclick\nclick StaffToggle\nkey 3\n");
+            // Dirt on the route's west leg, past the level a janitor cleans.
+            ObjectsManager.AddObject("Dirt", new IntVector2(30, 7), ObjectOrientation.DOWN);
+            DirtData dirt = TileUtils.ResolveTile(new IntVector2(30, 7)).GetItem("Dirt").ObjectData.GetComponent<DirtData>();
+            dirt.DirtValue = DirtData.DIRT_LEVEL2;
+            Janitor janitor = Assert.Single(QuerySystem.Query<IEnumerable<Janitor>>("GetAllJanitors"));
+            HashSet<IntVector2> corners = new HashSet<IntVector2>();
+            for (int i = 0; i < 120; i++)
+            {
+                Play("wait 0.25\n");
+                IntVector2 position = TileUtils.ResolveTile(janitor.Character.WorldPosition).Position;
+                if ((position.x == 30 || position.x == 34) && (position.y == 5 || position.y == 8))
+                {
+                    corners.Add(position);
+                }
+            }
+
+            Assert.Equal(4, corners.Count);
+            Assert.Equal(0, dirt.DirtValue);
+        }
+    }
+}
