@@ -80,7 +80,8 @@ namespace Host
                 Item("Tree", "Trees", "SingleTileItemView", null, BLOCKER),
                 Item("CoconutTree", "Trees", "SingleTileItemView", null, BLOCKER),
                 Item("Bush", "Trees", "SingleTileItemView", null, IMAGE),
-                Item("Litter", "Items", "SingleTileItemView", null, IMAGE),
+                Item("Litter", "Items", "LitterView", null, IMAGE, "DownSprite", "Litter", "UpSprite", "Litter", "LeftSprite", "Litter",
+                    "RightSprite", "Litter"),
                 Item("Dirt", "Dirt", "DirtTileItemView", null, IMAGE, "TileStartingIndex", "0", "TileCount", "4"),
             };
             foreach (object[] entry in OBJECTS)

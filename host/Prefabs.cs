@@ -73,6 +73,13 @@ namespace Host
             Add(modes, "MultipleModeTileItemView", "spriteRenderer", modes.AddComponent<SpriteRenderer>(), "defaultMode", "Empty",
                 "modes", new object[] { New("MultipleModeTileItemView+Mode", "id", "Full", "orientationSprites", new object[0]),
                     New("MultipleModeTileItemView+Mode", "id", "Empty", "orientationSprites", new object[0]) });
+            // Litter shows its level, 1 to 4.
+            GameObject litter = Prefab("LitterView");
+            Add(litter, "MultipleModeTileItemView", "spriteRenderer", litter.AddComponent<SpriteRenderer>(), "defaultMode", "Level1",
+                "modes", new object[] { New("MultipleModeTileItemView+Mode", "id", "Level1", "orientationSprites", new object[0]),
+                    New("MultipleModeTileItemView+Mode", "id", "Level2", "orientationSprites", new object[0]),
+                    New("MultipleModeTileItemView+Mode", "id", "Level3", "orientationSprites", new object[0]),
+                    New("MultipleModeTileItemView+Mode", "id", "Level4", "orientationSprites", new object[0]) });
             // The kitchen sink: four piles each of dirty and clean plates, and the washing.
             GameObject sink = Prefab("KitchenSinkView");
             Add(sink, "AnimatedObjectTileItemView", "spriteRenderer", sink.AddComponent<SpriteRenderer>(), "animations", new object[0]);

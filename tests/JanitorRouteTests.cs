@@ -42,7 +42,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AHiredJanitorWalksItsRouteAndCleansTheDirtItFindsOnIt()
+        public void AHiredJanitorWalksItsRouteAndCleansTheDirtAndLitterItFindsOnIt()
         {
             Play(LOAD + "click StaffToggle\nclick Janitor\ntile 34 4\nclick\nclick Janitor routes\nclick New route\n"
                 + "tile 30 5\nclick\ntile 34 5\nclick\ntile 34 8\nclick\ntile 30 8\nclick\ntile 30 5\nclick\nclick StaffToggle\nkey 3\n");
@@ -50,6 +50,8 @@ namespace Tests
             ObjectsManager.AddObject("Dirt", new IntVector2(30, 7), ObjectOrientation.DOWN);
             DirtData dirt = TileUtils.ResolveTile(new IntVector2(30, 7)).GetItem("Dirt").ObjectData.GetComponent<DirtData>();
             dirt.DirtValue = DirtData.DIRT_LEVEL2;
+            ObjectsManager.AddObject("Litter", new IntVector2(32, 8), ObjectOrientation.DOWN);
+            Assert.NotNull(TileUtils.ResolveTile(new IntVector2(32, 8)).GetItem("Items"));
             Janitor janitor = Assert.Single(QuerySystem.Query<IEnumerable<Janitor>>("GetAllJanitors"));
             HashSet<IntVector2> corners = new HashSet<IntVector2>();
             for (int i = 0; i < 120; i++)
@@ -64,6 +66,7 @@ namespace Tests
 
             Assert.Equal(4, corners.Count);
             Assert.Equal(0, dirt.DirtValue);
+            Assert.Null(TileUtils.ResolveTile(new IntVector2(32, 8)).GetItem("Items"));
         }
     }
 }
