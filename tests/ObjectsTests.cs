@@ -9,7 +9,6 @@ using Common.Signal;
 using Common.Xml;
 using Game;
 using Host;
-using TGS;
 using UnityEngine;
 using Xunit;
 
@@ -30,14 +29,7 @@ namespace Tests
 
         public ObjectsTests()
         {
-            EngineStandIn.Reset();
-            GameObject tgsObject = new GameObject("TerrainGridSystem");
-            tgsObject.transform.localScale = new Vector3(COLUMNS, ROWS, 1);
-            TerrainGridSystem tgs = tgsObject.AddComponent<TerrainGridSystem>();
-            EngineStandIn.SetField(tgs, "_cellColumnCount", COLUMNS);
-            EngineStandIn.SetField(tgs, "_cellRowCount", ROWS);
-            QuerySystem.RegisterResolver("GetTerrainGridSystem", request => tgs);
-            grid = new GameObject("TileGrid").AddComponent<Game.TileGrid>();
+            grid = TestGrid.Create(COLUMNS, ROWS);
             QuerySystem.RegisterResolver("GetTileGrid", request => grid);
             EngineStandIn.Frame(0.02f); // the grid's tiles
         }

@@ -5,7 +5,6 @@ using Common.Query;
 using Game;
 using JalnoRix.AStar;
 using JalnoRix.Test;
-using TGS;
 using UnityEngine;
 using Xunit;
 
@@ -26,14 +25,7 @@ namespace Tests
 
         public PathfindingTests()
         {
-            EngineStandIn.Reset();
-            GameObject tgsObject = new GameObject("TerrainGridSystem");
-            tgsObject.transform.localScale = new Vector3(COLUMNS, ROWS, 1);
-            TerrainGridSystem tgs = tgsObject.AddComponent<TerrainGridSystem>();
-            EngineStandIn.SetField(tgs, "_cellColumnCount", COLUMNS);
-            EngineStandIn.SetField(tgs, "_cellRowCount", ROWS);
-            QuerySystem.RegisterResolver("GetTerrainGridSystem", request => tgs);
-            grid = new GameObject("TileGrid").AddComponent<Game.TileGrid>();
+            grid = TestGrid.Create(COLUMNS, ROWS);
             EngineStandIn.Frame(0.02f); // Start makes the tiles and links them
         }
 

@@ -6,7 +6,6 @@ using Common.Query;
 using Common.Signal;
 using Common.Xml;
 using Game;
-using TGS;
 using UnityEngine;
 using Xunit;
 
@@ -29,14 +28,7 @@ namespace Tests
 
         public RoutesTests()
         {
-            EngineStandIn.Reset();
-            GameObject tgsObject = new GameObject("TerrainGridSystem");
-            tgsObject.transform.localScale = new Vector3(COLUMNS, ROWS, 1);
-            TerrainGridSystem tgs = tgsObject.AddComponent<TerrainGridSystem>();
-            EngineStandIn.SetField(tgs, "_cellColumnCount", COLUMNS);
-            EngineStandIn.SetField(tgs, "_cellRowCount", ROWS);
-            QuerySystem.RegisterResolver("GetTerrainGridSystem", request => tgs);
-            grid = new GameObject("TileGrid").AddComponent<Game.TileGrid>();
+            grid = TestGrid.Create(COLUMNS, ROWS);
             // What TileGridHandler answers, and a sprite system with nothing packed.
             QuerySystem.RegisterResolver("GetTileGrid", request => grid);
             QuerySystem.RegisterResolver("GetTileAtCoordinates",

@@ -8,7 +8,6 @@ using Common.Signal;
 using Game;
 using GoapBrain;
 using Host;
-using TGS;
 using UnityEngine;
 using Xunit;
 
@@ -39,14 +38,7 @@ namespace Tests
 
         public StaffTests()
         {
-            EngineStandIn.Reset();
-            GameObject tgsObject = new GameObject("TerrainGridSystem");
-            tgsObject.transform.localScale = new Vector3(COLUMNS, ROWS, 1);
-            TerrainGridSystem tgs = tgsObject.AddComponent<TerrainGridSystem>();
-            EngineStandIn.SetField(tgs, "_cellColumnCount", COLUMNS);
-            EngineStandIn.SetField(tgs, "_cellRowCount", ROWS);
-            QuerySystem.RegisterResolver("GetTerrainGridSystem", request => tgs);
-            grid = new GameObject("TileGrid").AddComponent<Game.TileGrid>();
+            grid = TestGrid.Create(COLUMNS, ROWS);
             // What TileGridHandler answers; no art files here, so every texture is blank; the
             // names data file is not in the build, so names come from the gender.
             QuerySystem.RegisterResolver("GetTileGrid", request => grid);
