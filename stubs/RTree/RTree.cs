@@ -73,9 +73,9 @@ namespace RTree
         }
 
         /// <summary>
-        /// Appends every item that passes the filter and lies within maxDistance of the point
-        /// (measured to the nearest point of its rectangle, 0 inside), furthest first, so the
-        /// nearest is last.
+        /// Tries the items within maxDistance of the point (measured to the nearest point of their
+        /// rectangle, 0 inside) nearest first, equal distances in insertion order, and appends the
+        /// first that passes the filter; the filter is not called on the items beyond it.
         /// </summary>
         public void Nearest(Point point, float maxDistance, ICollection<T> results, Func<T, bool> filter)
         {
@@ -83,15 +83,19 @@ namespace RTree
             foreach (T item in items)
             {
                 float distance = rectangles[item].Distance(point);
-                if (distance <= maxDistance && filter(item))
+                if (distance <= maxDistance)
                 {
                     nearest.Add(new KeyValuePair<float, T>(distance, item));
                 }
             }
             // A stable sort keeps insertion order among equal distances.
-            foreach (KeyValuePair<float, T> entry in System.Linq.Enumerable.OrderByDescending(nearest, e => e.Key))
+            foreach (KeyValuePair<float, T> entry in System.Linq.Enumerable.OrderBy(nearest, e => e.Key))
             {
-                results.Add(entry.Value);
+                if (filter(entry.Value))
+                {
+                    results.Add(entry.Value);
+                    return;
+                }
             }
         }
     }
