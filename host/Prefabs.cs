@@ -250,7 +250,7 @@ namespace Host
             GameObject thought = Child(student, "Thought");
             Component bubble = Add(student, "ThoughtBubbleHandler", "rootView", thought, "thoughtIcon", thought.AddComponent<SpriteRenderer>());
             Add(student, "NeedThoughtHandler", "thoughtBubble", bubble);
-            Add(student, "Health");
+            Add(student, "Health", "needToObserve", "Hygiene", "useResettingValue", false, "configSets", HealthConfigs());
             Add(student, "Discipline");
             Add(student, "Delinquency");
             Add(student, "SubjectLearning");
@@ -383,6 +383,27 @@ namespace Host
                 {
                     New("NeedMotivationEffectConfig", "minValue", 0f, "maxValue", 20f, "description", "Low" + names[i], "effect", -10),
                     New("NeedMotivationEffectConfig", "minValue", 80f, "maxValue", 100f, "description", "High" + names[i], "effect", 5),
+                });
+            }
+            return sets;
+        }
+
+        /// <summary>
+        /// How the bodily needs wear a student's health: down while low, more while in danger. Health keeps
+        /// what the AI takes into it (UpdateHealthInternalValue on the way home) rather than resetting to its
+        /// default, so a student whose needs go unmet day after day falls into poor health; it recomputes as
+        /// Hygiene, which falls all day, changes.
+        /// </summary>
+        private static object[] HealthConfigs()
+        {
+            string[] names = { "Food", "Energy", "Hygiene" };
+            object[] sets = new object[names.Length];
+            for (int i = 0; i < names.Length; i++)
+            {
+                sets[i] = New("NeedConditionEffectConfigSet", "need", names[i], "configList", new object[]
+                {
+                    New("NeedConditionEffectConfig", "minValue", 0f, "maxValue", 20f, "description", "Danger" + names[i], "effect", -40),
+                    New("NeedConditionEffectConfig", "minValue", 20f, "maxValue", 40f, "description", "Low" + names[i], "effect", -20),
                 });
             }
             return sets;
