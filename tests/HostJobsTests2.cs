@@ -184,6 +184,58 @@ namespace Tests
             Assert.InRange(int.Parse(nurse.Groups[2].Value), 6, 10);
         }
 
+        /// <summary>
+        /// A classroom with two students and, beside it, a clinic with its bed, cabinet and nurse, but no
+        /// canteen: each hungry afternoon wears the students' health down until one falls sick one morning,
+        /// is diagnosed and medicated by the nurse, rests on the clinic bed and recovers there that day, with
+        /// nothing logged on the way (the request is closed before the nurse could take it up again).
+        /// </summary>
+        [Fact]
+        public void AStudentInPoorHealthFallsSickAndIsTreatedInTheClinicUntilRecovered()
+        {
+            Play(ROOM + "click BuildToggle\nclick Wall\ndrag 29 5 30 5\ndrag 32 5 34 5\ndrag 29 11 34 11\ndrag 34 6 34 10\nclick Floor\n"
+                + "drag 29 6 33 10\nclick Door\ntile 31 5\nclick\nclick BuildToggle\nwait 60\nclick ZonesToggle\nclick Classroom\n"
+                + "click Freshman\ndrag 23 6 27 10\nclick Clinic\ndrag 29 6 33 10\nclick ZonesToggle\nclick ObjectsToggle\nclick Student chair\n"
+                + "tile 24 7\nclick\ntile 26 7\nclick\nclick Clinic bed\ntile 30 8\nclick\nclick Medicine cabinet\ntile 33 10\nclick\n"
+                + "click ObjectsToggle\nclick StaffToggle\nclick Teacher\nclick Hire\ntile 25 9\nclick\nclick Nurse\ntile 30 4\nclick\n"
+                + "click StaffToggle\nclick StartSchoolYear\n");
+
+            TextWriter stderr = Console.Error;
+            StringWriter errors = new StringWriter();
+            Console.SetError(errors);
+            Health patient = null;
+            int day = 0;
+            bool treated = false;
+            try
+            {
+                for (int i = 0; i < 120 && patient == null; i++)
+                {
+                    Play("wait 5\n");
+                    foreach (Student student in QuerySystem.Query<Common.ListDictionary<int, Student>>("GetAllStudents").Values)
+                    {
+                        patient = student.Health.IsSick ? student.Health : patient;
+                    }
+                }
+                Assert.NotNull(patient);
+                day = QuerySystem.Query<int>("GetDay");
+                for (int i = 0; i < 120 && patient.IsSick; i++)
+                {
+                    Play("wait 1\n");
+                    treated |= patient.Diagnosed && patient.Medicated;
+                    Assert.False(patient.RecoverAtHomeStarted);
+                }
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
+
+            Assert.True(treated);
+            Assert.False(patient.IsSick);
+            Assert.Equal(day, QuerySystem.Query<int>("GetDay"));
+            Assert.Equal(string.Empty, errors.ToString());
+        }
+
         [Fact]
         public void AFinishedKitchenWithACookGetsTheMorningFoodDelivery()
         {
