@@ -90,7 +90,7 @@ namespace Host
                 object[] cells = new object[entry.Length - 3];
                 System.Array.Copy(entry, 3, cells, 0, cells.Length);
                 string view = id == "Refrigerator" || id == "FoodCounter" ? "MultipleModeTileItemView"
-                    : id == "KitchenSink" ? "KitchenSinkView" : "AnimatedObjectTileItemView";
+                    : id == "KitchenSink" ? "KitchenSinkView" : id == "CanteenTable" ? "CanteenTableView" : "AnimatedObjectTileItemView";
                 items.Add(Item(id, "Objects", view, null, (int)entry[1], (int)entry[2], cells,
                     "DownSprite", id, "UpSprite", id, "LeftSprite", id, "RightSprite", id));
             }

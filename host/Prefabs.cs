@@ -94,6 +94,25 @@ namespace Host
             Add(sink, "ObjectSubview", "subviews", piles);
             Add(sink, "ParticleEffectSubviewCollection", "effects",
                 new object[] { Add(Child(sink, "Wash"), "ParticleEffectSubview", "effectName", "KitchenSinkWash", "orientations", Orientations()) });
+            // The canteen table: a place for a plate at each of its two seats.
+            GameObject table = Prefab("CanteenTableView");
+            Add(table, "AnimatedObjectTileItemView", "spriteRenderer", table.AddComponent<SpriteRenderer>(), "animations", new object[0]);
+            object[] places = new object[2];
+            for (int i = 0; i < places.Length; i++)
+            {
+                GameObject place = Child(table, "Place" + i);
+                place.AddComponent<SpriteRenderer>();
+                float offset = i - 0.5f;
+                places[i] = New("ObjectSubview+Subview", "name", place.name, "viewTransform", place.transform,
+                    "streamedSprite", Add(place, "StreamedSprite", "spriteId", "Plate"), "orientations", new object[]
+                    {
+                        New("ObjectSubview+OrientationEntry", "orientation", "Down", "localPosition", new Vector3(offset, 0f, 0f)),
+                        New("ObjectSubview+OrientationEntry", "orientation", "Left", "localPosition", new Vector3(0f, -offset, 0f)),
+                        New("ObjectSubview+OrientationEntry", "orientation", "Up", "localPosition", new Vector3(-offset, 0f, 0f)),
+                        New("ObjectSubview+OrientationEntry", "orientation", "Right", "localPosition", new Vector3(0f, offset, 0f)),
+                    });
+            }
+            Add(table, "ObjectSubview", "subviews", places);
             GameObject floor = Prefab("FloorTileItemView");
             Add(floor, "FloorTileItemView", "tileQuad", Add(floor, "TileQuad"));
             GameObject wall = Prefab("WallTileItemView");

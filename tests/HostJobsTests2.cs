@@ -203,6 +203,18 @@ namespace Tests
         }
 
         [Fact]
+        public void ACanteenTableMakesTheCafeteriaUsable()
+        {
+            string text = Play(ROOM + "click ZonesToggle\nclick Cafeteria\ndrag 23 6 27 10\nclick ZonesToggle\nclick ObjectsToggle\n"
+                + "click Canteen table\ntile 24 8\nclick\nclick ObjectsToggle\nmap 22 5 7 7\n");
+
+            string cafeteria = Printed(text, "map", 0);
+            Assert.Contains("a CanteenTable", cafeteria);
+            Assert.Contains("zone CafeteriaZone", cafeteria);
+            Assert.DoesNotContain("(unusable)", cafeteria);
+        }
+
+        [Fact]
         public void TheVolumesAndTheLanguageAreSetInTheSettingsAndTheVolumesKept()
         {
             string text = Play("key Escape\ntype Music 0.4\ntype Master 0.5\nclick NextLanguage\nshow\n");
