@@ -52,7 +52,10 @@ namespace Tests
 
             session.Do("wait 100");
 
-            Assert.True(refrigerator.IsFull);
+            // What the crate brought is in the refrigerator, or cooked by the cook onto the food counter.
+            found.Clear();
+            ObjectsManager.ResolveNearestObject("FoodCounter", new IntVector2(25, 8), found);
+            Assert.Equal(Refrigerator.MAX_CONTENT, refrigerator.ContentAmount + Assert.Single(found).GetComponent<FoodCounter>().FoodCount);
         }
 
         [Fact]
