@@ -13,6 +13,7 @@ namespace Host
     /// The AI of each character type as its prefab's inspector holds it: the GoapDomain's data
     /// (shared values, condition resolvers, actions with their atom actions) and the GoalSelector's
     /// goals with their considerations, read from StreamingAssets/BaseGame/AI/&lt;type&gt;.xml.
+    /// An action can be cut off by a replan unless its cancellable says false.
     /// A Var is a string unless its type says int, float or bool. A property's Var with
     /// shared="NAME" binds the property to the domain's Var NAME, so one atom action's output is
     /// another's input.
@@ -77,6 +78,10 @@ namespace Host
             if (node.HasAttribute("cost"))
             {
                 action.Cost = node.GetAttributeAsFloat("cost");
+            }
+            if (node.HasAttribute("cancellable"))
+            {
+                action.Cancellable = node.GetAttributeAsBool("cancellable");
             }
             foreach (SimpleXmlNode child in node.Children)
             {

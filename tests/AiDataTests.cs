@@ -20,7 +20,7 @@ namespace Tests
     public class AiDataTests : IDisposable
     {
         private static readonly string[] QUERIES = { "GetTerrainGridSystem", "GetTileGrid", "GetTileAtWorld",
-            "GetTileAtCoordinates", "GetCharacterSlotAtTilePosition", "GetZonesOfType", "GetSecondsPerGameMinute", "GetHour" };
+            "GetTileAtCoordinates", "GetCharacterSlotAtTilePosition", "GetZonesOfType", "GetNearestZone", "GetSecondsPerGameMinute", "GetHour" };
 
         private readonly Game.TileGrid grid;
 
@@ -42,6 +42,7 @@ namespace Tests
                 request => grid.GetTile((int)request.GetParameter("X"), (int)request.GetParameter("Y")));
             QuerySystem.RegisterResolver("GetCharacterSlotAtTilePosition", request => null);
             QuerySystem.RegisterResolver("GetZonesOfType", request => null);
+            QuerySystem.RegisterResolver("GetNearestZone", request => null);
             QuerySystem.RegisterResolver("GetSecondsPerGameMinute", request => 0.5f);
             QuerySystem.RegisterResolver("GetHour", request => 12);
             EngineStandIn.Frame(0.02f); // the grid's tiles

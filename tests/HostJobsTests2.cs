@@ -203,6 +203,49 @@ namespace Tests
         }
 
         [Fact]
+        public void CooksCookAndRefillStudentsEatLunchAtTheTablesAndThePlatesComeBackWashed()
+        {
+            string build = "click BuildToggle\nclick Wall\ndrag 22 5 24 5\ndrag 26 5 36 5\ndrag 22 11 36 11\ndrag 22 6 22 10\ndrag 36 6 36 10\n"
+                + "click Floor\ndrag 23 6 35 10\nclick Door\ntile 25 5\nclick\nclick BuildToggle\nkey 3\nwait 200\n"
+                + "click ZonesToggle\nclick Kitchen\ndrag 23 6 26 10\nclick Cafeteria\ndrag 27 6 30 10\nclick Classroom\nclick Freshman\n"
+                + "drag 31 6 35 10\nclick ZonesToggle\nclick ObjectsToggle\nclick Refrigerator\ntile 23 9\nclick\ntile 23 7\nclick\n"
+                + "click Food counter\ntile 25 8\nclick\nclick Kitchen sink\ntile 26 9\nclick\nclick Plate counter\ntile 26 6\nclick\n"
+                + "click Canteen table\ntile 27 7\nclick\ntile 29 7\nclick\ntile 27 9\nclick\nclick Student chair\n";
+            for (int x = 31; x <= 35; x++)
+            {
+                build += "tile " + x + " 7\nclick\ntile " + x + " 9\nclick\n";
+            }
+            Play(build + "click ObjectsToggle\nclick StaffToggle\nclick Teacher\nclick Hire\ntile 33 8\nclick\nclick StaffToggle\nclick StaffToggle\n"
+                + "click Cook\ntile 30 4\nclick\nclick StaffToggle\nclick StaffToggle\nclick StartSchoolYear\nwait 135\nshow\n");
+            FoodCounter counter = Kitchen<FoodCounter>("FoodCounter", 25, 8);
+            KitchenSink sink = Kitchen<KitchenSink>("KitchenSink", 26, 9);
+            PlateCounter plates = Kitchen<PlateCounter>("PlateCounter", 26, 6);
+
+            // Lunch is on: the students take their portions, each on one of the counter's ten plates.
+            Assert.Contains("Day 2, 1", Printed(output.ToString(), "show", 0));
+            Assert.True(counter.PlateCount < 10, "plates " + counter.PlateCount);
+
+            string text = Play("wait 30\nshow\n");
+
+            // The plates came back through the plate counter and the sink to the counter; the cook keeps it cooked.
+            Assert.Contains("Day 2, 1", Printed(text, "show", 1));
+            Assert.Equal(10, counter.PlateCount);
+            Assert.Equal(0, plates.PlateCount);
+            Assert.Equal(0, sink.DirtyPlatesCount + sink.CleanPlatesCount);
+            Assert.True(counter.FoodCount > 5, "food " + counter.FoodCount);
+        }
+
+        /// <summary>
+        /// The kitchen object placed at the tile.
+        /// </summary>
+        private static T Kitchen<T>(string objectName, int x, int y) where T : class, IObjectDataClass
+        {
+            Common.Utils.SimpleList<ObjectData> found = new Common.Utils.SimpleList<ObjectData>();
+            ObjectsManager.ResolveNearestObject(objectName, new IntVector2(x, y), found);
+            return Assert.Single(found).GetComponent<T>();
+        }
+
+        [Fact]
         public void ACanteenTableMakesTheCafeteriaUsable()
         {
             string text = Play(ROOM + "click ZonesToggle\nclick Cafeteria\ndrag 23 6 27 10\nclick ZonesToggle\nclick ObjectsToggle\n"
