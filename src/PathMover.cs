@@ -1,3 +1,4 @@
+using Common.Signal;
 using Common.Time;
 using JalnoRix.AStar;
 using UnityEngine;
@@ -106,6 +107,7 @@ namespace Game
                 {
                     observer.OnPathReached(current);
                 }
+                AddDirt(current);
                 TakeNextTile();
             }
         }
@@ -118,6 +120,17 @@ namespace Game
         public bool HasFailed
         {
             get { return failed; }
+        }
+
+        /// <summary>
+        /// A walked tile gathers dirt (DirtManager keeps it to floor tiles).
+        /// </summary>
+        private static void AddDirt(Tile tile)
+        {
+            Signal signal = GameSignals.ADD_DIRT;
+            signal.ClearParameters();
+            signal.AddParameter("MinTilePosition", tile.Position);
+            signal.Dispatch();
         }
 
         private void TakeNextTile()
