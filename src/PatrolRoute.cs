@@ -8,8 +8,8 @@ namespace Game
     /// <summary>
     /// Walks the janitor's route one leg per run, from waypoint to waypoint (round a loop, back and
     /// forth otherwise), telling the JanitorRoutePathProcessor of every tile reached. While the
-    /// processor has found locations the route is left to clean them one by one: litter and pee
-    /// are removed, dirt is cleaned.
+    /// processor has found locations the route is left to clean them one by one: litter is
+    /// carried (while the janitor can carry more), pee is removed, dirt is cleaned.
     /// </summary>
     [Common.Group("Game.Janitor")]
     internal class PatrolRoute : ComponentAction<Janitor>
@@ -132,10 +132,14 @@ namespace Game
             return true;
         }
 
-        private static void Clean(Tile tile)
+        private void Clean(Tile tile)
         {
             TileItem item = tile.GetItem("Items");
-            if (item != null && (item.Data.Id == "Litter" || item.Data.Id == "Pee"))
+            if (item != null && item.Data.Id == "Litter" && CachedComponent.CanCarryLitter)
+            {
+                CachedComponent.CarryLitter(item.ObjectData.GetComponent<Litter>());
+            }
+            else if (item != null && item.Data.Id == "Pee")
             {
                 Dispatch(GameSignals.REMOVE_OBJECT, item.ObjectData);
             }
