@@ -151,7 +151,7 @@ namespace Host
             Mapper("PlateCounterManager", "PlateCounterManager", "PlateCounter", cookTasks);
             Mapper("LitterManager", "LitterManager", "Litter", janitorTasks);
             Mapper("TrashCanManager", "TrashCanManager", "TrashCanSmall", null);
-            Mapper("TrashDumpsterManager", "TrashDumpsterManager", "TrashDumpster", null);
+            Mapper("TrashDumpsterManager", "TrashDumpsterManager", "TrashDumpster", janitorTasks);
             Add(Root("ObjectsRoot"), "ObjectsManager", "pool", pool);
             Add(Root("ZoneRoot"), "ZoneManager", "pool", pool);
             Add(Root("ObjectCountManager"), "ObjectCountManager");

@@ -11,8 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Food crates carried by workers from the delivery truck into a refrigerator, and the dumpster
-    /// emptied by the trash truck's collection.
+    /// Food crates carried by workers from the delivery truck into a refrigerator.
     /// </summary>
     [Collection("EngineStandIn")]
     public class CarryTests : IClassFixture<HostJobsTests2.School>, IDisposable
@@ -55,25 +54,5 @@ namespace Tests
             Assert.True(refrigerator.IsFull);
         }
 
-        [Fact]
-        public void TheTrashCollectionEmptiesTheDumpsters()
-        {
-            GameObject go = new GameObject("TrashDumpsterManager");
-            go.SetActive(false);
-            go.AddComponent<SignalIntegrityHandler>();
-            SceneBuilder.Add(go, "TrashDumpsterManager", "objectName", "TrashDumpster");
-            go.SetActive(true);
-            TileItemStaticData data = new TileItemStaticData { ItemId = "TrashDumpster", TileLayer = "Objects" };
-            ObjectData dumpster = new ObjectData(7, data, new IntVector2(2, 2), ObjectOrientation.DOWN, "Objects");
-            GameSignals.OBJECT_ADDED.ClearParameters();
-            GameSignals.OBJECT_ADDED.AddParameter("ObjectData", dumpster);
-            GameSignals.OBJECT_ADDED.Dispatch();
-            dumpster.GetComponent<TrashDumpster>().AddContent(12);
-
-            GameSignals.START_TRASH_COLLECTION.ClearParameters();
-            GameSignals.START_TRASH_COLLECTION.Dispatch();
-
-            Assert.Equal(0, dumpster.GetComponent<TrashDumpster>().Content);
-        }
     }
 }

@@ -16,8 +16,9 @@ namespace Tests
 {
     /// <summary>
     /// Zones and objects on an 8 x 6 Game.TileGrid: subjects answered from Curriculum.xml, the
-    /// dumpster mapped and saved by its manager, fridge tasks posted by ObjectTaskProcessor,
-    /// rooms labeled indoor or outside, and the character slots of placed objects.
+    /// dumpster mapped and saved by its manager and its bags given to the janitors, fridge tasks
+    /// posted by ObjectTaskProcessor, rooms labeled indoor or outside, and the character slots of
+    /// placed objects.
     /// </summary>
     [Collection("EngineStandIn")]
     public class ObjectsTests : IDisposable
@@ -95,7 +96,7 @@ namespace Tests
         public void DumpsterManagerMapsTheDumpsterAndRestoresItsContentOnLoad()
         {
             AcademiaComponent manager = (AcademiaComponent)Scene("TrashDumpsterManager", "TrashDumpsterManager",
-                "objectName", "TrashDumpster");
+                "objectName", "TrashDumpster", "taskManager", Scene("JanitorTasks", "TaskManager"));
             ObjectData dumpster = NewObject(7, "TrashDumpster", "Objects", 2, 2, 1, TileItemLayout.IMAGE);
             Send(GameSignals.OBJECT_ADDED, dumpster);
             ObjectData can = NewObject(8, "TrashCan", "Objects", 4, 2, 1, TileItemLayout.IMAGE);
@@ -124,6 +125,33 @@ namespace Tests
             restored.RemoveContent(10);
             Assert.Equal(2, restored.Content);
             Assert.Throws<AssertionException>(() => restored.RemoveContent(10));
+        }
+
+        [Fact]
+        public void TheTrashCollectionGivesAJanitorTaskPerFullBagInADumpsterOnce()
+        {
+            TaskManager tasks = (TaskManager)Scene("JanitorTasks", "TaskManager");
+            Scene("TrashDumpsterManager", "TrashDumpsterManager", "objectName", "TrashDumpster", "taskManager", tasks);
+            ObjectData dumpster = NewObject(7, "TrashDumpster", "Objects", 2, 2, 1, TileItemLayout.IMAGE);
+            Send(GameSignals.OBJECT_ADDED, dumpster);
+            dumpster.GetComponent<TrashDumpster>().AddContent(25);
+
+            for (int collection = 0; collection < 2; collection++)
+            {
+                GameSignals.START_TRASH_COLLECTION.ClearParameters();
+                GameSignals.START_TRASH_COLLECTION.AddParameter("Tile", grid.GetTile(0, 0));
+                GameSignals.START_TRASH_COLLECTION.Dispatch();
+            }
+
+            int bags = 0;
+            tasks.TraverseTasks(task =>
+            {
+                Assert.Same(TaskType.DISPOSE_TRASH_TO_DUMPSTER, task.TaskType);
+                Assert.Same(dumpster, task.ObjectData);
+                bags++;
+                return false;
+            });
+            Assert.Equal(2, bags);
         }
 
         [Fact]
