@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Common.Math;
 using Common.Query;
+using Common.Utils;
 using Game;
 using Host;
 using UnityEngine;
@@ -11,7 +12,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// A hired janitor with a drawn route patrols it, played through the start (host/) like HostJobsTests2.
+    /// A hired janitor with a drawn route patrols it, and one without takes litter to the dumpster, its
+    /// trash to the truck and cleans dirty floors, played through the start (host/) like HostJobsTests2.
     /// </summary>
     [Collection("EngineStandIn")]
     public class JanitorRouteTests : IClassFixture<HostJobsTests2.School>, IDisposable
@@ -67,6 +69,54 @@ namespace Tests
             Assert.Equal(4, corners.Count);
             Assert.Equal(0, dirt.DirtValue);
             Assert.Null(TileUtils.ResolveTile(new IntVector2(32, 8)).GetItem("Items"));
+        }
+
+        [Fact]
+        public void AJanitorTakesLitterToTheDumpsterAndItsTrashToTheTruckAndCleansTheWalkedFloors()
+        {
+            // The workers' quarters floored, a dumpster in the garbage zone, a janitor without a route.
+            Play(LOAD + "click BuildToggle\nclick Floor\ndrag 36 0 39 3\nclick BuildToggle\nclick ObjectsToggle\nclick Dumpster\ntile 42 0\nclick\n"
+                + "click ObjectsToggle\nclick StaffToggle\nclick Janitor\ntile 34 4\nclick\nclick StaffToggle\nkey 3\n");
+            // A pile of ten thrown pieces on the ground: a small trash can's worth.
+            ObjectsManager.AddObject("Litter", new IntVector2(33, 1), ObjectOrientation.DOWN);
+            TileUtils.ResolveTile(new IntVector2(33, 1)).GetItem("Items").ObjectData.GetComponent<Litter>().Count = 10;
+            SimpleList<ObjectData> found = new SimpleList<ObjectData>();
+            ObjectsManager.ResolveNearestObject("TrashDumpster", new IntVector2(42, 0), found);
+            TrashDumpster dumpster = Assert.Single(found).GetComponent<TrashDumpster>();
+            int filled = 0;
+            HashSet<IntVector2> dirty = new HashSet<IntVector2>();
+            HashSet<IntVector2> cleaned = new HashSet<IntVector2>();
+            // From 6:00 to past the trash truck's stop at 16:00.
+            for (int i = 0; i < 85; i++)
+            {
+                Play("wait 1\n");
+                filled = Math.Max(filled, dumpster.Content);
+                for (int x = 36; x <= 39; x++)
+                {
+                    for (int y = 0; y <= 3; y++)
+                    {
+                        IntVector2 position = new IntVector2(x, y);
+                        TileItem dirt = TileUtils.ResolveTile(position).GetItem("Dirt");
+                        int value = dirt == null ? 0 : dirt.ObjectData.GetComponent<DirtData>().DirtValue;
+                        if (value >= DirtData.DIRT_LEVEL1)
+                        {
+                            dirty.Add(position);
+                        }
+                        else if (value == 0 && dirty.Contains(position))
+                        {
+                            cleaned.Add(position);
+                        }
+                    }
+                }
+            }
+
+            Assert.Null(TileUtils.ResolveTile(new IntVector2(33, 1)).GetItem("Items"));
+            Assert.Equal(10, filled);
+            Assert.True(QuerySystem.Query<int>("GetHour") >= 16);
+            Assert.Equal(0, dumpster.Content);
+            Assert.NotEmpty(cleaned);
+            // Walked, but not a floor.
+            Assert.Null(TileUtils.ResolveTile(new IntVector2(33, 1)).GetItem("Dirt"));
         }
     }
 }
