@@ -128,6 +128,7 @@ namespace Host
             Component details = Add(Child(ui, "ClassroomDetails"), "ClassroomDetailsPanel", "nameField", name,
                 "yearLevel", Label(classroom, "YearLevel"), "detentionToggle", detention.GetComponent<Toggle>(),
                 "currentTeacherDisplay", CurrentTeacher(classroom, "Teacher"));
+            OnEdit(name, details, "set_ClassroomName");
             OnToggle(detention, details, "set_IsDetentionRoom");
             Button(classroom, "PreviousYear", "<", details, "PreviousYearLevel");
             Button(classroom, "NextYear", ">", details, "NextYearLevel");

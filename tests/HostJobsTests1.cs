@@ -145,6 +145,16 @@ namespace Tests
         }
 
         [Fact]
+        public void J5_AClassroomRenamedInItsDetailsKeepsTheName()
+        {
+            const string DETAILS = "tile 24 8\nclick\nclick OpenClassroomDetails\n";
+            string output = PlayLoaded("click ZonesToggle\nclick Edit zones\n" + DETAILS + "type Name Room 101\nclick ClassroomDetails/Close\n"
+                + DETAILS + "show\n");
+
+            Assert.Contains("Name: \"Room 101\"", Screen(Shown(output, 0), "ClassroomDetails"));
+        }
+
+        [Fact]
         public void J9_ASecondTeacherIsChosenForTheClassroomInItsDetails()
         {
             // The second candidate, dropped outside the classroom, then chosen in the classroom's details.
