@@ -172,6 +172,7 @@ namespace Host
         private void BuildMenus()
         {
             GameObject settings = Screen("SettingsPanel", "OpenSettingsPanel", "CloseSettingsPanel");
+            Register(settings, "Settings");
             // The languages with texts under StreamingAssets/Localization, the same list for the panel and the switcher.
             object[] languages = { New("LanguageData", "code", "English", "name", "English") };
             GameObject mainMenu = Button(settings, "MainMenu", "Main menu");
@@ -199,11 +200,13 @@ namespace Host
             Add(Child(ui, "WorkshopUploader"), "WorkshopItemUploader");
 
             GameObject save = Screen("SavePanel", "OpenSavePanel", "CloseSavePanel");
+            Register(save, "Save");
             Component saver = Files(save, "SavePanelHandler");
             Button(save, "Save", "Save", saver, "DoSave");
             Button(save, "Back", "Back", saver, "DoBack");
 
             GameObject load = Screen("LoadPanel", "OpenLoadPanel", "CloseLoadPanel");
+            Register(load, "Load");
             ToggleOn("OpenLoadPanelHidebackButton", load, true);
             GameObject back = Button(load, "Back", "Back");
             Component loader = Files(load, "LoadPanelHandler");
@@ -248,6 +251,7 @@ namespace Host
         private void BuildGrants()
         {
             GameObject canvas = Screen("GrantsPanel", "OpenTodoPanel", "CloseTodoPanel");
+            Register(canvas, "Grants");
             GameObject holder = Root("GrantsHandler");
             Add(holder, "GrantsHandler", "grantsData", Assets.Load("GrantsData", "Grants.xml"),
                 "availableDisplay", GrantList(canvas, "Available", true), "lockedDisplay", GrantList(canvas, "Locked", false),
@@ -274,6 +278,7 @@ namespace Host
         private void BuildMoney()
         {
             GameObject canvas = Screen("CashflowPanel", "OpenCashflowPanel", "CloseCashflowPanel");
+            Register(canvas, "Cashflow");
             GameObject total = UiChild(canvas, "Total");
             Add(Child(ui, "CashflowPanel"), "CashflowPanelDisplay", "cashflowManager", cashflowManager, "pool", pool, "rootView", canvas,
                 "rowsParent", UiChild(canvas, "Rows").transform, "totalSeparator", UiChild(canvas, "Separator").transform,
@@ -288,6 +293,7 @@ namespace Host
         private void BuildYearEnd()
         {
             GameObject evaluation = Screen("EvaluationPanel", "OpenEvaluationPanel", "CloseEvaluationPanel");
+            Register(evaluation, "Evaluation");
             ToggleOn("OpenEvaluationPanelHideCloseButton", evaluation, true);
             GameObject close = SignalButton(evaluation, "Close", "Close", "CloseEvaluationPanel");
             Add(Root("EvaluationPanelRoot"), "EvaluationPanelHandler", "tablePool", Assets.Load("EvaluationTablePool", "EvaluationTables.xml"),
@@ -316,6 +322,7 @@ namespace Host
             Button(gameOver, "MainMenu", "Main menu", Add(Child(ui, "GameOver"), "GameOverHandler"), "OpenMainMenu");
 
             GameObject transferees = Screen("TransfereePanel", "OpenTransfereeAdmission", "CloseTransfereeAdmission");
+            Register(transferees, "TransfereeAdmissions");
             object[] rows = new object[4];
             for (int i = 0; i < rows.Length; i++)
             {
@@ -367,6 +374,7 @@ namespace Host
         private void BuildHelpAndMods()
         {
             GameObject help = Screen("HelpPanel", "OpenHelpPanel", "CloseHelpPanel");
+            Register(help, "Help");
             GameObject row = UiPrefab("HotkeyRowDisplay");
             Add(row, "HotkeyRowDisplay", "keyLabel", Label(row, "Key"), "functionLabel", Label(row, "Function"));
             Add(Child(ui, "Help"), "HelpPanelHandler", "contentParent", UiChild(help, "Rows").transform, "rowPrefab", row, "entries", HelpEntries());

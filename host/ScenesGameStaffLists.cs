@@ -31,6 +31,7 @@ namespace Host
         private void BuildStaffLists()
         {
             GameObject canvas = Screen("StaffPopulation", "OpenStaffPopulation", "CloseStaffPopulation");
+            Register(canvas, "StaffPopulation");
             foreach (string type in STAFF_TYPES)
             {
                 GameObject column = UiChild(canvas, type + "s");

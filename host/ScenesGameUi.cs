@@ -25,6 +25,14 @@ namespace Host
         }
 
         /// <summary>
+        /// Registers the screen with the panels manager under its PanelEntry id, so Escape opens no settings over it.
+        /// </summary>
+        private void Register(GameObject panel, string panelId)
+        {
+            Add(ui, "PanelRegistration", "panelId", panelId, "panelRoot", panel);
+        }
+
+        /// <summary>
         /// A school seal: its shapes, the school's name and motto, and its icons.
         /// </summary>
         private static Component Seal(GameObject parent, string name)
@@ -144,11 +152,11 @@ namespace Host
         /// </summary>
         private void BuildBuildPanels()
         {
-            BuildPanel("BuildPanel", "Build", "OpenBuildPanel", "CloseBuildPanel", "UnselectBuildPanel");
+            Register(BuildPanel("BuildPanel", "Build", "OpenBuildPanel", "CloseBuildPanel", "UnselectBuildPanel"), "Build");
             BuildPanel("LayoutPanel", "Layout", "OpenLayoutPanel", "CloseLayoutPanel", "UnselectBuildPanel");
-            BuildPanel("ObjectsPanel", "Objects", "OpenObjectsPanel", "CloseObjectsPanel", "UnselectObjectsPanel");
-            BuildPanel("ZonesPanel", "Zones", "OpenZonesPanel", "CloseZonesPanel", "UnselectZonesPanel");
-            BuildPanel("StaffPanel", "HireStaff", "OpenHireStaffPanel", "CloseHireStaffPanel", "UnselectHireStaffPanel");
+            Register(BuildPanel("ObjectsPanel", "Objects", "OpenObjectsPanel", "CloseObjectsPanel", "UnselectObjectsPanel"), "Objects");
+            Register(BuildPanel("ZonesPanel", "Zones", "OpenZonesPanel", "CloseZonesPanel", "UnselectZonesPanel"), "Zones");
+            Register(BuildPanel("StaffPanel", "HireStaff", "OpenHireStaffPanel", "CloseHireStaffPanel", "UnselectHireStaffPanel"), "Staff");
             SubPanel("ClassroomSubPanel", "ClassroomZones", "OpenClassroomSubPanel", "CloseClassroomSubPanel");
             SubPanel("ToiletSubPanel", "ToiletZones", "OpenToiletSubPanel", "CloseToiletSubPanel");
             Add(BuildPanel("JanitorRoutingSubpanel", "JanitorRouting", "OpenJanitorRoutingSubpanel", "CloseJanitorRoutingSubpanel",

@@ -158,13 +158,18 @@ namespace Tests
         [Fact]
         public void HelpListsTheHotkeysAndTheKeysWork()
         {
-            string text = Play("click Help\nshow\nclick HelpPanel/Close\nkey Escape\nshow\nclick SettingsPanel/Close\nclick BuildToggle\nkey Q\nshow\n");
+            // Escape is ignored over the open help and for two frames after it closes; a second Escape over the
+            // open settings leaves them as they are, so closing them plays on.
+            string text = Play("click Play\nclick Help\nkey Escape\nshow\nclick HelpPanel/Close\nframes 2\nkey Escape\nkey Escape\nshow\n"
+                + "click SettingsPanel/Close\nclick BuildToggle\nkey Q\nshow\n");
 
             string help = Printed(text, "show", 0);
             Assert.Contains("-- HelpPanel", help);
+            Assert.DoesNotContain("-- SettingsPanel", help);
             Assert.Contains("Esc  Settings", help);
             Assert.Contains("Q  Remove mode", help);
             Assert.Contains("-- SettingsPanel", Printed(text, "show", 1));
+            Assert.DoesNotContain("(paused)", Printed(text, "show", 2));
             Assert.Contains("Demolish  $0", Printed(text, "show", 2));
         }
 

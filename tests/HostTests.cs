@@ -167,9 +167,9 @@ namespace Tests
         [Fact]
         public void ASavedGameComesBackWhenLoaded()
         {
-            string output = Session.Play(CLASSROOM + "key Escape\nclick SettingsPanel/Save\nclick SavePanel/Save\nclick Yes\nclick Ok\n"
-                + "click SavePanel/Back\nclick SettingsPanel/Close\nclick ZonesToggle\nclick Library\ndrag 30 8 33 11\nmap\n"
-                + "key Escape\nclick SettingsPanel/Load\nclick Test High\nclick LoadPanel/Load\nwait 4\nshow\nmap\n");
+            string output = Session.Play(CLASSROOM + "click ObjectsToggle\nframes 2\nkey Escape\nclick SettingsPanel/Save\nclick SavePanel/Save\n"
+                + "click Yes\nclick Ok\nclick SavePanel/Back\nclick SettingsPanel/Close\nclick ZonesToggle\nclick Library\ndrag 30 8 33 11\nmap\n"
+                + "click ZonesToggle\nframes 2\nkey Escape\nclick SettingsPanel/Load\nclick Test High\nclick LoadPanel/Load\nwait 4\nshow\nmap\n");
 
             Assert.Contains("zone LibraryZone", Printed(output, "map", 0));
             string loaded = Printed(output, "map", 1);
