@@ -193,7 +193,7 @@ namespace Host
             {
                 InspectorCall.Wire(volume.gameObject, audioSettings, "set_" + volume.name + "Volume");
             }
-            Add(Child(ui, "Bgm"), "BgmHandler", "bgmHandlers", new object[0]);
+            BuildSound();
             Button(settings, "PreviousLanguage", "<", handler, "DoPreviousLanguage");
             Button(settings, "NextLanguage", ">", handler, "DoNextLanguage");
             Add(Child(ui, "Language"), "LanguageSwitcher", "languages", languages);
@@ -216,6 +216,31 @@ namespace Host
                 "backButton", back.GetComponent<Button>());
             Button(load, "Load", "Load", loader, "DoLoad");
             OnClick(back, loader, "DoBack");
+        }
+
+        /// <summary>
+        /// The music (one theme, from the title screen on) and the sound effects of clicks, hovers and the
+        /// school bell, played by the pool's SoundEffectPlayers; the clips are blank (no sound files here).
+        /// </summary>
+        private void BuildSound()
+        {
+            GameObject bgm = Child(ui, "Bgm");
+            GameObject music = Child(bgm, "Music");
+            Add(bgm, "BgmHandler", "bgmHandlers", new object[] { Add(music, "MusicHandler", "entries", new object[] { Clip("Theme", 60f) },
+                "mappingEntries", new object[] { New("SignalMappedSoundEntry", "signalName", "OpenTitleScreen", "soundClipId", "Theme") },
+                "musicSource", music.AddComponent<AudioSource>()) });
+            GameObject sounds = Child(ui, "Sounds");
+            Add(sounds, "SoundEffectHandler", "soundPool", Add(sounds, "SoundClipPool", "dataList",
+                new object[] { Clip("Click", 0.1f), Clip("Hover", 0.1f), Clip("SchoolBell", 2f) }),
+                "mappingEntries", new object[] { New("SignalMappedSoundEntry", "signalName", "UiClicked", "soundClipId", "Click"),
+                    New("SignalMappedSoundEntry", "signalName", "UiHovered", "soundClipId", "Hover"),
+                    New("SignalMappedSoundEntry", "signalName", "PlaySchoolBell", "soundClipId", "SchoolBell") },
+                "objectPool", pool);
+        }
+
+        private static object Clip(string id, float seconds)
+        {
+            return New("SoundClipEntry", "id", id, "clip", AudioClip.Create(id, (int)(seconds * 44100), 1, 44100, false));
         }
 
         /// <summary>

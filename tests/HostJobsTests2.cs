@@ -211,7 +211,8 @@ namespace Tests
         public void TheVolumesAndTheLanguageAreSetInTheSettingsAndTheVolumesKept()
         {
             string text = Play("key Escape\ntype Music 0.4\ntype Master 0.5\nclick NextLanguage\nshow\n");
-            Assert.Equal(0.4f, GameObject.Find("Bgm").GetComponent<BgmHandler>().LocalVolume);
+            // The music player plays at the music volume times the master volume.
+            Assert.Equal(0.2f, Assert.Single(GameObject.Find("Bgm").GetComponentsInChildren<AudioSource>()).volume, 3);
             Session.End();
             session = null;
             text = Play("key Escape\nshow\n");

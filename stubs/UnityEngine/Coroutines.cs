@@ -130,6 +130,11 @@ namespace UnityEngine
                     Stop();
                     return;
                 }
+                if (done)
+                {
+                    // Stopped while it ran, e.g. it deactivated its own object.
+                    return;
+                }
                 if (!more)
                 {
                     stack.Pop();
