@@ -191,8 +191,12 @@ namespace Host
                 "expenseLabel", Label(cashflow, "Expense"), "toggle", Switch(cashflow, "Expand", "").GetComponent<Toggle>());
 
             GameObject mod = UiPrefab("ModEntry");
-            Component modEntry = Add(mod, "ModEntry", "nameLabel", Label(mod, "Name"), "selectorToggle", Switch(mod, "Select", "").GetComponent<Toggle>(),
-                "loadToggle", Switch(mod, "Load", "Load").GetComponent<Toggle>());
+            GameObject modSelect = Switch(mod, "Select", "");
+            GameObject modLoad = Switch(mod, "Load", "Load");
+            Component modEntry = Add(mod, "ModEntry", "nameLabel", Label(mod, "Name"), "selectorToggle", modSelect.GetComponent<Toggle>(),
+                "loadToggle", modLoad.GetComponent<Toggle>());
+            OnToggle(modSelect, modEntry, "set_SelectToggleValue");
+            OnToggle(modLoad, modEntry, "set_LoadToggleValue");
             Button(mod, "Up", "Up", modEntry, "MoveUp");
             Button(mod, "Down", "Down", modEntry, "MoveDown");
             GameObject modDev = UiPrefab("ModDevelopmentEntryView");

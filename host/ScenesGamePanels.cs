@@ -433,11 +433,15 @@ namespace Host
             GameObject subscribe = Button(devDetails, "Subscribe", "Subscribe");
             GameObject upload = Button(devDetails, "Upload", "Upload");
             GameObject updateItem = Button(devDetails, "UpdateItem", "Update");
+            InputField modName = Field(devDetails, "ModName");
+            InputField modDescription = Field(devDetails, "ModDescription");
             Component developer = Add(Child(ui, "ModsDevelop"), "ModDevelopmentHandler", "pool", pool, "modsDevFolderField", folder,
                 "modListRoot", devList.transform, "toggleGroup", Add<ToggleGroup>(devList), "detailsRoot", devDetails,
-                "previewImage", UiChild(devDetails, "Preview").AddComponent<RawImage>(), "nameField", Field(devDetails, "ModName"),
-                "descriptionField", Field(devDetails, "ModDescription"), "subscribeButton", subscribe.GetComponent<Button>(),
+                "previewImage", UiChild(devDetails, "Preview").AddComponent<RawImage>(), "nameField", modName,
+                "descriptionField", modDescription, "subscribeButton", subscribe.GetComponent<Button>(),
                 "uploadButton", upload.GetComponent<Button>(), "updateButton", updateItem.GetComponent<Button>());
+            OnEdit(modName, developer, "set_ModName");
+            OnEdit(modDescription, developer, "set_ModDescription");
             OnClick(subscribe, developer, "Subscribe");
             OnClick(upload, developer, "Upload");
             OnClick(updateItem, developer, "Upload");

@@ -226,7 +226,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AWorkshopModIsSubscribedFromTheBrowserAndADevelopedModUploaded()
+        public void AWorkshopModSubscribedFromTheBrowserAndTickedIsInstalledAtTheNextStartAndADevelopedModUploaded()
         {
             string workshop = Path.Combine(Path.GetTempPath(), "host-jobs2-workshop-" + Guid.NewGuid().ToString("N"));
             string develop = Path.Combine(workshop, "Develop");
@@ -237,18 +237,25 @@ namespace Tests
             Environment.SetEnvironmentVariable(TorsaNex.Steam.SteamWorkshopMain.FOLDER_VARIABLE, workshop);
             try
             {
-                string text = Play("click Mods\nshow\nclick Browse the workshop\nclick Red Walls\nclick ModsBrowser/Close\nshow\n"
-                    + "click Develop\ntype Folder " + develop + "\nclick LoadMods\nclick MyMod\nshow\nclick Upload\nshow\n", false);
+                // The ticked Load is kept in SubscribedMods.xml (written every 5 s), so the next start installs the mod.
+                Play("click Mods\nshow\nclick Browse the workshop\nclick Red Walls\nclick ModsBrowser/Close\nshow\n"
+                    + "click ModsPanel/Mods/ModEntry/Load\nclick Develop\ntype Folder " + develop + "\nclick LoadMods\nclick MyMod\n"
+                    + "type ModName Blue Floors\nshow\nclick Upload\nshow\nwait 6\n", false);
+                Session.End();
+                session = null;
+                string text = Play("show\n", false);
 
                 Assert.DoesNotContain("Red Walls", Printed(text, "show", 0));
                 Assert.Contains("Red Walls", Printed(text, "show", 1));
                 Assert.Contains("[Upload] Upload", Printed(text, "show", 2));
                 Assert.Contains("[UpdateItem] Update", Printed(text, "show", 3));
-                Assert.True(File.Exists(Path.Combine(workshop, "102", "ModData.json")));
+                Assert.Contains("\"Blue Floors\"", File.ReadAllText(Path.Combine(workshop, "102", "ModData.json")));
+                Assert.Contains("Red Walls installed", Printed(text, "show", 4));
             }
             finally
             {
                 Directory.Delete(workshop, true);
+                File.Delete(Path.Combine(Application.persistentDataPath, "SubscribedMods.xml"));
             }
         }
 
