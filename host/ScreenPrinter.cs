@@ -217,11 +217,15 @@ namespace Host
         }
 
         /// <summary>
-        /// The non-empty texts under a control, after a space.
+        /// The non-empty texts of a control (its own, then those under it), after a space.
         /// </summary>
         private static string Texts(GameObject go)
         {
             List<string> texts = new List<string>();
+            if (!string.IsNullOrEmpty(Text(go)))
+            {
+                texts.Add(Text(go));
+            }
             Collect(go.transform, texts);
             return texts.Count == 0 ? "" : " " + string.Join(" | ", texts);
         }
