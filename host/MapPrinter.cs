@@ -15,6 +15,19 @@ namespace Host
     public static class MapPrinter
     {
         /// <summary>
+        /// Prints the tiles the world camera sees.
+        /// </summary>
+        public static void Print(TextWriter output)
+        {
+            Camera camera = GameObject.Find("WorldCamera").GetComponent<Camera>();
+            Vector3 min = camera.ScreenToWorldPoint(Vector3.zero);
+            Vector3 max = camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0f));
+            int x = Mathf.FloorToInt(min.x);
+            int y = Mathf.FloorToInt(min.y);
+            Print(output, x, y, Mathf.CeilToInt(max.x) - x, Mathf.CeilToInt(max.y) - y);
+        }
+
+        /// <summary>
         /// Prints the tiles from column x, row y, width by height.
         /// </summary>
         public static void Print(TextWriter output, int x, int y, int width, int height)

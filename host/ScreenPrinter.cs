@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Common.Query;
 using Game;
@@ -11,7 +12,7 @@ namespace Host
     /// <summary>
     /// Prints what the screen shows: the clock (while the HUD shows), every active canvas that shows something (an active
     /// child) with its active texts, buttons, toggles, sliders and text boxes indented as they nest, then
-    /// the world: the labels over the zones and the characters. Texts side by side share a line. A button
+    /// the world: the camera's position and size, the labels over the zones and the characters. Texts side by side share a line. A button
     /// shows as [Name] with its texts, "(Name)" when it can't be pressed; a toggle as [x] Name or [ ] Name;
     /// a text box as Name: "text"; a slider as Name: value.
     /// </summary>
@@ -46,6 +47,14 @@ namespace Host
                 {
                     World(root.transform, world);
                 }
+            }
+            GameObject camera = GameObject.Find("WorldCamera");
+            if (camera != null)
+            {
+                Vector3 eye = camera.transform.position;
+                CultureInfo invariant = CultureInfo.InvariantCulture;
+                world.Insert(0, "Camera at " + eye.x.ToString("0.#", invariant) + " " + eye.y.ToString("0.#", invariant) + ", size "
+                    + camera.GetComponent<Camera>().orthographicSize.ToString("0.##", invariant));
             }
             foreach (Character character in Characters())
             {

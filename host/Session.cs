@@ -36,7 +36,7 @@ namespace Host
             "type NAME TEXT      type TEXT into the text box NAME (or move the slider NAME to the value TEXT)\n" +
             "signal NAME         dispatch the named game signal, as a button wired to it would\n" +
             "show                print the screen\n" +
-            "map [X Y W H]       print the map from column X, row Y, W tiles wide, H high\n" +
+            "map [X Y W H]       print the tiles the camera sees, or the map from column X, row Y, W tiles wide, H high\n" +
             "seed N              restart the random numbers from N (to replay a game exactly)\n" +
             "quit                end the game";
 
@@ -197,7 +197,7 @@ namespace Host
                     }
                     else
                     {
-                        MapPrinter.Print(output, 16, 0, 32, 16);
+                        MapPrinter.Print(output);
                     }
                     break;
                 case "seed":

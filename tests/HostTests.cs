@@ -93,7 +93,7 @@ namespace Tests
         public void ANewSchoolOpensOnTheDefaultMapWithItsNameFundsWorkersAndFirstSave()
         {
             string output = Session.Play(TO_TITLE + "click NewGame\nwait 3.5\ntype Name Test High\nclick Play\nwait 4\nshow\n"
-                + "type Motto Learn and grow\nclick Play\nwait 4\nshow\nmap\n");
+                + "type Motto Learn and grow\nclick Play\nwait 4\nshow\nmap 16 0 32 16\n");
 
             Assert.Contains("Give your school a name and a motto.", Printed(output, "show", 0));
             string game = Printed(output, "show", 1);
@@ -168,8 +168,9 @@ namespace Tests
         public void ASavedGameComesBackWhenLoaded()
         {
             string output = Session.Play(CLASSROOM + "click ObjectsToggle\nframes 2\nkey Escape\nclick SettingsPanel/Save\nclick SavePanel/Save\n"
-                + "click Yes\nclick Ok\nclick SavePanel/Back\nclick SettingsPanel/Close\nclick ZonesToggle\nclick Library\ndrag 30 8 33 11\nmap\n"
-                + "click ZonesToggle\nframes 2\nkey Escape\nclick SettingsPanel/Load\nclick Test High\nclick LoadPanel/Load\nwait 4\nshow\nmap\n");
+                + "click Yes\nclick Ok\nclick SavePanel/Back\nclick SettingsPanel/Close\nclick ZonesToggle\nclick Library\ndrag 30 8 33 11\n"
+                + "map 16 0 32 16\nclick ZonesToggle\nframes 2\nkey Escape\nclick SettingsPanel/Load\nclick Test High\nclick LoadPanel/Load\nwait 4\n"
+                + "show\nmap 16 0 32 16\n");
 
             Assert.Contains("zone LibraryZone", Printed(output, "map", 0));
             string loaded = Printed(output, "map", 1);
