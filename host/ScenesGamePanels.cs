@@ -138,7 +138,7 @@ namespace Host
             GameObject selector = Screen("TeacherSelector", "OpenTeacherSelector", "CloseTeacherSelector");
             GameObject grid = UiChild(selector, "Teachers");
             Component panel = Add(Child(ui, "TeacherSelector"), "TeacherSelectorPanel", "gridRect", grid.transform, "pool", pool,
-                "toggleGroup", Add<ToggleGroup>(grid), "currentTeacherDisplay", CurrentTeacher(selector, "Current"),
+                "toggleGroup", SwitchOffGroup(grid), "currentTeacherDisplay", CurrentTeacher(selector, "Current"),
                 "newTeacherDisplay", CurrentTeacher(selector, "New"));
             Button(selector, "Select", "Select", panel, "Select");
             SignalButton(selector, "Close", "Close", "CloseTeacherSelector");
