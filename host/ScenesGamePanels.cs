@@ -174,7 +174,7 @@ namespace Host
             GameObject settings = Screen("SettingsPanel", "OpenSettingsPanel", "CloseSettingsPanel");
             Register(settings, "Settings");
             // The languages with texts under StreamingAssets/Localization, the same list for the panel and the switcher.
-            object[] languages = { New("LanguageData", "code", "English", "name", "English") };
+            object[] languages = { New("LanguageData", "code", "English", "name", "English"), New("LanguageData", "code", "French", "name", "Français") };
             GameObject mainMenu = Button(settings, "MainMenu", "Main menu");
             Component handler = Add(Child(ui, "Settings"), "SettingsPanelHandler", "mainMenuButton", mainMenu.GetComponent<Button>(),
                 "languageLabel", Label(settings, "Language", "English"), "buildNumberLabel", Label(settings, "Build"),

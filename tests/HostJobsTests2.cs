@@ -210,7 +210,11 @@ namespace Tests
         [Fact]
         public void TheVolumesAndTheLanguageAreSetInTheSettingsAndTheVolumesKept()
         {
-            string text = Play("key Escape\ntype Music 0.4\ntype Master 0.5\nclick NextLanguage\nshow\n");
+            // The next language's texts show on the screens opened after the change (the entrance's tile context).
+            string text = Play("key Escape\ntype Music 0.4\ntype Master 0.5\nclick NextLanguage\nshow\nclick SettingsPanel/Close\n"
+                + "tile 31 0\nclick\nshow\n");
+            // A new start reads the texts in English again.
+            LocalizationCenter.SetLanguage("English");
             // The music player plays at the music volume times the master volume.
             Assert.Equal(0.2f, Assert.Single(GameObject.Find("Bgm").GetComponentsInChildren<AudioSource>()).volume, 3);
             Session.End();
@@ -220,9 +224,10 @@ namespace Tests
             string settings = Printed(text, "show", 0);
             Assert.Contains("Music: 0.4", settings);
             Assert.Contains("Master: 0.5", settings);
-            Assert.Contains("English  Build", settings);
-            Assert.Contains("Entrance", settings);
-            Assert.Contains("Music: 0.4", Printed(text, "show", 1));
+            Assert.Contains("Français  Build", settings);
+            Assert.Contains("Entrée", Printed(text, "show", 1));
+            Assert.Contains("Music: 0.4", Printed(text, "show", 2));
+            Assert.Contains("English  Build", Printed(text, "show", 2));
         }
 
         [Fact]
