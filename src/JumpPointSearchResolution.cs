@@ -24,8 +24,12 @@ namespace Game
             this.checkConnectionLabel = checkConnectionLabel;
         }
 
+        /// <summary>
+        /// A search starts here, so START_JPE goes out first.
+        /// </summary>
         internal override bool MayReachGoal()
         {
+            GameSignals.START_JPE.Dispatch();
             if (Goal == null || !checkConnectionLabel)
             {
                 return true;
@@ -35,8 +39,14 @@ namespace Game
             return start.ConnectionLabelTimestamp != goal.ConnectionLabelTimestamp || start.ConnectionLabel == goal.ConnectionLabel;
         }
 
+        /// <summary>
+        /// Each node processed goes out in PROCESSED_NODE under "Tile".
+        /// </summary>
         internal override void ExpandSuccessors(SearchNode current)
         {
+            GameSignals.PROCESSED_NODE.ClearParameters();
+            GameSignals.PROCESSED_NODE.AddParameter("Tile", current.Handle.Value);
+            GameSignals.PROCESSED_NODE.Dispatch();
             if (Goal == null)
             {
                 base.ExpandSuccessors(current);

@@ -224,6 +224,26 @@ namespace Tests
         }
 
         [Fact]
+        public void JpeTestHelperMarksTheProcessedNodesAndClearsThemWhenTheNextSearchStarts()
+        {
+            GameObject helper = new GameObject("JpeTestHelper");
+            helper.SetActive(false);
+            EngineStandIn.SetField(helper.AddComponent<JpeTestHelper>(), "indicatorPrefab", new GameObject("Marker"));
+            helper.SetActive(true);
+
+            Tile start = grid.GetTile(1, 1);
+            grid.ResolvePath(path, start, grid.GetTile(8, 6), StandardReachability.Instance);
+            GameObject firstMarker = GameObject.Find("Marker(Clone)");
+            Assert.True(firstMarker.transform.position == start.Cell.CenterWorldPosition);
+
+            start = grid.GetTile(10, 8);
+            grid.ResolvePath(path, start, grid.GetTile(2, 2), StandardReachability.Instance);
+            EngineStandIn.Frame(0.02f);
+            Assert.True(firstMarker == null);
+            Assert.True(GameObject.Find("Marker(Clone)").transform.position == start.Cell.CenterWorldPosition);
+        }
+
+        [Fact]
         public void ThreadQueueSearchesOnItsWorkerThread()
         {
             // The A* test scene's tiles: a 4-way 5 x 5 grid with a wall at x = 2 open at the top.
