@@ -75,5 +75,38 @@ namespace Tests
                 InputLayerUtils.PopInputLayer("DevSplash");
             }
         }
+
+        [Fact]
+        public void AStarTestSceneColoursEachTileApartAndItsGoButtonColoursThePath()
+        {
+            // The A* test scene: 5 x 5 tiles copied from one prefab, start (0, 0), target (4, 0),
+            // a wall at x = 2 open at the top.
+            GameObject tilePrefab = new GameObject("TilePrefab");
+            tilePrefab.AddComponent<JalnoRix.Test.TestTile>();
+            tilePrefab.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+            global::TileGrid scene = new GameObject("TileGrid").AddComponent<global::TileGrid>();
+            EngineStandIn.SetField(scene, "tilePrefab", tilePrefab);
+            EngineStandIn.SetField(scene, "tileSize", 1f);
+            EngineStandIn.SetField(scene, "gridWidth", 5);
+            EngineStandIn.SetField(scene, "gridHeight", 5);
+            EngineStandIn.SetField(scene, "targetX", 4);
+            EngineStandIn.SetField(scene, "unreachableTiles", new[]
+            {
+                new JalnoRix.Test.TilePosition(2, 0), new JalnoRix.Test.TilePosition(2, 1),
+                new JalnoRix.Test.TilePosition(2, 2), new JalnoRix.Test.TilePosition(2, 3),
+            });
+            System.Func<int, int, Color> colour = (x, y) => GameObject.Find($"Tile({x}, {y})").GetComponent<Renderer>().material.color;
+
+            EngineStandIn.Frame(0.1f);
+            Assert.Equal(Color.green, colour(0, 0));
+            Assert.Equal(Color.red, colour(4, 0));
+            Assert.Equal(Color.blue, colour(2, 0));
+            Assert.Equal(Color.white, colour(2, 4));
+
+            EngineStandIn.PressButton("Go");
+            Assert.Equal(Color.yellow, colour(2, 4));
+            Assert.Equal(Color.yellow, colour(4, 0));
+            Assert.Equal(Color.green, colour(0, 0));
+        }
     }
 }

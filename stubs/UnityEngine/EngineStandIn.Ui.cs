@@ -1,4 +1,4 @@
-// Stands in for the engine's pointer on the UI: the start moves the pointer onto UI objects and clicks them here.
+// Stands in for the engine's pointer on the UI: the start moves the pointer onto UI objects and clicks them, or presses immediate-mode buttons, here.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -79,6 +79,17 @@ namespace UnityEngine
             {
                 Send<IPointerClickHandler>(clicked, handler => handler.OnPointerClick(data));
             }
+        }
+
+        /// <summary>
+        /// Presses an immediate-mode button by its label: the click gets its own OnGUI pass, as the engine runs one for each
+        /// input event, and in it the first GUILayout.Button with that label returns true.
+        /// </summary>
+        public static void PressButton(string label)
+        {
+            GUILayout.pressed = label;
+            World.SendToRunning("OnGUI");
+            GUILayout.pressed = null;
         }
 
         /// <summary>The object and its parents, nearest first.</summary>

@@ -1,4 +1,4 @@
-// Stands in for the engine's immediate-mode GUI layout (GUILayout); nothing is drawn.
+// Stands in for the engine's immediate-mode GUI layout (GUILayout); nothing is drawn, EngineStandIn presses buttons by label.
 namespace UnityEngine
 {
     /// <summary>A layout option for GUILayout calls.</summary>
@@ -6,9 +6,12 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>Immediate-mode GUI layout; no-ops, buttons are never pressed.</summary>
+    /// <summary>Immediate-mode GUI layout; no-ops but for the button EngineStandIn.PressButton presses.</summary>
     public class GUILayout
     {
+        /// <summary>The label of the button pressed in the OnGUI pass under way, or null.</summary>
+        internal static string pressed;
+
         /// <summary>Opens a vertical group.</summary>
         public static void BeginVertical(params GUILayoutOption[] options)
         {
@@ -19,7 +22,15 @@ namespace UnityEngine
         {
         }
 
-        /// <summary>A button; false, as no click reaches it.</summary>
-        public static bool Button(string text, params GUILayoutOption[] options) => false;
+        /// <summary>A button; true for the first one with the pressed label, which takes the click.</summary>
+        public static bool Button(string text, params GUILayoutOption[] options)
+        {
+            if (text != pressed)
+            {
+                return false;
+            }
+            pressed = null;
+            return true;
+        }
     }
 }

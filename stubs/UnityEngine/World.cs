@@ -264,7 +264,8 @@ namespace UnityEngine
             }
         }
 
-        private static void SendToRunning(string message)
+        /// <summary>Sends the message to every started behaviour that is alive, active and enabled.</summary>
+        internal static void SendToRunning(string message)
         {
             foreach (MonoBehaviour behaviour in behaviours.ToArray())
             {

@@ -1,4 +1,4 @@
-// Stands in for the engine's drawing parts (Shader, Material, Mesh, MeshFilter, Renderer, SpriteRenderer, TextMesh); they hold what they are given.
+// Stands in for the engine's drawing parts (Shader, Material, Mesh, MeshFilter, Renderer, SpriteRenderer, TextMesh); they hold what they are given, a renderer its own copy of its material.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,6 +17,9 @@ namespace UnityEngine
     public class Material : Object
     {
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        /// <summary>The renderer Renderer.material made this copy for, or null.</summary>
+        internal Renderer owner;
 
         /// <summary>A material drawn with the shader.</summary>
         public Material(Shader shader)
@@ -108,8 +111,21 @@ namespace UnityEngine
         /// <summary>Whether it draws.</summary>
         public bool enabled { get; set; } = true;
 
-        /// <summary>The material it draws with.</summary>
-        public Material material { get; set; }
+        private Material materialValue;
+
+        /// <summary>The material it draws with; the first read makes the renderer its own copy of the one given, as the engine does.</summary>
+        public Material material
+        {
+            get
+            {
+                if (materialValue != null && materialValue.owner != this)
+                {
+                    materialValue = new Material(materialValue) { owner = this };
+                }
+                return materialValue;
+            }
+            set { materialValue = value; }
+        }
 
         /// <summary>The sorting layer.</summary>
         public string sortingLayerName { get; set; } = "Default";
