@@ -82,6 +82,11 @@ namespace Game
             }
 
             IncrementStudentCount(student.YearLevel);
+
+            Signal signal = GameSignals.STUDENT_COUNT_CHANGED;
+            signal.ClearParameters();
+            signal.AddParameter("Student", student);
+            signal.Dispatch();
         }
 
         private int GetStudentCount(int yearLevel)

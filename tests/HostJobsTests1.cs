@@ -225,6 +225,23 @@ namespace Tests
         }
 
         [Fact]
+        public void J15_AfterTheYearEndThePromotedFreshmenBringTheSophomoreSubsidy()
+        {
+            // The saved clock set to the year's last day and every subject learnt, so both freshmen pass.
+            string save = Path.Combine(saves, "Saves", "Test High.xml");
+            File.WriteAllText(save, File.ReadAllText(save).Replace("<DayTimer Day=\"1\"", "<DayTimer Day=\"365\"").Replace("Points=\"0\"", "Points=\"100\""));
+            string output = PlayLoaded("key 3\nwait 120\nclick Continue\nwait 2\nclick NextYear\nwait 4\nclick CashflowPanel\nshow\n");
+
+            string shown = Shown(output, 0);
+            Assert.Contains("Students:  4", shown);
+            string panel = Screen(shown, "CashflowPanel");
+            Assert.Contains("StudentSubsidy  400", panel);
+            Assert.Contains("\n      Freshmen  200\n", panel);
+            Assert.Contains("\n      Sophomore  200\n", panel);
+            Assert.Equal(400 - Number(panel, @"StaffWages  ([\d,]+)"), Number(shown, @"Cash flow per day:  ([-+\d,]+)"));
+        }
+
+        [Fact]
         public void J16_ClickingATileAZoneOrAStudentOpensItsContextOrProfile()
         {
             string output = PlayLoaded("tile 24 8\nclick\nshow\nclick TileContext/Close\nclick ZonesToggle\nclick Edit zones\ntile 24 8\nclick\n"
