@@ -95,8 +95,9 @@ namespace Host
         }
 
         /// <summary>
-        /// The active UI object of the screen (under a canvas) with the name (or a path ending "Parent/Name"),
-        /// else the control whose label reads the text; the first in screen order that fits.
+        /// The active UI object of the screen (under a canvas) with the name (or a path ending "Parent/Name", where a
+        /// parent is named or shows the text, as a list's row), else the control whose label reads the text; the first
+        /// in screen order that fits.
         /// </summary>
         public static GameObject FindUi(string name, Func<GameObject, bool> fits = null)
         {
@@ -144,12 +145,29 @@ namespace Host
             string[] names = path.Split('/');
             for (int i = names.Length - 1; i >= 0; i--, t = t.parent)
             {
-                if (t == null || t.gameObject.name != names[i])
+                // A parent may also be named by a text it shows, as a list's row shows its entry ("Toilets/Action").
+                if (t == null || (t.gameObject.name != names[i] && (i == names.Length - 1 || !Shows(t, names[i]))))
                 {
                     return false;
                 }
             }
             return true;
+        }
+
+        /// <summary>
+        /// Whether one of the object's own labels (a text directly under it) reads the text.
+        /// </summary>
+        private static bool Shows(Transform row, string text)
+        {
+            foreach (Transform child in row)
+            {
+                Text label = child.GetComponent<Text>();
+                if (label != null && label.text != null && string.Equals(label.text.Trim(), text, StringComparison.OrdinalIgnoreCase))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static bool IsLabelled(GameObject go, string label)
