@@ -265,7 +265,7 @@ namespace Tests
         public void J17_AppliedGrantPaysItsAdvanceShowsItsDetailsAndItsToDoList()
         {
             string output = PlayLoaded("show\nclick Grants\nclick GrantsPanel/Available/Entries/BulletPointEntry/Select\nshow\n"
-                + "click GrantsPanel/Available/Entries/BulletPointEntry/Action\nwait 1\nshow\n");
+                + "click GrantsPanel/Available/Entries/BulletPointEntry/Action\nwait 1\nshow\nclick First students/Action\nshow\n");
 
             string chosen = Screen(Shown(output, 1), "GrantsPanel");
             Assert.Contains("[x] Select", chosen);
@@ -278,6 +278,7 @@ namespace Tests
             Assert.Contains("Reach 20 students", Screen(applied, "Hud"));
             Assert.Contains("[Action] Cancel", Screen(applied, "GrantsPanel"));
             Assert.DoesNotContain("[Action] Apply", Screen(applied, "GrantsPanel"));
+            Assert.Contains("Cancel grant  Cancel the grant First students?", Screen(Shown(output, 3), "ConfirmationModal"));
         }
     }
 }
