@@ -187,8 +187,12 @@ namespace Host
             OnToggle(bulletSelect, bulletEntry, "set_Toggle");
 
             GameObject cashflow = UiPrefab("CashflowRowDisplay");
-            Add(cashflow, "CashflowRowDisplay", "rowLabel", Label(cashflow, "Name"), "incomeLabel", Label(cashflow, "Income"),
-                "expenseLabel", Label(cashflow, "Expense"), "toggle", Switch(cashflow, "Expand", "").GetComponent<Toggle>());
+            GameObject expand;
+            Component cashflowRow = Add(cashflow, "CashflowRowDisplay", "rowLabel", Label(cashflow, "Name"), "incomeLabel", Label(cashflow, "Income"),
+                "expenseLabel", Label(cashflow, "Expense"), "toggle", (expand = Switch(cashflow, "Expand", "")).GetComponent<Toggle>());
+            // The rows start expanded; the toggle shows or hides the row's child rows.
+            expand.GetComponent<Toggle>().isOn = true;
+            OnToggle(expand, cashflowRow, "set_ToggleValue");
 
             GameObject mod = UiPrefab("ModEntry");
             Component modEntry = Add(mod, "ModEntry", "nameLabel", Label(mod, "Name"), "selectorToggle", Switch(mod, "Select", "").GetComponent<Toggle>(),

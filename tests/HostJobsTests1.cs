@@ -242,6 +242,24 @@ namespace Tests
         }
 
         [Fact]
+        public void J15_ToiletsAndARefrigeratorAddWaterAndElectricityAndTheRowFoldsThem()
+        {
+            string output = PlayLoaded("click CashflowPanel\nclick CashflowPanel/Close\nclick ObjectsToggle\nclick Toilet\ntile 30 8\nclick\n"
+                + "tile 32 8\nclick\nclick Refrigerator\ntile 34 8\nclick\nkey 3\nwait 30\nclick ObjectsToggle\nclick CashflowPanel\nshow\n"
+                + "click Utilities/Expand\nshow\n");
+
+            // 1825 a year each, over 365 days.
+            string panel = Screen(Shown(output, 0), "CashflowPanel");
+            Assert.Contains("\n  Utilities  15\n", panel);
+            Assert.Contains("\n      Water  10\n", panel);
+            Assert.Contains("\n      Electricity  5\n", panel);
+            Assert.Equal(200 - Number(panel, @"StaffWages  ([\d,]+)") - 15, Number(Shown(output, 0), @"Cash flow per day:  ([-+\d,]+)"));
+            string folded = Screen(Shown(output, 1), "CashflowPanel");
+            Assert.Contains("\n  Utilities  15\n  [ ] Expand\n  Total  ", folded);
+            Assert.DoesNotContain("Water", folded);
+        }
+
+        [Fact]
         public void J16_ClickingATileAZoneOrAStudentOpensItsContextOrProfile()
         {
             string output = PlayLoaded("tile 24 8\nclick\nshow\nclick TileContext/Close\nclick ZonesToggle\nclick Edit zones\ntile 24 8\nclick\n"
