@@ -2,10 +2,10 @@ using Common;
 
 namespace Game {
     /// <summary>
-    /// A specialized MoveToNearestZone for moving teacher to a classroom tile.
+    /// A specialized MoveToZoneTile for moving teacher to a classroom tile.
     /// </summary>
     [Group("Game.Teacher")]
-    class TeacherMoveToClassroom : MoveToNearestZone {
+    class TeacherMoveToClassroom : MoveToZoneTile {
         /// <summary>
         /// Tiles with nothing on the objects layer are accepted. Occupied tiles are rejected if
         /// physically blocked or holding a student chair.

@@ -164,6 +164,30 @@ namespace Tests
         }
 
         [Fact]
+        public void J9_EachTeacherComesToTheirOwnClassroomAtClassTime()
+        {
+            // A sophomore classroom right of the freshman one, built, zoned and given the second candidate;
+            // both teachers come from the entrance the next morning, nearer the sophomore room.
+            string output = PlayLoaded("click BuildToggle\nclick Wall\ndrag 32 5 34 5\ndrag 36 5 38 5\ndrag 32 11 38 11\ndrag 32 6 32 10\n"
+                + "drag 38 6 38 10\nclick Floor\ndrag 33 6 37 10\nclick Door\ntile 35 5\nclick\nclick BuildToggle\nkey 3\nwait 70\n"
+                + "click ZonesToggle\nclick Classroom\nclick Sophomore\ndrag 33 6 37 10\nclick ObjectsToggle\nclick Student chair\ntile 34 7\n"
+                + "click\nclick ObjectsToggle\nclick StaffToggle\nclick Teacher\nclick Candidate2\nclick Hire\ntile 35 9\nclick\n"
+                + "click StaffToggle\nwait 30\nshow\n");
+
+            string shown = Shown(output, 0);
+            Assert.StartsWith("Day 2, 09:", shown);
+            MatchCollection teachers = Regex.Matches(shown, @"\n  Teacher ([A-Za-z ]+) at (\d+) (\d+)\n");
+            Assert.Equal(2, teachers.Count);
+            foreach (Match teacher in teachers)
+            {
+                // The freshman room's floor is 23-27, the sophomore room's 33-37, both rows 6-10.
+                int left = teacher.Groups[1].Value == Saved("Teacher").Name ? 23 : 33;
+                Assert.InRange(int.Parse(teacher.Groups[2].Value), left, left + 4);
+                Assert.InRange(int.Parse(teacher.Groups[3].Value), 6, 10);
+            }
+        }
+
+        [Fact]
         public void J11_TransfereesAdmittedOnTheLastDayOfTheIntervalArriveNextMorning()
         {
             // The saved intake counter set to the interval's last day (TransfereesArrivalDayInterval is 7).
