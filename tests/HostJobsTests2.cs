@@ -156,6 +156,28 @@ namespace Tests
         }
 
         [Fact]
+        public void ADetentionRoomsTeacherGoesIntoItAfterTheLastClass()
+        {
+            // The classroom made a detention room; the next day after the teachers' last entry (PE, 15-16) a
+            // teacher is hired at its door and chosen for it in its details.
+            string text = Play(ROOM + "click ZonesToggle\nclick Classroom\nclick Freshman\ndrag 23 6 27 10\nclick ObjectsToggle\n"
+                + "click Student chair\ntile 24 7\nclick\nclick ObjectsToggle\nclick ZonesToggle\nclick Edit zones\ntile 25 8\nclick\n"
+                + "click Edit classroom\nclick Detention\nclick ClassroomDetails/Close\nclick ZonesToggle\nwait 85\nclick StaffToggle\n"
+                + "click Teacher\nclick Hire\ntile 25 3\nclick\nclick StaffToggle\nshow\n");
+            string teacher = Regex.Match(Printed(text, "show", 0), @"\n  Teacher ([A-Za-z ]+) at 25 3\n").Groups[1].Value;
+            Assert.NotEqual("", teacher);
+            text = Play("click ZonesToggle\nclick Edit zones\ntile 25 8\nclick\nclick Edit classroom\nclick ChooseTeacher\nclick " + teacher
+                + "\nclick TeacherSelector/Select\nclick ClassroomDetails/Close\nclick ZonesToggle\nwait 4\nshow\n");
+
+            string shown = Printed(text, "show", 1);
+            Assert.StartsWith("Day 1, 16:", Printed(text, "show", 0));
+            Assert.StartsWith("Day 1, 16:", shown);
+            Match at = Regex.Match(shown, @"\n  Teacher " + teacher + @" at (\d+) (\d+)\n");
+            Assert.InRange(int.Parse(at.Groups[1].Value), 23, 27);
+            Assert.InRange(int.Parse(at.Groups[2].Value), 6, 10);
+        }
+
+        [Fact]
         public void HelpListsTheHotkeysAndTheKeysWork()
         {
             string text = Play("click Help\nshow\nclick HelpPanel/Close\nkey Escape\nshow\nclick SettingsPanel/Close\nclick BuildToggle\nkey Q\nshow\n");
