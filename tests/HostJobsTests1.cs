@@ -174,6 +174,30 @@ namespace Tests
         }
 
         [Fact]
+        public void J9_EachTeacherComesToTheirOwnClassroomAtClassTime()
+        {
+            // A sophomore classroom right of the freshman one, built, zoned and given the second candidate;
+            // both teachers come from the entrance the next morning, nearer the sophomore room.
+            string output = PlayLoaded("click BuildToggle\nclick Wall\ndrag 32 5 34 5\ndrag 36 5 38 5\ndrag 32 11 38 11\ndrag 32 6 32 10\n"
+                + "drag 38 6 38 10\nclick Floor\ndrag 33 6 37 10\nclick Door\ntile 35 5\nclick\nclick BuildToggle\nkey 3\nwait 70\n"
+                + "click ZonesToggle\nclick Classroom\nclick Sophomore\ndrag 33 6 37 10\nclick ObjectsToggle\nclick Student chair\ntile 34 7\n"
+                + "click\nclick ObjectsToggle\nclick StaffToggle\nclick Teacher\nclick Candidate2\nclick Hire\ntile 35 9\nclick\n"
+                + "click StaffToggle\nwait 30\nshow\n");
+
+            string shown = Shown(output, 0);
+            Assert.StartsWith("Day 2, 09:", shown);
+            MatchCollection teachers = Regex.Matches(shown, @"\n  Teacher ([A-Za-z ]+) at (\d+) (\d+)\n");
+            Assert.Equal(2, teachers.Count);
+            foreach (Match teacher in teachers)
+            {
+                // The freshman room's floor is 23-27, the sophomore room's 33-37, both rows 6-10.
+                int left = teacher.Groups[1].Value == Saved("Teacher").Name ? 23 : 33;
+                Assert.InRange(int.Parse(teacher.Groups[2].Value), left, left + 4);
+                Assert.InRange(int.Parse(teacher.Groups[3].Value), 6, 10);
+            }
+        }
+
+        [Fact]
         public void J11_TransfereesAdmittedOnTheLastDayOfTheIntervalArriveNextMorning()
         {
             // The saved intake counter set to the interval's last day (TransfereesArrivalDayInterval is 7).
@@ -235,6 +259,41 @@ namespace Tests
         }
 
         [Fact]
+        public void J15_AfterTheYearEndThePromotedFreshmenBringTheSophomoreSubsidy()
+        {
+            // The saved clock set to the year's last day and every subject learnt, so both freshmen pass.
+            string save = Path.Combine(saves, "Saves", "Test High.xml");
+            File.WriteAllText(save, File.ReadAllText(save).Replace("<DayTimer Day=\"1\"", "<DayTimer Day=\"365\"").Replace("Points=\"0\"", "Points=\"100\""));
+            string output = PlayLoaded("key 3\nwait 120\nclick Continue\nwait 2\nclick NextYear\nwait 4\nclick CashflowPanel\nshow\n");
+
+            string shown = Shown(output, 0);
+            Assert.Contains("Students:  4", shown);
+            string panel = Screen(shown, "CashflowPanel");
+            Assert.Contains("StudentSubsidy  400", panel);
+            Assert.Contains("\n      Freshmen  200\n", panel);
+            Assert.Contains("\n      Sophomore  200\n", panel);
+            Assert.Equal(400 - Number(panel, @"StaffWages  ([\d,]+)"), Number(shown, @"Cash flow per day:  ([-+\d,]+)"));
+        }
+
+        [Fact]
+        public void J15_ToiletsAndARefrigeratorAddWaterAndElectricityAndTheRowFoldsThem()
+        {
+            string output = PlayLoaded("click CashflowPanel\nclick CashflowPanel/Close\nclick ObjectsToggle\nclick Toilet\ntile 30 8\nclick\n"
+                + "tile 32 8\nclick\nclick Refrigerator\ntile 34 8\nclick\nkey 3\nwait 30\nclick ObjectsToggle\nclick CashflowPanel\nshow\n"
+                + "click Utilities/Expand\nshow\n");
+
+            // 1825 a year each, over 365 days.
+            string panel = Screen(Shown(output, 0), "CashflowPanel");
+            Assert.Contains("\n  Utilities  15\n", panel);
+            Assert.Contains("\n      Water  10\n", panel);
+            Assert.Contains("\n      Electricity  5\n", panel);
+            Assert.Equal(200 - Number(panel, @"StaffWages  ([\d,]+)") - 15, Number(Shown(output, 0), @"Cash flow per day:  ([-+\d,]+)"));
+            string folded = Screen(Shown(output, 1), "CashflowPanel");
+            Assert.Contains("\n  Utilities  15\n  [ ] Expand\n  Total  ", folded);
+            Assert.DoesNotContain("Water", folded);
+        }
+
+        [Fact]
         public void J16_ClickingATileAZoneOrAStudentOpensItsContextOrProfile()
         {
             string output = PlayLoaded("tile 24 8\nclick\nshow\nclick TileContext/Close\nclick ZonesToggle\nclick Edit zones\ntile 24 8\nclick\n"
@@ -258,7 +317,7 @@ namespace Tests
         public void J17_AppliedGrantPaysItsAdvanceShowsItsDetailsAndItsToDoList()
         {
             string output = PlayLoaded("show\nclick Grants\nclick GrantsPanel/Available/Entries/BulletPointEntry/Select\nshow\n"
-                + "click GrantsPanel/Available/Entries/BulletPointEntry/Action\nwait 1\nshow\n");
+                + "click GrantsPanel/Available/Entries/BulletPointEntry/Action\nwait 1\nshow\nclick First students/Action\nshow\n");
 
             string chosen = Screen(Shown(output, 1), "GrantsPanel");
             Assert.Contains("[x] Select", chosen);
@@ -271,6 +330,7 @@ namespace Tests
             Assert.Contains("Reach 20 students", Screen(applied, "Hud"));
             Assert.Contains("[Action] Cancel", Screen(applied, "GrantsPanel"));
             Assert.DoesNotContain("[Action] Apply", Screen(applied, "GrantsPanel"));
+            Assert.Contains("Cancel grant  Cancel the grant First students?", Screen(Shown(output, 3), "ConfirmationModal"));
         }
     }
 }
