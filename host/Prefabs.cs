@@ -187,12 +187,20 @@ namespace Host
             OnToggle(bulletSelect, bulletEntry, "set_Toggle");
 
             GameObject cashflow = UiPrefab("CashflowRowDisplay");
-            Add(cashflow, "CashflowRowDisplay", "rowLabel", Label(cashflow, "Name"), "incomeLabel", Label(cashflow, "Income"),
-                "expenseLabel", Label(cashflow, "Expense"), "toggle", Switch(cashflow, "Expand", "").GetComponent<Toggle>());
+            GameObject expand;
+            Component cashflowRow = Add(cashflow, "CashflowRowDisplay", "rowLabel", Label(cashflow, "Name"), "incomeLabel", Label(cashflow, "Income"),
+                "expenseLabel", Label(cashflow, "Expense"), "toggle", (expand = Switch(cashflow, "Expand", "")).GetComponent<Toggle>());
+            // The rows start expanded; the toggle shows or hides the row's child rows.
+            expand.GetComponent<Toggle>().isOn = true;
+            OnToggle(expand, cashflowRow, "set_ToggleValue");
 
             GameObject mod = UiPrefab("ModEntry");
-            Component modEntry = Add(mod, "ModEntry", "nameLabel", Label(mod, "Name"), "selectorToggle", Switch(mod, "Select", "").GetComponent<Toggle>(),
-                "loadToggle", Switch(mod, "Load", "Load").GetComponent<Toggle>());
+            GameObject modSelect = Switch(mod, "Select", "");
+            GameObject modLoad = Switch(mod, "Load", "Load");
+            Component modEntry = Add(mod, "ModEntry", "nameLabel", Label(mod, "Name"), "selectorToggle", modSelect.GetComponent<Toggle>(),
+                "loadToggle", modLoad.GetComponent<Toggle>());
+            OnToggle(modSelect, modEntry, "set_SelectToggleValue");
+            OnToggle(modLoad, modEntry, "set_LoadToggleValue");
             Button(mod, "Up", "Up", modEntry, "MoveUp");
             Button(mod, "Down", "Down", modEntry, "MoveDown");
             GameObject modDev = UiPrefab("ModDevelopmentEntryView");
