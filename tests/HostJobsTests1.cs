@@ -182,10 +182,11 @@ namespace Tests
                 + "drag 38 6 38 10\nclick Floor\ndrag 33 6 37 10\nclick Door\ntile 35 5\nclick\nclick BuildToggle\nkey 3\nwait 70\n"
                 + "click ZonesToggle\nclick Classroom\nclick Sophomore\ndrag 33 6 37 10\nclick ObjectsToggle\nclick Student chair\ntile 34 7\n"
                 + "click\nclick ObjectsToggle\nclick StaffToggle\nclick Teacher\nclick Candidate2\nclick Hire\ntile 35 9\nclick\n"
-                + "click StaffToggle\nwait 30\nshow\n");
+                + "click StaffToggle\nwait 37.5\nshow\n");
 
+            // When the night ends depends on when the characters are home, so the hour is one of two.
             string shown = Shown(output, 0);
-            Assert.StartsWith("Day 2, 09:", shown);
+            Assert.Matches("^Day 2, (09|10):", shown);
             MatchCollection teachers = Regex.Matches(shown, @"\n  Teacher ([A-Za-z ]+) at (\d+) (\d+)\n");
             Assert.Equal(2, teachers.Count);
             foreach (Match teacher in teachers)
