@@ -49,9 +49,10 @@ namespace Tests
             Refrigerator refrigerator = Assert.Single(found).GetComponent<Refrigerator>();
             Assert.Equal(0, refrigerator.ContentAmount);
 
-            session.Do("wait 100");
+            session.Do("wait 40");
 
-            // What the crate brought is in the refrigerator, or cooked by the cook onto the food counter.
+            // What the crate brought is in the refrigerator, or cooked by the cook onto the food counter (which
+            // FoodManager empties at the day's end).
             found.Clear();
             ObjectsManager.ResolveNearestObject("FoodCounter", new IntVector2(25, 8), found);
             Assert.Equal(Refrigerator.MAX_CONTENT, refrigerator.ContentAmount + Assert.Single(found).GetComponent<FoodCounter>().FoodCount);
