@@ -53,11 +53,11 @@ namespace Host
             new object[] { "Refrigerator", 1, 1, BLOCKER },
             new object[] { "FoodCounter", 1, 2, BLOCKER, SLOT },
             new object[] { "KitchenSink", 1, 1, BLOCKER },
-            new object[] { "PlateCounter", 1, 1, BLOCKER },
+            new object[] { "PlateCounter", 1, 2, BLOCKER, SLOT },
             new object[] { "ClinicBed", 1, 1, SEAT },
             new object[] { "MedicineCabinet", 1, 1, BLOCKER },
             new object[] { "TrashCanSmall", 1, 1, BLOCKER },
-            new object[] { "TrashDumpster", 1, 1, BLOCKER },
+            new object[] { "TrashDumpster", 1, 2, BLOCKER, SLOT },
             new object[] { "Bookshelf", 1, 1, BLOCKER },
             new object[] { "Computer", 1, 1, SEAT },
             new object[] { "OfficeDesk", 1, 1, SEAT },
@@ -90,7 +90,7 @@ namespace Host
                 object[] cells = new object[entry.Length - 3];
                 System.Array.Copy(entry, 3, cells, 0, cells.Length);
                 string view = id == "Refrigerator" || id == "FoodCounter" ? "MultipleModeTileItemView"
-                    : id == "KitchenSink" ? "KitchenSinkView" : "AnimatedObjectTileItemView";
+                    : id == "KitchenSink" ? "KitchenSinkView" : id == "CanteenTable" ? "CanteenTableView" : "AnimatedObjectTileItemView";
                 items.Add(Item(id, "Objects", view, null, (int)entry[1], (int)entry[2], cells,
                     "DownSprite", id, "UpSprite", id, "LeftSprite", id, "RightSprite", id));
             }

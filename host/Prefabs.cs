@@ -94,6 +94,25 @@ namespace Host
             Add(sink, "ObjectSubview", "subviews", piles);
             Add(sink, "ParticleEffectSubviewCollection", "effects",
                 new object[] { Add(Child(sink, "Wash"), "ParticleEffectSubview", "effectName", "KitchenSinkWash", "orientations", Orientations()) });
+            // The canteen table: a place for a plate at each of its two seats.
+            GameObject table = Prefab("CanteenTableView");
+            Add(table, "AnimatedObjectTileItemView", "spriteRenderer", table.AddComponent<SpriteRenderer>(), "animations", new object[0]);
+            object[] places = new object[2];
+            for (int i = 0; i < places.Length; i++)
+            {
+                GameObject place = Child(table, "Place" + i);
+                place.AddComponent<SpriteRenderer>();
+                float offset = i - 0.5f;
+                places[i] = New("ObjectSubview+Subview", "name", place.name, "viewTransform", place.transform,
+                    "streamedSprite", Add(place, "StreamedSprite", "spriteId", "Plate"), "orientations", new object[]
+                    {
+                        New("ObjectSubview+OrientationEntry", "orientation", "Down", "localPosition", new Vector3(offset, 0f, 0f)),
+                        New("ObjectSubview+OrientationEntry", "orientation", "Left", "localPosition", new Vector3(0f, -offset, 0f)),
+                        New("ObjectSubview+OrientationEntry", "orientation", "Up", "localPosition", new Vector3(-offset, 0f, 0f)),
+                        New("ObjectSubview+OrientationEntry", "orientation", "Right", "localPosition", new Vector3(0f, offset, 0f)),
+                    });
+            }
+            Add(table, "ObjectSubview", "subviews", places);
             GameObject floor = Prefab("FloorTileItemView");
             Add(floor, "FloorTileItemView", "tileQuad", Add(floor, "TileQuad"));
             GameObject wall = Prefab("WallTileItemView");
@@ -187,12 +206,20 @@ namespace Host
             OnToggle(bulletSelect, bulletEntry, "set_Toggle");
 
             GameObject cashflow = UiPrefab("CashflowRowDisplay");
-            Add(cashflow, "CashflowRowDisplay", "rowLabel", Label(cashflow, "Name"), "incomeLabel", Label(cashflow, "Income"),
-                "expenseLabel", Label(cashflow, "Expense"), "toggle", Switch(cashflow, "Expand", "").GetComponent<Toggle>());
+            GameObject expand;
+            Component cashflowRow = Add(cashflow, "CashflowRowDisplay", "rowLabel", Label(cashflow, "Name"), "incomeLabel", Label(cashflow, "Income"),
+                "expenseLabel", Label(cashflow, "Expense"), "toggle", (expand = Switch(cashflow, "Expand", "")).GetComponent<Toggle>());
+            // The rows start expanded; the toggle shows or hides the row's child rows.
+            expand.GetComponent<Toggle>().isOn = true;
+            OnToggle(expand, cashflowRow, "set_ToggleValue");
 
             GameObject mod = UiPrefab("ModEntry");
-            Component modEntry = Add(mod, "ModEntry", "nameLabel", Label(mod, "Name"), "selectorToggle", Switch(mod, "Select", "").GetComponent<Toggle>(),
-                "loadToggle", Switch(mod, "Load", "Load").GetComponent<Toggle>());
+            GameObject modSelect = Switch(mod, "Select", "");
+            GameObject modLoad = Switch(mod, "Load", "Load");
+            Component modEntry = Add(mod, "ModEntry", "nameLabel", Label(mod, "Name"), "selectorToggle", modSelect.GetComponent<Toggle>(),
+                "loadToggle", modLoad.GetComponent<Toggle>());
+            OnToggle(modSelect, modEntry, "set_SelectToggleValue");
+            OnToggle(modLoad, modEntry, "set_LoadToggleValue");
             Button(mod, "Up", "Up", modEntry, "MoveUp");
             Button(mod, "Down", "Down", modEntry, "MoveDown");
             GameObject modDev = UiPrefab("ModDevelopmentEntryView");
@@ -361,7 +388,7 @@ namespace Host
         private static object[] Needs()
         {
             string[] names = { "Food", "Bladder", "Fun", "Energy", "Hygiene" };
-            float[] rates = { 0.12f, 0.15f, 0.1f, 0.06f, 0.05f };
+            float[] rates = { 0.16f, 0.15f, 0.1f, 0.06f, 0.05f };
             object[] needs = new object[names.Length];
             for (int i = 0; i < names.Length; i++)
             {

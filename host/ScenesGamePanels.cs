@@ -128,6 +128,7 @@ namespace Host
             Component details = Add(Child(ui, "ClassroomDetails"), "ClassroomDetailsPanel", "nameField", name,
                 "yearLevel", Label(classroom, "YearLevel"), "detentionToggle", detention.GetComponent<Toggle>(),
                 "currentTeacherDisplay", CurrentTeacher(classroom, "Teacher"));
+            OnEdit(name, details, "set_ClassroomName");
             OnToggle(detention, details, "set_IsDetentionRoom");
             Button(classroom, "PreviousYear", "<", details, "PreviousYearLevel");
             Button(classroom, "NextYear", ">", details, "NextYearLevel");
@@ -137,7 +138,7 @@ namespace Host
             GameObject selector = Screen("TeacherSelector", "OpenTeacherSelector", "CloseTeacherSelector");
             GameObject grid = UiChild(selector, "Teachers");
             Component panel = Add(Child(ui, "TeacherSelector"), "TeacherSelectorPanel", "gridRect", grid.transform, "pool", pool,
-                "toggleGroup", Add<ToggleGroup>(grid), "currentTeacherDisplay", CurrentTeacher(selector, "Current"),
+                "toggleGroup", SwitchOffGroup(grid), "currentTeacherDisplay", CurrentTeacher(selector, "Current"),
                 "newTeacherDisplay", CurrentTeacher(selector, "New"));
             Button(selector, "Select", "Select", panel, "Select");
             SignalButton(selector, "Close", "Close", "CloseTeacherSelector");
@@ -171,8 +172,9 @@ namespace Host
         private void BuildMenus()
         {
             GameObject settings = Screen("SettingsPanel", "OpenSettingsPanel", "CloseSettingsPanel");
+            Register(settings, "Settings");
             // The languages with texts under StreamingAssets/Localization, the same list for the panel and the switcher.
-            object[] languages = { New("LanguageData", "code", "English", "name", "English") };
+            object[] languages = { New("LanguageData", "code", "English", "name", "English"), New("LanguageData", "code", "French", "name", "Français") };
             GameObject mainMenu = Button(settings, "MainMenu", "Main menu");
             Component handler = Add(Child(ui, "Settings"), "SettingsPanelHandler", "mainMenuButton", mainMenu.GetComponent<Button>(),
                 "languageLabel", Label(settings, "Language", "English"), "buildNumberLabel", Label(settings, "Build"),
@@ -191,18 +193,20 @@ namespace Host
             {
                 InspectorCall.Wire(volume.gameObject, audioSettings, "set_" + volume.name + "Volume");
             }
-            Add(Child(ui, "Bgm"), "BgmHandler", "bgmHandlers", new object[0]);
+            BuildSound();
             Button(settings, "PreviousLanguage", "<", handler, "DoPreviousLanguage");
             Button(settings, "NextLanguage", ">", handler, "DoNextLanguage");
             Add(Child(ui, "Language"), "LanguageSwitcher", "languages", languages);
             Add(Child(ui, "WorkshopUploader"), "WorkshopItemUploader");
 
             GameObject save = Screen("SavePanel", "OpenSavePanel", "CloseSavePanel");
+            Register(save, "Save");
             Component saver = Files(save, "SavePanelHandler");
             Button(save, "Save", "Save", saver, "DoSave");
             Button(save, "Back", "Back", saver, "DoBack");
 
             GameObject load = Screen("LoadPanel", "OpenLoadPanel", "CloseLoadPanel");
+            Register(load, "Load");
             ToggleOn("OpenLoadPanelHidebackButton", load, true);
             GameObject back = Button(load, "Back", "Back");
             Component loader = Files(load, "LoadPanelHandler");
@@ -212,6 +216,31 @@ namespace Host
                 "backButton", back.GetComponent<Button>());
             Button(load, "Load", "Load", loader, "DoLoad");
             OnClick(back, loader, "DoBack");
+        }
+
+        /// <summary>
+        /// The music (one theme, from the title screen on) and the sound effects of clicks, hovers and the
+        /// school bell, played by the pool's SoundEffectPlayers; the clips are blank (no sound files here).
+        /// </summary>
+        private void BuildSound()
+        {
+            GameObject bgm = Child(ui, "Bgm");
+            GameObject music = Child(bgm, "Music");
+            Add(bgm, "BgmHandler", "bgmHandlers", new object[] { Add(music, "MusicHandler", "entries", new object[] { Clip("Theme", 60f) },
+                "mappingEntries", new object[] { New("SignalMappedSoundEntry", "signalName", "OpenTitleScreen", "soundClipId", "Theme") },
+                "musicSource", music.AddComponent<AudioSource>()) });
+            GameObject sounds = Child(ui, "Sounds");
+            Add(sounds, "SoundEffectHandler", "soundPool", Add(sounds, "SoundClipPool", "dataList",
+                new object[] { Clip("Click", 0.1f), Clip("Hover", 0.1f), Clip("SchoolBell", 2f) }),
+                "mappingEntries", new object[] { New("SignalMappedSoundEntry", "signalName", "UiClicked", "soundClipId", "Click"),
+                    New("SignalMappedSoundEntry", "signalName", "UiHovered", "soundClipId", "Hover"),
+                    New("SignalMappedSoundEntry", "signalName", "PlaySchoolBell", "soundClipId", "SchoolBell") },
+                "objectPool", pool);
+        }
+
+        private static object Clip(string id, float seconds)
+        {
+            return New("SoundClipEntry", "id", id, "clip", AudioClip.Create(id, (int)(seconds * 44100), 1, 44100, false));
         }
 
         /// <summary>
@@ -247,6 +276,7 @@ namespace Host
         private void BuildGrants()
         {
             GameObject canvas = Screen("GrantsPanel", "OpenTodoPanel", "CloseTodoPanel");
+            Register(canvas, "Grants");
             GameObject holder = Root("GrantsHandler");
             Add(holder, "GrantsHandler", "grantsData", Assets.Load("GrantsData", "Grants.xml"),
                 "availableDisplay", GrantList(canvas, "Available", true), "lockedDisplay", GrantList(canvas, "Locked", false),
@@ -273,6 +303,7 @@ namespace Host
         private void BuildMoney()
         {
             GameObject canvas = Screen("CashflowPanel", "OpenCashflowPanel", "CloseCashflowPanel");
+            Register(canvas, "Cashflow");
             GameObject total = UiChild(canvas, "Total");
             Add(Child(ui, "CashflowPanel"), "CashflowPanelDisplay", "cashflowManager", cashflowManager, "pool", pool, "rootView", canvas,
                 "rowsParent", UiChild(canvas, "Rows").transform, "totalSeparator", UiChild(canvas, "Separator").transform,
@@ -287,6 +318,7 @@ namespace Host
         private void BuildYearEnd()
         {
             GameObject evaluation = Screen("EvaluationPanel", "OpenEvaluationPanel", "CloseEvaluationPanel");
+            Register(evaluation, "Evaluation");
             ToggleOn("OpenEvaluationPanelHideCloseButton", evaluation, true);
             GameObject close = SignalButton(evaluation, "Close", "Close", "CloseEvaluationPanel");
             Add(Root("EvaluationPanelRoot"), "EvaluationPanelHandler", "tablePool", Assets.Load("EvaluationTablePool", "EvaluationTables.xml"),
@@ -315,6 +347,7 @@ namespace Host
             Button(gameOver, "MainMenu", "Main menu", Add(Child(ui, "GameOver"), "GameOverHandler"), "OpenMainMenu");
 
             GameObject transferees = Screen("TransfereePanel", "OpenTransfereeAdmission", "CloseTransfereeAdmission");
+            Register(transferees, "TransfereeAdmissions");
             object[] rows = new object[4];
             for (int i = 0; i < rows.Length; i++)
             {
@@ -366,6 +399,7 @@ namespace Host
         private void BuildHelpAndMods()
         {
             GameObject help = Screen("HelpPanel", "OpenHelpPanel", "CloseHelpPanel");
+            Register(help, "Help");
             GameObject row = UiPrefab("HotkeyRowDisplay");
             Add(row, "HotkeyRowDisplay", "keyLabel", Label(row, "Key"), "functionLabel", Label(row, "Function"));
             Add(Child(ui, "Help"), "HelpPanelHandler", "contentParent", UiChild(help, "Rows").transform, "rowPrefab", row, "entries", HelpEntries());
@@ -399,11 +433,15 @@ namespace Host
             GameObject subscribe = Button(devDetails, "Subscribe", "Subscribe");
             GameObject upload = Button(devDetails, "Upload", "Upload");
             GameObject updateItem = Button(devDetails, "UpdateItem", "Update");
+            InputField modName = Field(devDetails, "ModName");
+            InputField modDescription = Field(devDetails, "ModDescription");
             Component developer = Add(Child(ui, "ModsDevelop"), "ModDevelopmentHandler", "pool", pool, "modsDevFolderField", folder,
                 "modListRoot", devList.transform, "toggleGroup", Add<ToggleGroup>(devList), "detailsRoot", devDetails,
-                "previewImage", UiChild(devDetails, "Preview").AddComponent<RawImage>(), "nameField", Field(devDetails, "ModName"),
-                "descriptionField", Field(devDetails, "ModDescription"), "subscribeButton", subscribe.GetComponent<Button>(),
+                "previewImage", UiChild(devDetails, "Preview").AddComponent<RawImage>(), "nameField", modName,
+                "descriptionField", modDescription, "subscribeButton", subscribe.GetComponent<Button>(),
                 "uploadButton", upload.GetComponent<Button>(), "updateButton", updateItem.GetComponent<Button>());
+            OnEdit(modName, developer, "set_ModName");
+            OnEdit(modDescription, developer, "set_ModDescription");
             OnClick(subscribe, developer, "Subscribe");
             OnClick(upload, developer, "Upload");
             OnClick(updateItem, developer, "Upload");

@@ -20,7 +20,8 @@ namespace Tests
     public class AiDataTests : IDisposable
     {
         private static readonly string[] QUERIES = { "GetTerrainGridSystem", "GetTileGrid", "GetTileAtWorld",
-            "GetTileAtCoordinates", "GetCharacterSlotAtTilePosition", "GetZonesOfType", "GetZoneWithId", "GetSecondsPerGameMinute", "GetHour" };
+            "GetTileAtCoordinates", "GetCharacterSlotAtTilePosition", "GetZonesOfType", "GetZoneWithId", "GetNearestZone",
+            "GetSecondsPerGameMinute", "GetHour" };
 
         private readonly Game.TileGrid grid;
 
@@ -43,6 +44,7 @@ namespace Tests
             QuerySystem.RegisterResolver("GetCharacterSlotAtTilePosition", request => null);
             QuerySystem.RegisterResolver("GetZonesOfType", request => null);
             QuerySystem.RegisterResolver("GetZoneWithId", request => null);
+            QuerySystem.RegisterResolver("GetNearestZone", request => null);
             QuerySystem.RegisterResolver("GetSecondsPerGameMinute", request => 0.5f);
             QuerySystem.RegisterResolver("GetHour", request => 12);
             EngineStandIn.Frame(0.02f); // the grid's tiles

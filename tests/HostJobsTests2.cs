@@ -156,15 +156,42 @@ namespace Tests
         }
 
         [Fact]
+        public void ADetentionRoomsTeacherGoesIntoItAfterTheLastClass()
+        {
+            // The classroom made a detention room; the next day after the teachers' last entry (PE, 15-16) a
+            // teacher is hired at its door and chosen for it in its details.
+            string text = Play(ROOM + "click ZonesToggle\nclick Classroom\nclick Freshman\ndrag 23 6 27 10\nclick ObjectsToggle\n"
+                + "click Student chair\ntile 24 7\nclick\nclick ObjectsToggle\nclick ZonesToggle\nclick Edit zones\ntile 25 8\nclick\n"
+                + "click Edit classroom\nclick Detention\nclick ClassroomDetails/Close\nclick ZonesToggle\nwait 85\nclick StaffToggle\n"
+                + "click Teacher\nclick Hire\ntile 25 3\nclick\nclick StaffToggle\nshow\n");
+            string teacher = Regex.Match(Printed(text, "show", 0), @"\n  Teacher ([A-Za-z ]+) at 25 3\n").Groups[1].Value;
+            Assert.NotEqual("", teacher);
+            text = Play("click ZonesToggle\nclick Edit zones\ntile 25 8\nclick\nclick Edit classroom\nclick ChooseTeacher\nclick " + teacher
+                + "\nclick TeacherSelector/Select\nclick ClassroomDetails/Close\nclick ZonesToggle\nwait 4\nshow\n");
+
+            string shown = Printed(text, "show", 1);
+            Assert.StartsWith("Day 1, 16:", Printed(text, "show", 0));
+            Assert.StartsWith("Day 1, 16:", shown);
+            Match at = Regex.Match(shown, @"\n  Teacher " + teacher + @" at (\d+) (\d+)\n");
+            Assert.InRange(int.Parse(at.Groups[1].Value), 23, 27);
+            Assert.InRange(int.Parse(at.Groups[2].Value), 6, 10);
+        }
+
+        [Fact]
         public void HelpListsTheHotkeysAndTheKeysWork()
         {
-            string text = Play("click Help\nshow\nclick HelpPanel/Close\nkey Escape\nshow\nclick SettingsPanel/Close\nclick BuildToggle\nkey Q\nshow\n");
+            // Escape is ignored over the open help and for two frames after it closes; a second Escape over the
+            // open settings leaves them as they are, so closing them plays on.
+            string text = Play("click Play\nclick Help\nkey Escape\nshow\nclick HelpPanel/Close\nframes 2\nkey Escape\nkey Escape\nshow\n"
+                + "click SettingsPanel/Close\nclick BuildToggle\nkey Q\nshow\n");
 
             string help = Printed(text, "show", 0);
             Assert.Contains("-- HelpPanel", help);
+            Assert.DoesNotContain("-- SettingsPanel", help);
             Assert.Contains("Esc  Settings", help);
             Assert.Contains("Q  Remove mode", help);
             Assert.Contains("-- SettingsPanel", Printed(text, "show", 1));
+            Assert.DoesNotContain("(paused)", Printed(text, "show", 2));
             Assert.Contains("Demolish  $0", Printed(text, "show", 2));
         }
 
@@ -255,10 +282,70 @@ namespace Tests
         }
 
         [Fact]
+        public void CooksCookAndRefillStudentsEatLunchAtTheTablesAndThePlatesComeBackWashed()
+        {
+            string build = "click BuildToggle\nclick Wall\ndrag 22 5 24 5\ndrag 26 5 36 5\ndrag 22 11 36 11\ndrag 22 6 22 10\ndrag 36 6 36 10\n"
+                + "click Floor\ndrag 23 6 35 10\nclick Door\ntile 25 5\nclick\nclick BuildToggle\nkey 3\nwait 200\n"
+                + "click ZonesToggle\nclick Kitchen\ndrag 23 6 26 10\nclick Cafeteria\ndrag 27 6 30 10\nclick Classroom\nclick Freshman\n"
+                + "drag 31 6 35 10\nclick ZonesToggle\nclick ObjectsToggle\nclick Refrigerator\ntile 23 9\nclick\ntile 23 7\nclick\n"
+                + "click Food counter\ntile 25 8\nclick\nclick Kitchen sink\ntile 26 9\nclick\nclick Plate counter\ntile 26 6\nclick\n"
+                + "click Canteen table\ntile 27 7\nclick\ntile 29 7\nclick\ntile 27 9\nclick\nclick Student chair\n";
+            for (int x = 31; x <= 35; x++)
+            {
+                build += "tile " + x + " 7\nclick\ntile " + x + " 9\nclick\n";
+            }
+            Play(build + "click ObjectsToggle\nclick StaffToggle\nclick Teacher\nclick Hire\ntile 33 8\nclick\nclick StaffToggle\nclick StaffToggle\n"
+                + "click Cook\ntile 30 4\nclick\nclick StaffToggle\nclick StaffToggle\nclick StartSchoolYear\nwait 135\nshow\n");
+            FoodCounter counter = Kitchen<FoodCounter>("FoodCounter", 25, 8);
+            KitchenSink sink = Kitchen<KitchenSink>("KitchenSink", 26, 9);
+            PlateCounter plates = Kitchen<PlateCounter>("PlateCounter", 26, 6);
+
+            // Lunch is on: the students take their portions, each on one of the counter's ten plates.
+            Assert.Contains("Day 2, 1", Printed(output.ToString(), "show", 0));
+            Assert.True(counter.PlateCount < 10, "plates " + counter.PlateCount);
+
+            string text = Play("wait 30\nshow\n");
+
+            // The plates came back through the plate counter and the sink to the counter; the cook keeps it cooked.
+            Assert.Contains("Day 2, 1", Printed(text, "show", 1));
+            Assert.Equal(10, counter.PlateCount);
+            Assert.Equal(0, plates.PlateCount);
+            Assert.Equal(0, sink.DirtyPlatesCount + sink.CleanPlatesCount);
+            Assert.True(counter.FoodCount > 5, "food " + counter.FoodCount);
+        }
+
+        /// <summary>
+        /// The kitchen object placed at the tile.
+        /// </summary>
+        private static T Kitchen<T>(string objectName, int x, int y) where T : class, IObjectDataClass
+        {
+            Common.Utils.SimpleList<ObjectData> found = new Common.Utils.SimpleList<ObjectData>();
+            ObjectsManager.ResolveNearestObject(objectName, new IntVector2(x, y), found);
+            return Assert.Single(found).GetComponent<T>();
+        }
+
+        [Fact]
+        public void ACanteenTableMakesTheCafeteriaUsable()
+        {
+            string text = Play(ROOM + "click ZonesToggle\nclick Cafeteria\ndrag 23 6 27 10\nclick ZonesToggle\nclick ObjectsToggle\n"
+                + "click Canteen table\ntile 24 8\nclick\nclick ObjectsToggle\nmap 22 5 7 7\n");
+
+            string cafeteria = Printed(text, "map", 0);
+            Assert.Contains("a CanteenTable", cafeteria);
+            Assert.Contains("zone CafeteriaZone", cafeteria);
+            Assert.DoesNotContain("(unusable)", cafeteria);
+        }
+
+        [Fact]
         public void TheVolumesAndTheLanguageAreSetInTheSettingsAndTheVolumesKept()
         {
-            string text = Play("key Escape\ntype Music 0.4\ntype Master 0.5\nclick NextLanguage\nshow\n");
-            Assert.Equal(0.4f, GameObject.Find("Bgm").GetComponent<BgmHandler>().LocalVolume);
+            // The next language's texts show on the screens opened after the change (the entrance's tile context).
+            string text = Play("key Escape\ntype Music 0.4\ntype Master 0.5\nclick NextLanguage\nshow\nclick SettingsPanel/Close\n"
+                + "tile 31 0\nclick\nshow\n");
+            // A new start reads the texts in English again.
+            LocalizationCenter.SetLanguage("English");
+            // The music player plays at the music volume times the master volume.
+            Assert.Equal(0.2f, Assert.Single(GameObject.Find("Bgm").GetComponentsInChildren<AudioSource>()).volume, 3);
             Session.End();
             session = null;
             text = Play("key Escape\nshow\n");
@@ -266,13 +353,14 @@ namespace Tests
             string settings = Printed(text, "show", 0);
             Assert.Contains("Music: 0.4", settings);
             Assert.Contains("Master: 0.5", settings);
-            Assert.Contains("English  Build", settings);
-            Assert.Contains("Entrance", settings);
-            Assert.Contains("Music: 0.4", Printed(text, "show", 1));
+            Assert.Contains("Français  Build", settings);
+            Assert.Contains("Entrée", Printed(text, "show", 1));
+            Assert.Contains("Music: 0.4", Printed(text, "show", 2));
+            Assert.Contains("English  Build", Printed(text, "show", 2));
         }
 
         [Fact]
-        public void AWorkshopModIsSubscribedFromTheBrowserAndADevelopedModUploaded()
+        public void AWorkshopModSubscribedFromTheBrowserAndTickedIsInstalledAtTheNextStartAndADevelopedModUploaded()
         {
             string workshop = Path.Combine(Path.GetTempPath(), "host-jobs2-workshop-" + Guid.NewGuid().ToString("N"));
             string develop = Path.Combine(workshop, "Develop");
@@ -283,18 +371,25 @@ namespace Tests
             Environment.SetEnvironmentVariable(TorsaNex.Steam.SteamWorkshopMain.FOLDER_VARIABLE, workshop);
             try
             {
-                string text = Play("click Mods\nshow\nclick Browse the workshop\nclick Red Walls\nclick ModsBrowser/Close\nshow\n"
-                    + "click Develop\ntype Folder " + develop + "\nclick LoadMods\nclick MyMod\nshow\nclick Upload\nshow\n", false);
+                // The ticked Load is kept in SubscribedMods.xml (written every 5 s), so the next start installs the mod.
+                Play("click Mods\nshow\nclick Browse the workshop\nclick Red Walls\nclick ModsBrowser/Close\nshow\n"
+                    + "click ModsPanel/Mods/ModEntry/Load\nclick Develop\ntype Folder " + develop + "\nclick LoadMods\nclick MyMod\n"
+                    + "type ModName Blue Floors\nshow\nclick Upload\nshow\nwait 6\n", false);
+                Session.End();
+                session = null;
+                string text = Play("show\n", false);
 
                 Assert.DoesNotContain("Red Walls", Printed(text, "show", 0));
                 Assert.Contains("Red Walls", Printed(text, "show", 1));
                 Assert.Contains("[Upload] Upload", Printed(text, "show", 2));
                 Assert.Contains("[UpdateItem] Update", Printed(text, "show", 3));
-                Assert.True(File.Exists(Path.Combine(workshop, "102", "ModData.json")));
+                Assert.Contains("\"Blue Floors\"", File.ReadAllText(Path.Combine(workshop, "102", "ModData.json")));
+                Assert.Contains("Red Walls installed", Printed(text, "show", 4));
             }
             finally
             {
                 Directory.Delete(workshop, true);
+                File.Delete(Path.Combine(Application.persistentDataPath, "SubscribedMods.xml"));
             }
         }
 
