@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
 using Common;
 using Common.Query;
 using Common.Time;
@@ -57,6 +59,41 @@ namespace Tests
                 QuerySystem.RemoveResolver(query);
             }
             EngineStandIn.Reset();
+        }
+
+        /// <summary>
+        /// A selected character's action shows its text (Actions/ plus the action's name), so every action of the
+        /// AI data has one, and every language has every key English has.
+        /// </summary>
+        [Fact]
+        public void EveryLanguageHasEveryTextAndEachActionOfTheAiDataHasOne()
+        {
+            string folder = Path.Combine(Application.streamingAssetsPath, "Localization");
+            HashSet<string> english = Keys(Path.Combine(folder, "English.txt"));
+            foreach (string file in Directory.GetFiles(Path.Combine(Application.streamingAssetsPath, "BaseGame", "AI")))
+            {
+                foreach (Match action in Regex.Matches(File.ReadAllText(file), "<Action name=\"([^\"]+)\""))
+                {
+                    Assert.Contains("Actions/" + action.Groups[1].Value, english);
+                }
+            }
+            foreach (string file in Directory.GetFiles(folder, "*.txt"))
+            {
+                Assert.Equal(english, Keys(file));
+            }
+        }
+
+        private static HashSet<string> Keys(string file)
+        {
+            HashSet<string> keys = new HashSet<string>();
+            foreach (string line in File.ReadAllLines(file))
+            {
+                if (line.Contains('='))
+                {
+                    keys.Add(line.Substring(0, line.IndexOf('=')));
+                }
+            }
+            return keys;
         }
 
         /// <summary>
