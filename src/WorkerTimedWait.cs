@@ -7,7 +7,8 @@ using UnityEngine;
 
 namespace Game {
     /// <summary>
-    /// Timed wait that ends early once a task could be reserved.
+    /// Timed wait that ends early once a task could be reserved; one that runs out clears the
+    /// doer's failed tasks, so they are tried again.
     /// </summary>
     [Common.Group("Game.Worker")]
     public class WorkerTimedWait : GameWorldTimedWait {
@@ -31,7 +32,12 @@ namespace Game {
             if(taskDoer.ReserveAvailableTask()) {
                 return GoapResult.SUCCESS;
             }
-            return base.Update(agent);
+            GoapResult result = base.Update(agent);
+            if(result == GoapResult.SUCCESS) {
+                // The wait ran out with nothing to reserve: the tasks given up on are tried again.
+                taskDoer.ClearFailedTasks();
+            }
+            return result;
         }
     }
 }

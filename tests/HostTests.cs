@@ -124,6 +124,21 @@ namespace Tests
         }
 
         [Fact]
+        public void TwoAdjoiningRoomsOrderedTogetherAreBothBuilt()
+        {
+            // Walls close the rooms before their doors are built, so a wall on the top row is out of reach for a
+            // while; the worker that gave up on it tries it again once a wait runs out with nothing to do.
+            string output = Session.Play(NEW_SCHOOL + "click BuildToggle\nclick Wall\ndrag 22 5 24 5\ndrag 26 5 36 5\ndrag 22 11 36 11\n"
+                + "drag 22 6 22 10\ndrag 36 6 36 10\ndrag 37 5 38 5\ndrag 40 5 43 5\ndrag 37 11 43 11\ndrag 43 6 43 10\nclick Floor\n"
+                + "drag 23 6 35 10\ndrag 37 6 42 10\n"
+                + "click Door\ntile 25 5\nclick\ntile 39 5\nclick\nclick BuildToggle\nkey 3\nwait 260\nmap 22 5 22 7\n");
+
+            string map = Printed(output, "map", 0);
+            Assert.Contains("11 ######################", map);
+            Assert.Contains(" 5 ###|#############|####", map);
+        }
+
+        [Fact]
         public void AHiredTeacherJoinsTheClassroomAndCompletesTheFirstGrant()
         {
             string output = Session.Play(TEACHER + "show\n");
