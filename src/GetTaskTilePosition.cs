@@ -4,13 +4,13 @@ using GoapBrain;
 
 namespace Game {
     [Common.Group("Game.Worker")]
-    class GetTaskTilePosition : ComponentAction<Worker> {
+    class GetTaskTilePosition : ComponentAction<TaskDoer> {
         [EditorHint("Selection")]
         public NamedIntVector2 result { get; set; }
 
         /// <summary>
-        /// Gives the tile of the worker's current task, the targetTilePos that WorkerMoveToTile walks
-        /// to; fails when the worker has no task.
+        /// Gives the tile of the doer's current task (a worker's or a janitor's), the targetTilePos that
+        /// WorkerMoveToTile or JanitorMoveToTile walks to; fails when the doer has no task.
         /// </summary>
         public override GoapResult Start(GoapAgent agent) {
             base.Start(agent);
