@@ -5,13 +5,15 @@ namespace Game
 {
 	/// <summary>
 	/// Makes the TileConnectionLabelingManager beside it label rooms, and answers IsIndoor
-	/// ("RoomLabel", "Timestamp" of a tile) and IsRoomLabelingSync (true once no fill runs).
+	/// ("RoomLabel", "Timestamp" of a tile) and IsRoomLabelingSync (true once no fill runs). A
+	/// finished fill sends OUTDOOR_LABELS_CHANGED, so the zones check their requirements again.
 	/// </summary>
 	[RequireComponent(typeof(TileConnectionLabelingManager))]
 	internal class RoomLabelingManager : MonoBehaviour
 	{
 		private readonly RoomLabelingStrategy strategy = new RoomLabelingStrategy();
 		private TileConnectionLabelingManager labeler;
+		private bool labelingDone;
 
 		/// <summary>
 		/// The strategy is set here, before the labeler's Start takes it.
@@ -28,6 +30,16 @@ namespace Game
 			{
 				return strategy.IsIndoor((int)request.GetParameter("RoomLabel"), (int)request.GetParameter("Timestamp"));
 			});
+		}
+
+		private void Update()
+		{
+			bool done = labeler.LabelingDone;
+			if (done && !labelingDone)
+			{
+				GameSignals.OUTDOOR_LABELS_CHANGED.Dispatch();
+			}
+			labelingDone = done;
 		}
 
 		private void OnDestroy()

@@ -139,6 +139,21 @@ namespace Tests
         }
 
         [Fact]
+        public void AClassroomZonedBeforeItsWallsStandBecomesUsableOnceTheyDo()
+        {
+            // With this seed nothing in the zone changes after its room is closed: only the finished labelling tells it so.
+            string output = Session.Play(NEW_SCHOOL + "seed 2\nclick BuildToggle\nclick Wall\ndrag 22 5 24 5\ndrag 26 5 28 5\n"
+                + "drag 22 11 28 11\ndrag 22 6 22 10\ndrag 28 6 28 10\nclick Floor\ndrag 23 6 27 10\nclick Door\ntile 25 5\nclick\nkey 3\nwait 40\n"
+                + "click ZonesToggle\nclick Classroom\nclick Freshman\ndrag 23 6 27 10\nclick ObjectsToggle\nclick Student chair\ntile 24 7\n"
+                + "click\nwait 60\nmap 22 5 7 7\n");
+
+            string map = Printed(output, "map", 0);
+            Assert.Contains(" 5 ###|###", map);
+            Assert.Contains("zone ClassZone", map);
+            Assert.DoesNotContain("(unusable)", map);
+        }
+
+        [Fact]
         public void AHiredTeacherJoinsTheClassroomAndCompletesTheFirstGrant()
         {
             string output = Session.Play(TEACHER + "show\n");
