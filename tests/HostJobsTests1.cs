@@ -249,11 +249,11 @@ namespace Tests
                 + "\nclick\nclick Fire\nshow\n");
 
             string panel = Screen(Shown(output, 0), "CashflowPanel");
-            Assert.Contains("StudentSubsidy  200", panel);
+            Assert.Contains("Student subsidy  200", panel);
             Assert.Contains("Freshmen  200", panel);
             int teacher = Number(panel, @"\n      Teacher  ([\d,]+)");
             int workers = Number(panel, @"\n      Worker  ([\d,]+)");
-            Assert.Contains("StaffWages  " + (teacher + workers), panel);
+            Assert.Contains("Staff wages  " + (teacher + workers), panel);
             Assert.Contains("Total  200  " + (teacher + workers), panel);
             Assert.Equal(200 - teacher - workers, Number(Shown(output, 0), @"Cash flow per day:  ([-+\d,]+)"));
             Assert.Equal(200 - workers, Number(Shown(output, 1), @"Cash flow per day:  ([-+\d,]+)"));
@@ -270,10 +270,10 @@ namespace Tests
             string shown = Shown(output, 0);
             Assert.Contains("Students:  4", shown);
             string panel = Screen(shown, "CashflowPanel");
-            Assert.Contains("StudentSubsidy  400", panel);
+            Assert.Contains("Student subsidy  400", panel);
             Assert.Contains("\n      Freshmen  200\n", panel);
             Assert.Contains("\n      Sophomore  200\n", panel);
-            Assert.Equal(400 - Number(panel, @"StaffWages  ([\d,]+)"), Number(shown, @"Cash flow per day:  ([-+\d,]+)"));
+            Assert.Equal(400 - Number(panel, @"Staff wages  ([\d,]+)"), Number(shown, @"Cash flow per day:  ([-+\d,]+)"));
         }
 
         [Fact]
@@ -288,7 +288,7 @@ namespace Tests
             Assert.Contains("\n  Utilities  15\n", panel);
             Assert.Contains("\n      Water  10\n", panel);
             Assert.Contains("\n      Electricity  5\n", panel);
-            Assert.Equal(200 - Number(panel, @"StaffWages  ([\d,]+)") - 15, Number(Shown(output, 0), @"Cash flow per day:  ([-+\d,]+)"));
+            Assert.Equal(200 - Number(panel, @"Staff wages  ([\d,]+)") - 15, Number(Shown(output, 0), @"Cash flow per day:  ([-+\d,]+)"));
             string folded = Screen(Shown(output, 1), "CashflowPanel");
             Assert.Contains("\n  Utilities  15\n  [ ] Expand\n  Total  ", folded);
             Assert.DoesNotContain("Water", folded);

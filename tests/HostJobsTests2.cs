@@ -151,7 +151,7 @@ namespace Tests
             Assert.Contains("[OpenClassroomDetails] Edit classroom", Printed(text, "show", 0));
             Assert.Contains("[x] Detention Detention room", Printed(text, "show", 1));
             string cashflow = Printed(text, "show", 2);
-            Assert.Contains("DetentionRoom  100", cashflow);
+            Assert.Contains("Detention room  100", cashflow);
             Assert.Contains("-300/day", cashflow);
         }
 
@@ -275,7 +275,7 @@ namespace Tests
             Assert.Contains("zone KitchenZone", kitchen);
             Assert.DoesNotContain("(unusable)", kitchen);
             // One crate (StockPerFoodCrate 10 covers an empty school), charged at PricePerFoodCrate.
-            Assert.Contains("FoodIngredients  20", Printed(text, "show", 1));
+            Assert.Contains("Food ingredients  20", Printed(text, "show", 1));
             Match cook = Regex.Match(Printed(text, "show", 0), @"\n  Cook [A-Za-z ]+ at (\d+) (\d+)\n");
             Assert.InRange(int.Parse(cook.Groups[1].Value), 23, 27);
             Assert.InRange(int.Parse(cook.Groups[2].Value), 6, 10);
