@@ -186,14 +186,15 @@ namespace Host
             cleanlinessEvaluator = Add(Root("CleanlinessEvaluator"), "CleanlinessEvaluator");
             cashflowManager = Add(Root("CashflowManager"), "CashflowManager");
             Add(Root("RoutesRoot"), "RouteManager", "viewPool", pool);
-            Truck("FoodDelivery", "FoodDelivery");
-            Truck("TrashPickup", "TrashPickup");
+            Truck("FoodDelivery", "FoodDelivery", MAP_SIZE / 2f - 4f);
+            Truck("TrashPickup", "TrashPickup", 43f);
         }
 
         /// <summary>
-        /// A truck driving in from the map's edge to its stop by the road and out again.
+        /// A truck driving in from the map's edge to its stop by the road and out again; the stop is the tile at
+        /// column stopX of the first row, at the end of the default map's delivery zone or garbage zone.
         /// </summary>
-        private void Truck(string name, string type)
+        private void Truck(string name, string type, float stopX)
         {
             GameObject truck = Root(name);
             GameObject road = Root(name + "Road");
@@ -202,7 +203,7 @@ namespace Host
             GameObject leave = Child(road, "Leave");
             leave.transform.position = new Vector3(MAP_SIZE + 2f, 0.5f, 0f);
             GameObject target = Child(road, "Stop");
-            target.transform.position = new Vector3(MAP_SIZE / 2f - 4f, 0.5f, 0f);
+            target.transform.position = new Vector3(stopX, 0.5f, 0f);
             Add(truck, type, "startingPosition", start.transform, "leavePosition", leave.transform, "deliveryTarget", target.transform);
         }
 
