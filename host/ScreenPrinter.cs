@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Text.RegularExpressions;
 using Common.Query;
 using Game;
 using TMPro;
@@ -261,7 +262,8 @@ namespace Host
             string value = text != null && text.enabled ? text.text : null;
             TMP_Text tmp = go.GetComponent<TMP_Text>();
             value = value ?? (tmp != null && tmp.enabled ? tmp.text : null);
-            return value?.Replace('\n', ' ');
+            // Rich text shows without its markup, as the engine draws it.
+            return value == null ? null : Regex.Replace(value, "</?(b|i|color|size)(=[^>]*)?>", "").Replace('\n', ' ');
         }
     }
 }
