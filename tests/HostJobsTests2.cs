@@ -30,6 +30,16 @@ namespace Tests
             + "drag 28 6 28 10\nclick Floor\ndrag 23 6 27 10\nclick Door\ntile 25 5\nclick\nclick BuildToggle\nkey 3\nwait 80\n";
 
         /// <summary>
+        /// The room as a freshman classroom with its teacher hired in it; a second room right of it from 32 5 to
+        /// 38 11 (door 35 5) as a faculty room and, drawn after it, a faculty zone outdoors further right.
+        /// </summary>
+        private const string FACULTY = ROOM + "click BuildToggle\nclick Wall\ndrag 32 5 34 5\ndrag 36 5 38 5\ndrag 32 11 38 11\n"
+            + "drag 32 6 32 10\ndrag 38 6 38 10\nclick Floor\ndrag 33 6 37 10\nclick Door\ntile 35 5\nclick\nclick BuildToggle\nwait 70\n"
+            + "click ZonesToggle\nclick Classroom\nclick Freshman\ndrag 23 6 27 10\nclick Faculty room\ndrag 33 6 37 10\ndrag 42 6 44 8\n"
+            + "click ObjectsToggle\nclick Student chair\ntile 24 7\nclick\nclick ObjectsToggle\nclick StaffToggle\nclick Teacher\nclick Hire\n"
+            + "tile 25 9\nclick\nclick StaffToggle\n";
+
+        /// <summary>
         /// The new school Test High, played once and saved by the game itself.
         /// </summary>
         public sealed class School : IDisposable
@@ -174,6 +184,20 @@ namespace Tests
             Assert.StartsWith("Day 1, 16:", shown);
             Match at = Regex.Match(shown, @"\n  Teacher " + teacher + @" at (\d+) (\d+)\n");
             Assert.InRange(int.Parse(at.Groups[1].Value), 23, 27);
+            Assert.InRange(int.Parse(at.Groups[2].Value), 6, 10);
+        }
+
+        [Fact]
+        public void ATeacherRestsInTheNearestFacultyRoom()
+        {
+            // After the last class (Art, 14-15) the teacher walks to the faculty room, not to the zone drawn later.
+            string text = Play(FACULTY + "show\nwait 17\nshow\n");
+
+            Assert.StartsWith("Day 1, 14:", Printed(text, "show", 0));
+            string shown = Printed(text, "show", 1);
+            Assert.StartsWith("Day 1, 16:", shown);
+            Match at = Regex.Match(shown, @"\n  Teacher [A-Za-z ]+ at (\d+) (\d+)\n");
+            Assert.InRange(int.Parse(at.Groups[1].Value), 33, 37);
             Assert.InRange(int.Parse(at.Groups[2].Value), 6, 10);
         }
 
