@@ -202,6 +202,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ADetentionRoomsTeacherStaysInItAfterTheLastClass()
+        {
+            // The same school with the classroom made a detention room: its teacher goes to no faculty room.
+            string text = Play(FACULTY + "click ZonesToggle\nclick Edit zones\ntile 25 8\nclick\nclick Edit classroom\nclick Detention\n"
+                + "click ClassroomDetails/Close\nclick ZonesToggle\nshow\nwait 17\nshow\n");
+
+            Assert.StartsWith("Day 1, 14:", Printed(text, "show", 0));
+            string shown = Printed(text, "show", 1);
+            Assert.StartsWith("Day 1, 16:", shown);
+            Match at = Regex.Match(shown, @"\n  Teacher [A-Za-z ]+ at (\d+) (\d+)\n");
+            Assert.InRange(int.Parse(at.Groups[1].Value), 23, 27);
+            Assert.InRange(int.Parse(at.Groups[2].Value), 6, 10);
+        }
+
+        [Fact]
         public void HelpListsTheHotkeysAndTheKeysWork()
         {
             // Escape is ignored over the open help and for two frames after it closes; a second Escape over the
