@@ -388,7 +388,7 @@ namespace Host
         private static object[] Needs()
         {
             string[] names = { "Food", "Bladder", "Fun", "Energy", "Hygiene" };
-            float[] rates = { 0.16f, 0.15f, 0.1f, 0.06f, 0.05f };
+            float[] rates = { 0.14f, 0.15f, 0.1f, 0.06f, 0.05f };
             object[] needs = new object[names.Length];
             for (int i = 0; i < names.Length; i++)
             {

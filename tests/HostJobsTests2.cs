@@ -300,9 +300,15 @@ namespace Tests
             KitchenSink sink = Kitchen<KitchenSink>("KitchenSink", 26, 9);
             PlateCounter plates = Kitchen<PlateCounter>("PlateCounter", 26, 6);
 
-            // Lunch is on: the students take their portions, each on one of the counter's ten plates.
+            // After lunch: the students took their portions, each on one of the counter's ten plates, and ate them,
+            // none hungry enough before the meal to fall sick.
             Assert.Contains("Day 2, 1", Printed(output.ToString(), "show", 0));
             Assert.True(counter.PlateCount < 10, "plates " + counter.PlateCount);
+            foreach (Student student in QuerySystem.Query<Common.ListDictionary<int, Student>>("GetAllStudents").Values)
+            {
+                Assert.True(student.GetComponent<CharacterNeeds>().GetNeed("Food").Value > 80, student.Character.CharacterName);
+                Assert.False(student.Health.IsSick, student.Character.CharacterName);
+            }
 
             string text = Play("wait 30\nshow\n");
 
