@@ -263,6 +263,40 @@ namespace Tests
             Assert.Equal(string.Empty, errors.ToString());
         }
 
+        /// <summary>
+        /// The same hungry classroom with no clinic: the student who falls sick goes home to recover and is
+        /// well again on the sickness's third day change there.
+        /// </summary>
+        [Fact]
+        public void AStudentWhoFallsSickWithNoClinicRecoversAtHome()
+        {
+            Play(ROOM + "click ZonesToggle\nclick Classroom\nclick Freshman\ndrag 23 6 27 10\nclick ZonesToggle\nclick ObjectsToggle\n"
+                + "click Student chair\ntile 24 7\nclick\ntile 26 7\nclick\nclick ObjectsToggle\nclick StaffToggle\nclick Teacher\nclick Hire\n"
+                + "tile 25 9\nclick\nclick StaffToggle\nclick StartSchoolYear\n");
+
+            Health patient = null;
+            for (int i = 0; i < 120 && patient == null; i++)
+            {
+                Play("wait 5\n");
+                foreach (Student student in QuerySystem.Query<Common.ListDictionary<int, Student>>("GetAllStudents").Values)
+                {
+                    patient = student.Health.IsSick ? student.Health : patient;
+                }
+            }
+            Assert.NotNull(patient);
+            int day = QuerySystem.Query<int>("GetDay");
+            bool home = false;
+            for (int i = 0; i < 120 && patient.IsSick; i++)
+            {
+                Play("wait 5\n");
+                home |= patient.RecoverAtHomeStarted;
+            }
+
+            Assert.True(home);
+            Assert.False(patient.IsSick);
+            Assert.Equal(day + 3, QuerySystem.Query<int>("GetDay"));
+        }
+
         [Fact]
         public void AFinishedKitchenWithACookGetsTheMorningFoodDelivery()
         {
