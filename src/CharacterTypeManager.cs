@@ -100,14 +100,17 @@ namespace Game
         }
 
         /// <summary>
-        /// Before a load every hired character is removed as if fired; ids then start again from
-        /// zero, so the loaded characters keep theirs.
+        /// Before a load every hired character is removed as if fired, and its states reset, as the
+        /// load gives the pooled objects out again without a reset; ids then start again from zero,
+        /// so the loaded characters keep theirs.
         /// </summary>
         private void ClearAll(ISignalParameters parameters)
         {
             for (int i = characters.Count - 1; i >= 0; --i)
             {
-                Remove(characters[i]);
+                T character = characters[i];
+                Remove(character);
+                ResetCommonComponents(character.gameObject);
             }
             idGenerator.Reset();
         }

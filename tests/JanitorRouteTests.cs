@@ -74,9 +74,12 @@ namespace Tests
         [Fact]
         public void AJanitorTakesLitterToTheDumpsterAndItsTrashToTheTruckAndCleansTheWalkedFloors()
         {
-            // The workers' quarters floored, a dumpster in the garbage zone, a janitor without a route.
+            // The workers' quarters floored, a dumpster in the garbage zone, a janitor without a route; saved
+            // and loaded, so the janitor works on as a pooled character given out again.
             Play(LOAD + "click BuildToggle\nclick Floor\ndrag 36 0 39 3\nclick BuildToggle\nclick ObjectsToggle\nclick Dumpster\ntile 42 0\nclick\n"
-                + "click ObjectsToggle\nclick StaffToggle\nclick Janitor\ntile 34 4\nclick\nclick StaffToggle\nkey 3\n");
+                + "click ObjectsToggle\nclick StaffToggle\nclick Janitor\ntile 34 4\nclick\nclick StaffToggle\nwait 1\nkey Escape\nclick SettingsPanel/Save\n"
+                + "type SavePanel/FileName Janitor\nclick SavePanel/Save\nclick Ok\nclick SavePanel/Back\nclick SettingsPanel/Load\nclick Janitor\n"
+                + "click LoadPanel/Load\nwait 4\nkey 3\n");
             // A pile of ten thrown pieces on the ground: a small trash can's worth.
             ObjectsManager.AddObject("Litter", new IntVector2(33, 1), ObjectOrientation.DOWN);
             TileUtils.ResolveTile(new IntVector2(33, 1)).GetItem("Items").ObjectData.GetComponent<Litter>().Count = 10;

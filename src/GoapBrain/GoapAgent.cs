@@ -121,6 +121,18 @@ namespace GoapBrain
             }
         }
 
+        /// <summary>
+        /// A pooled character given out again (its agent stopped when it was recycled) plans
+        /// anew, as Start did when it was first made.
+        /// </summary>
+        private void OnEnable()
+        {
+            if (state == State.IDLE && domain != null)
+            {
+                StartPlanning();
+            }
+        }
+
         private void Update()
         {
             for (int i = 0; i < observers.Count; ++i)
