@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace Game
 {
 	/// <summary>
@@ -19,11 +21,12 @@ namespace Game
 			content += amount;
 		}
 
+		/// <summary>
+		/// A bag taken out holds at most what is left, so content never goes below zero.
+		/// </summary>
 		public void RemoveContent(int amount)
 		{
-			// Content may never go below zero.
-			Assertion.Assert(content >= amount);
-			content -= amount;
+			content = Mathf.Max(0, content - amount);
 		}
 	}
 }

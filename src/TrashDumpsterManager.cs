@@ -7,8 +7,8 @@ namespace Game
 {
 	/// <summary>
 	/// Maps dumpster objects to TrashDumpster instances and saves them; the trash truck's collection
-	/// gives the janitors a DISPOSE_TRASH_TO_DUMPSTER task for each small trash can's worth a
-	/// dumpster holds, to carry it to the truck.
+	/// gives the janitors a DISPOSE_TRASH_TO_DUMPSTER task for each small trash can's worth, or part
+	/// of one, a dumpster holds, to carry it to the truck.
 	/// </summary>
 	internal class TrashDumpsterManager : ObjectDataToClassMapper<TrashDumpster>
 	{
@@ -36,7 +36,7 @@ namespace Game
 			tasks.RemoveAll(task => task.IsDone || !task.IsValid);
 			foreach (TrashDumpster dumpster in Instances)
 			{
-				int bags = dumpster.Content / TRASH_CAN_SMALL_CAPACITY.Value
+				int bags = Mathf.CeilToInt(dumpster.Content / (float)TRASH_CAN_SMALL_CAPACITY.Value)
 					- tasks.FindAll(task => task.ObjectData == dumpster.ObjectData).Count;
 				for (int i = 0; i < bags; i++)
 				{

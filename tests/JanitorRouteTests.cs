@@ -80,9 +80,9 @@ namespace Tests
                 + "click ObjectsToggle\nclick StaffToggle\nclick Janitor\ntile 34 4\nclick\nclick StaffToggle\nwait 1\nkey Escape\nclick SettingsPanel/Save\n"
                 + "type SavePanel/FileName Janitor\nclick SavePanel/Save\nclick Ok\nclick SavePanel/Back\nclick SettingsPanel/Load\nclick Janitor\n"
                 + "click LoadPanel/Load\nwait 4\nkey 3\n");
-            // A pile of ten thrown pieces on the ground: a small trash can's worth.
+            // A pile of seven thrown pieces on the ground: less than a small trash can's worth.
             ObjectsManager.AddObject("Litter", new IntVector2(33, 1), ObjectOrientation.DOWN);
-            TileUtils.ResolveTile(new IntVector2(33, 1)).GetItem("Items").ObjectData.GetComponent<Litter>().Count = 10;
+            TileUtils.ResolveTile(new IntVector2(33, 1)).GetItem("Items").ObjectData.GetComponent<Litter>().Count = 7;
             SimpleList<ObjectData> found = new SimpleList<ObjectData>();
             ObjectsManager.ResolveNearestObject("TrashDumpster", new IntVector2(42, 0), found);
             TrashDumpster dumpster = Assert.Single(found).GetComponent<TrashDumpster>();
@@ -114,7 +114,7 @@ namespace Tests
             }
 
             Assert.Null(TileUtils.ResolveTile(new IntVector2(33, 1)).GetItem("Items"));
-            Assert.Equal(10, filled);
+            Assert.Equal(7, filled);
             Assert.True(QuerySystem.Query<int>("GetHour") >= 16);
             Assert.Equal(0, dumpster.Content);
             Assert.NotEmpty(cleaned);

@@ -124,11 +124,12 @@ namespace Tests
             Assert.Equal(12, restored.Content);
             restored.RemoveContent(10);
             Assert.Equal(2, restored.Content);
-            Assert.Throws<AssertionException>(() => restored.RemoveContent(10));
+            restored.RemoveContent(10);
+            Assert.Equal(0, restored.Content);
         }
 
         [Fact]
-        public void TheTrashCollectionGivesAJanitorTaskPerFullBagInADumpsterOnce()
+        public void TheTrashCollectionGivesAJanitorTaskPerBagInADumpsterOnce()
         {
             TaskManager tasks = (TaskManager)Scene("JanitorTasks", "TaskManager");
             Scene("TrashDumpsterManager", "TrashDumpsterManager", "objectName", "TrashDumpster", "taskManager", tasks);
@@ -151,7 +152,7 @@ namespace Tests
                 bags++;
                 return false;
             });
-            Assert.Equal(2, bags);
+            Assert.Equal(3, bags);
         }
 
         [Fact]
