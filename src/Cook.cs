@@ -140,7 +140,7 @@ namespace Game {
 			nearestCrates.Clear();
 			ObjectsManager.ResolveNearestObject(FOOD_CRATE, tile.Position, nearestCrates);
 			Assertion.Assert(nearestCrates.Count > 0);
-			// The nearest comes last.
+			// The tree gives the nearest crate.
 			return nearestCrates[nearestCrates.Count - 1].MinPos;
 		}
 

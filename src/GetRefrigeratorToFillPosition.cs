@@ -24,7 +24,7 @@ namespace Game {
             var workerTile = grid.ResolveTileAtWorld(CachedComponent.WorldPosition);
             refrigerators.Clear();
             ObjectsManager.ResolveNearestObject("Refrigerator", workerTile.Position, refrigerators, IsNotFull);
-            // The nearest comes last.
+            // The tree gives the nearest refrigerator that is not full.
             for (var i = refrigerators.Count - 1; i >= 0; i--) {
                 var position = refrigerators[i].MinPos;
                 foreach (var side in SIDES) {
