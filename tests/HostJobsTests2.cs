@@ -254,7 +254,8 @@ namespace Tests
         /// A classroom with two students and, beside it, a clinic with its bed, cabinet and nurse, but no
         /// canteen: each hungry afternoon wears the students' health down until one falls sick one morning,
         /// is diagnosed and medicated by the nurse, rests on the clinic bed and recovers there that day, with
-        /// nothing logged on the way (the request is closed before the nurse could take it up again).
+        /// nothing logged on the way (the request is closed before the nurse could take it up again), though
+        /// the game is saved and loaded between the diagnosis and the medication.
         /// </summary>
         [Fact]
         public void AStudentInPoorHealthFallsSickAndIsTreatedInTheClinicUntilRecovered()
@@ -284,6 +285,18 @@ namespace Tests
                 }
                 Assert.NotNull(patient);
                 day = QuerySystem.Query<int>("GetDay");
+                for (int i = 0; i < 300 && !(patient.Diagnosed && !patient.Medicated); i++)
+                {
+                    Play("frames 2\n");
+                }
+                // Saved and loaded between the diagnosis and the medication: the diagnosis is kept, the request is not.
+                Play("key Escape\nclick SettingsPanel/Save\ntype SavePanel/FileName Clinic\nclick SavePanel/Save\nclick Ok\nclick SavePanel/Back\n"
+                    + "click SettingsPanel/Load\nclick Clinic\nclick LoadPanel/Load\nwait 4\nkey 3\n");
+                foreach (Student student in QuerySystem.Query<Common.ListDictionary<int, Student>>("GetAllStudents").Values)
+                {
+                    patient = student.Health.IsSick ? student.Health : patient;
+                }
+                Assert.True(patient.Diagnosed);
                 for (int i = 0; i < 120 && patient.IsSick; i++)
                 {
                     Play("wait 1\n");
