@@ -97,18 +97,32 @@ namespace Host
         /// <summary>
         /// The active UI object of the screen (under a canvas) with the name (or a path ending "Parent/Name", where a
         /// parent is named or shows the text, as a list's row), else the control whose label reads the text; the first
-        /// in screen order that fits.
+        /// in screen order that fits, or the N-th with "Name#N" (rows that show no text of their own).
         /// </summary>
         public static GameObject FindUi(string name, Func<GameObject, bool> fits = null)
         {
             GameObject found = null;
+            string path = name;
+            int hash = name.LastIndexOf('#');
+            int nth;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
+            {
+                path = name.Substring(0, hash);
+            }
+            else
+            {
+                nth = 1;
+            }
+            Func<GameObject, bool> fitting = fits ?? (go => true);
             foreach (bool byLabel in new[] { false, true })
             {
+                int left = nth;
+                fits = go => fitting(go) && --left == 0;
                 foreach (GameObject root in SceneBuilder.AllRoots)
                 {
                     if (found == null && root != null && root.activeInHierarchy && root.GetComponent<Canvas>() != null)
                     {
-                        found = Find(root.transform, name, byLabel, fits ?? (go => true));
+                        found = Find(root.transform, path, byLabel, fits);
                     }
                 }
             }

@@ -30,7 +30,7 @@ namespace Host
             "frames N            run N frames\n" +
             "key KEY             press and release a key (Escape, Q, Alpha1, W, ...)\n" +
             "tile X Y            move the pointer onto the tile at column X, row Y\n" +
-            "click [NAME]        click the left button where the pointer is, or the UI object named (or labelled) NAME\n" +
+            "click [NAME]        click the left button where the pointer is, or the UI object named (or labelled) NAME (NAME#N: the N-th)\n" +
             "rclick              click the right button where the pointer is\n" +
             "drag X1 Y1 X2 Y2    press on one tile, move to the other, release\n" +
             "type NAME TEXT      type TEXT into the text box NAME (or move the slider NAME to the value TEXT)\n" +

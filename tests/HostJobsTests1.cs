@@ -129,7 +129,7 @@ namespace Tests
         {
             string teacher = Saved("Teacher").Name;
             string output = PlayLoaded("click StaffList\nshow\nclick StaffPopulation/Teachers/List/StaffThumbnailDisplay/Fire\nshow\n"
-                + "click Yes\nshow\n");
+                + "click Yes\nshow\nclick Fire#2\nshow\n");
 
             string lists = Screen(Shown(output, 0), "StaffPopulation");
             Assert.Contains("Teachers  1", lists);
@@ -142,6 +142,9 @@ namespace Tests
             Assert.Contains("Teachers  0", Screen(fired, "StaffPopulation"));
             Assert.Contains("Teachers:  0", fired);
             Assert.DoesNotContain("Teacher " + teacher + " at", fired);
+            // The workers' rows show no text: the second is reached as the second Fire.
+            string second = Regex.Matches(SAVED.Value[1], @"\n  Worker ([A-Za-z ]+) at ")[1].Groups[1].Value;
+            Assert.Contains("Fire " + second + "?", Screen(Shown(output, 3), "ConfirmationModal"));
         }
 
         [Fact]
