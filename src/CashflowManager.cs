@@ -116,19 +116,18 @@ namespace Game {
         }
 
         private void OnStudentCountChanged(ISignalParameters parameters) {
-            Student student = parameters.GetParameter("Student") as Student;
-            // Clamping keeps the array index between 0 and 3 even if a student reports a year
-            // level outside 1 to 4.
-            int yearLvel = Mathf.Clamp(student.YearLevel, 1, 4);
-            CashflowEntry entry = cashflowPerYearLevel[yearLvel - 1];
+            // A promotion takes a student off one year level and onto the next, so every level's
+            // row is refreshed, not only the signal's student's.
+            for (int yearLvel = 1; yearLvel <= cashflowPerYearLevel.Length; ++yearLvel) {
+                CashflowEntry entry = cashflowPerYearLevel[yearLvel - 1];
 
-            // Income is recomputed from the whole year level's student count, so the signal's
-            // student only selects which level to refresh.
-            YearLevel record = YearLevel.Convert(yearLvel);
-            // Float division keeps the fraction: a subsidy of 36500 over 365 days is 100 per day,
-            // and 30 students give 3000; the product is then truncated to int.
-            float subsidyPerDay = (float)record.SubsidyPerYear / DAYS_PER_YEAR.Value;
-            entry.SetIncome((int)(record.StudentCount * subsidyPerDay));
+                // Income is recomputed from the whole year level's student count.
+                YearLevel record = YearLevel.Convert(yearLvel);
+                // Float division keeps the fraction: a subsidy of 36500 over 365 days is 100 per day,
+                // and 30 students give 3000; the product is then truncated to int.
+                float subsidyPerDay = (float)record.SubsidyPerYear / DAYS_PER_YEAR.Value;
+                entry.SetIncome((int)(record.StudentCount * subsidyPerDay));
+            }
 
             GameSignals.CASHFLOW_CHANGED.Dispatch();
         }

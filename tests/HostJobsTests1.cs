@@ -263,19 +263,24 @@ namespace Tests
         }
 
         [Fact]
-        public void J15_AfterTheYearEndThePromotedFreshmenBringTheSophomoreSubsidy()
+        public void J15_AfterTheYearEndThePromotedStudentsBringTheirNewYearsSubsidy()
         {
-            // The saved clock set to the year's last day and every subject learnt, so both freshmen pass.
+            // The saved clock set to the year's last day and every subject learnt, so both students pass; the
+            // second made a sophomore (as a transferee is), promoted after the freshman.
             string save = Path.Combine(saves, "Saves", "Test High.xml");
-            File.WriteAllText(save, File.ReadAllText(save).Replace("<DayTimer Day=\"1\"", "<DayTimer Day=\"365\"").Replace("Points=\"0\"", "Points=\"100\""));
+            File.WriteAllText(save, Regex.Replace(File.ReadAllText(save).Replace("<DayTimer Day=\"1\"", "<DayTimer Day=\"365\"")
+                .Replace("Points=\"0\"", "Points=\"100\""), "StudentId=\"1\" ClassroomZoneId=\"\\d+\" YearLevel=\"1\"",
+                "StudentId=\"1\" ClassroomZoneId=\"-1\" YearLevel=\"2\""));
             string output = PlayLoaded("key 3\nwait 120\nclick Continue\nwait 2\nclick NextYear\nwait 4\nclick CashflowPanel\nshow\n");
 
             string shown = Shown(output, 0);
+            // Two new freshmen for the two chairs, the sophomore and the junior.
             Assert.Contains("Students:  4", shown);
             string panel = Screen(shown, "CashflowPanel");
             Assert.Contains("Student subsidy  400", panel);
             Assert.Contains("\n      Freshmen  200\n", panel);
-            Assert.Contains("\n      Sophomore  200\n", panel);
+            Assert.Contains("\n      Sophomore  100\n", panel);
+            Assert.Contains("\n      Junior  100\n", panel);
             Assert.Equal(400 - Number(panel, @"Staff wages  ([\d,]+)"), Number(shown, @"Cash flow per day:  ([-+\d,]+)"));
         }
 
