@@ -153,7 +153,7 @@ namespace Host
         private void BuildBuildPanels()
         {
             Register(BuildPanel("BuildPanel", "Build", "OpenBuildPanel", "CloseBuildPanel", "UnselectBuildPanel"), "Build");
-            BuildPanel("LayoutPanel", "Layout", "OpenLayoutPanel", "CloseLayoutPanel", "UnselectBuildPanel");
+            Register(BuildPanel("LayoutPanel", "Layout", "OpenLayoutPanel", "CloseLayoutPanel", "UnselectBuildPanel"), "Blueprint");
             Register(BuildPanel("ObjectsPanel", "Objects", "OpenObjectsPanel", "CloseObjectsPanel", "UnselectObjectsPanel"), "Objects");
             Register(BuildPanel("ZonesPanel", "Zones", "OpenZonesPanel", "CloseZonesPanel", "UnselectZonesPanel"), "Zones");
             Register(BuildPanel("StaffPanel", "HireStaff", "OpenHireStaffPanel", "CloseHireStaffPanel", "UnselectHireStaffPanel"), "Staff");
