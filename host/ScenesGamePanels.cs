@@ -197,6 +197,7 @@ namespace Host
             Button(settings, "PreviousLanguage", "<", handler, "DoPreviousLanguage");
             Button(settings, "NextLanguage", ">", handler, "DoNextLanguage");
             Add(Child(ui, "Language"), "LanguageSwitcher", "languages", languages);
+            Set(Child(ui, "Texts").AddComponent<LocalizedTexts>(), "prefabs", shelf);
             Add(Child(ui, "WorkshopUploader"), "WorkshopItemUploader");
 
             GameObject save = Screen("SavePanel", "OpenSavePanel", "CloseSavePanel");

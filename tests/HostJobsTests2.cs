@@ -431,7 +431,8 @@ namespace Tests
         [Fact]
         public void TheVolumesAndTheLanguageAreSetInTheSettingsAndTheVolumesKept()
         {
-            // The next language's texts show on the screens opened after the change (the entrance's tile context).
+            // The next language's texts show at once on the open screens (the settings' buttons, the HUD's grant) and on
+            // the screens opened after the change (the entrance's tile context).
             string text = Play("key Escape\ntype Music 0.4\ntype Master 0.5\nclick NextLanguage\nshow\nclick SettingsPanel/Close\n"
                 + "tile 31 0\nclick\nshow\n");
             // A new start reads the texts in English again.
@@ -446,6 +447,8 @@ namespace Tests
             Assert.Contains("Music: 0.4", settings);
             Assert.Contains("Master: 0.5", settings);
             Assert.Contains("Français  Build", settings);
+            Assert.Contains("[Close] Fermer", settings);
+            Assert.Contains("Ouverture de l'école", settings);
             Assert.Contains("Entrée", Printed(text, "show", 1));
             Assert.Contains("Music: 0.4", Printed(text, "show", 2));
             Assert.Contains("English  Build", Printed(text, "show", 2));
