@@ -180,11 +180,12 @@ namespace Tests
         public void J9_EachTeacherComesToTheirOwnClassroomAtClassTime()
         {
             // A sophomore classroom right of the freshman one, built, zoned and given the second candidate;
-            // both teachers come from the entrance the next morning, nearer the sophomore room.
-            string output = PlayLoaded("click BuildToggle\nclick Wall\ndrag 32 5 34 5\ndrag 36 5 38 5\ndrag 32 11 38 11\ndrag 32 6 32 10\n"
-                + "drag 38 6 38 10\nclick Floor\ndrag 33 6 37 10\nclick Door\ntile 35 5\nclick\nclick BuildToggle\nkey 3\nwait 70\n"
-                + "click ZonesToggle\nclick Classroom\nclick Sophomore\ndrag 33 6 37 10\nclick ObjectsToggle\nclick Student chair\ntile 34 7\n"
-                + "click\nclick ObjectsToggle\nclick StaffToggle\nclick Teacher\nclick Candidate2\nclick Hire\ntile 35 9\nclick\n"
+            // the freshman teacher comes from the entrance (30-33, rows 0-1) the next morning, nearer the
+            // sophomore room from each of its tiles.
+            string output = PlayLoaded("click BuildToggle\nclick Wall\ndrag 31 5 33 5\ndrag 35 5 37 5\ndrag 31 11 37 11\ndrag 31 6 31 10\n"
+                + "drag 37 6 37 10\nclick Floor\ndrag 32 6 36 10\nclick Door\ntile 34 5\nclick\nclick BuildToggle\nkey 3\nwait 70\n"
+                + "click ZonesToggle\nclick Classroom\nclick Sophomore\ndrag 32 6 36 10\nclick ObjectsToggle\nclick Student chair\ntile 33 7\n"
+                + "click\nclick ObjectsToggle\nclick StaffToggle\nclick Teacher\nclick Candidate2\nclick Hire\ntile 34 9\nclick\n"
                 + "click StaffToggle\nwait 37.5\nshow\n");
 
             // When the night ends depends on when the characters are home, so the hour is one of two.
@@ -194,8 +195,8 @@ namespace Tests
             Assert.Equal(2, teachers.Count);
             foreach (Match teacher in teachers)
             {
-                // The freshman room's floor is 23-27, the sophomore room's 33-37, both rows 6-10.
-                int left = teacher.Groups[1].Value == Saved("Teacher").Name ? 23 : 33;
+                // The freshman room's floor is 23-27, the sophomore room's 32-36, both rows 6-10.
+                int left = teacher.Groups[1].Value == Saved("Teacher").Name ? 23 : 32;
                 Assert.InRange(int.Parse(teacher.Groups[2].Value), left, left + 4);
                 Assert.InRange(int.Parse(teacher.Groups[3].Value), 6, 10);
             }
