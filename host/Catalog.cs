@@ -54,6 +54,7 @@ namespace Host
             new object[] { "FoodCounter", 1, 2, BLOCKER, SLOT },
             new object[] { "KitchenSink", 1, 1, BLOCKER },
             new object[] { "PlateCounter", 1, 2, BLOCKER, SLOT },
+            new object[] { "FoodCrate", 1, 1, IMAGE },
             new object[] { "ClinicBed", 1, 1, SEAT },
             new object[] { "MedicineCabinet", 1, 1, BLOCKER },
             new object[] { "TrashCanSmall", 1, 1, BLOCKER },

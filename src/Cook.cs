@@ -55,17 +55,18 @@ namespace Game {
 			if(!HasKitchen || task.ObjectData == null){
 				return false;
 			}
-			return ZoneHandler.Zone.Contains(task.ObjectData.MinPos) && HasStockFor(task.TaskType);
+			return ZoneHandler.Zone.Contains(task.ObjectData.MinPos) && HasStockFor(task);
 		}
 
 		/// <summary>
 		/// Cooking takes food from a refrigerator, refilling the counter's plates takes a sink's
-		/// clean plates, collected dishes go into a sink, and a refrigerator is filled from a food
-		/// crate.
+		/// clean plates, collected dishes go into a sink, and a refrigerator still empty is filled
+		/// from a food crate.
 		/// </summary>
-		bool HasStockFor(TaskType taskType){
+		bool HasStockFor(Task task){
+			TaskType taskType = task.TaskType;
 			if(taskType == TaskType.FILL_REFRIGERATOR){
-				return ObjectCountManager.GetObjectCount(FOOD_CRATE) > 0;
+				return ObjectCountManager.GetObjectCount(FOOD_CRATE) > 0 && task.ObjectData.GetComponent<Refrigerator>().ContentAmount <= 0;
 			}
 			if(taskType == TaskType.COOK){
 				return ResolveKitchenObject(REFRIGERATOR, taskType) != null;

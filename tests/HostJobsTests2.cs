@@ -373,7 +373,7 @@ namespace Tests
             string build = "click BuildToggle\nclick Wall\ndrag 22 5 24 5\ndrag 26 5 36 5\ndrag 22 11 36 11\ndrag 22 6 22 10\ndrag 36 6 36 10\n"
                 + "click Floor\ndrag 23 6 35 10\nclick Door\ntile 25 5\nclick\nclick BuildToggle\nkey 3\nwait 200\n"
                 + "click ZonesToggle\nclick Kitchen\ndrag 23 6 26 10\nclick Cafeteria\ndrag 27 6 30 10\nclick Classroom\nclick Freshman\n"
-                + "drag 31 6 35 10\nclick ZonesToggle\nclick ObjectsToggle\nclick Refrigerator\ntile 23 9\nclick\ntile 23 7\nclick\n"
+                + "drag 31 6 35 10\nclick ZonesToggle\nclick ObjectsToggle\nclick Refrigerator\ntile 23 9\nclick\n"
                 + "click Food counter\ntile 25 8\nclick\nclick Kitchen sink\ntile 26 9\nclick\nclick Plate counter\ntile 26 6\nclick\n"
                 + "click Canteen table\ntile 27 7\nclick\ntile 29 7\nclick\ntile 27 9\nclick\nclick Student chair\n";
             for (int x = 31; x <= 35; x++)
@@ -398,8 +398,10 @@ namespace Tests
 
             string text = Play("wait 30\nshow\n");
 
-            // The plates came back through the plate counter and the sink to the counter; the cook keeps it cooked.
+            // The plates came back through the plate counter and the sink to the counter; the cook keeps it cooked, the
+            // delivery's second crate (set down in the kitchen, the one refrigerator being full) filling the emptied refrigerator.
             Assert.Contains("Day 2, 1", Printed(text, "show", 1));
+            Assert.Equal(0, ObjectCountManager.GetObjectCount("FoodCrate"));
             Assert.Equal(10, counter.PlateCount);
             Assert.Equal(0, plates.PlateCount);
             Assert.Equal(0, sink.DirtyPlatesCount + sink.CleanPlatesCount);
