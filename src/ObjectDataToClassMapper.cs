@@ -161,9 +161,9 @@ namespace Game
 			for (int i=0; i!= count; ++i)
 			{
 				SimpleXmlNode child = node.Children[i];
-				// Only children tagged with objectName are loaded as instances; others belong to
-				// the base data.
-				if (objectName.EqualsString (child.TagName))
+				// Only children tagged with the instance class's name (as Serialize writes them)
+				// are loaded as instances; others belong to the base data.
+				if (typeof(T).Name.Equals (child.TagName))
 				{
 					T instance = new T();
 					instanceLoader.Load(child, instance);
