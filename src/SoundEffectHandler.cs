@@ -22,6 +22,9 @@ namespace Game {
 
         private PlayingSoundsManager playingSoundsManager = new PlayingSoundsManager();
 
+        // The mapped signals' listeners, kept so OnDestroy can remove them.
+        private Signal.SignalListener[] mappedListeners;
+
 
         private float localVolume = 1.0f;
         private float masterVolume = 1.0f;
@@ -31,11 +34,13 @@ namespace Game {
             Assertion.AssertNotNull(objectPool);
 
             Assertion.Assert(mappingEntries.Length > 0);
+            mappedListeners = new Signal.SignalListener[mappingEntries.Length];
             for (int i = 0; i < mappingEntries.Length; ++i) {
                 var entry = mappingEntries[i];
                 // Each lambda captures its own entry, so every mapped signal plays its own clip
                 // id.
-                GameSignals.GetSignal(entry.SignalName).AddListener(parameters => { Play(entry.SoundClipId); });
+                mappedListeners[i] = parameters => { Play(entry.SoundClipId); };
+                GameSignals.GetSignal(entry.SignalName).AddListener(mappedListeners[i]);
             }
 
             GameSignals.SET_SOUNDS_VOLUME.AddListener(SetLocalVolume);
@@ -49,6 +54,9 @@ namespace Game {
         }
 
         private void OnDestroy() {
+            for (int i = 0; i < mappedListeners.Length; ++i) {
+                GameSignals.GetSignal(mappingEntries[i].SignalName).RemoveListener(mappedListeners[i]);
+            }
             GameSignals.SET_SOUNDS_VOLUME.RemoveListener(SetLocalVolume);
             GameSignals.SET_MASTER_VOLUME.RemoveListener(SetMasterVolume);
             GameSignals.SET_SCHOOL_BELL_VOLUME.RemoveListener(SetSchoolBellVolume);
