@@ -12,8 +12,9 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// A hired janitor with a drawn route patrols it, and one without takes litter to the dumpster, its
-    /// trash to the truck and cleans dirty floors, played through the start (host/) like HostJobsTests2.
+    /// A hired janitor with a drawn route patrols it, and one without takes litter to the dumpster through
+    /// a trash can, its trash to the truck and cleans dirty floors, played through the start (host/) like
+    /// HostJobsTests2.
     /// </summary>
     [Collection("EngineStandIn")]
     public class JanitorRouteTests : IClassFixture<HostJobsTests2.School>, IDisposable
@@ -72,11 +73,12 @@ namespace Tests
         }
 
         [Fact]
-        public void AJanitorTakesLitterToTheDumpsterAndItsTrashToTheTruckAndCleansTheWalkedFloors()
+        public void AJanitorTakesLitterThroughATrashCanToTheDumpsterAndItsTrashToTheTruckAndCleansTheWalkedFloors()
         {
-            // The workers' quarters floored, a dumpster in the garbage zone, a janitor without a route; saved
-            // and loaded, so the janitor works on as a pooled character given out again.
+            // The workers' quarters floored, a dumpster in the garbage zone, a trash can, a janitor without a
+            // route; saved and loaded, so the janitor works on as a pooled character given out again.
             Play(LOAD + "click BuildToggle\nclick Floor\ndrag 36 0 39 3\nclick BuildToggle\nclick ObjectsToggle\nclick Dumpster\ntile 42 0\nclick\n"
+                + "click Trash can\ntile 35 1\nclick\n"
                 + "click ObjectsToggle\nclick StaffToggle\nclick Janitor\ntile 34 4\nclick\nclick StaffToggle\nwait 1\nkey Escape\nclick SettingsPanel/Save\n"
                 + "type SavePanel/FileName Janitor\nclick SavePanel/Save\nclick Ok\nclick SavePanel/Back\nclick SettingsPanel/Load\nclick Janitor\n"
                 + "click LoadPanel/Load\nwait 4\nkey 3\n");
@@ -86,7 +88,10 @@ namespace Tests
             SimpleList<ObjectData> found = new SimpleList<ObjectData>();
             ObjectsManager.ResolveNearestObject("TrashDumpster", new IntVector2(42, 0), found);
             TrashDumpster dumpster = Assert.Single(found).GetComponent<TrashDumpster>();
+            ObjectsManager.ResolveNearestObject("TrashCanSmall", new IntVector2(35, 1), found);
+            TrashCan trashCan = Assert.Single(found).GetComponent<TrashCan>();
             int filled = 0;
+            int canFilled = 0;
             HashSet<IntVector2> dirty = new HashSet<IntVector2>();
             HashSet<IntVector2> cleaned = new HashSet<IntVector2>();
             // From 6:00 to past the trash truck's stop at 16:00.
@@ -94,6 +99,7 @@ namespace Tests
             {
                 Play("wait 1\n");
                 filled = Math.Max(filled, dumpster.Content);
+                canFilled = Math.Max(canFilled, trashCan.Content);
                 for (int x = 36; x <= 39; x++)
                 {
                     for (int y = 0; y <= 3; y++)
@@ -114,6 +120,8 @@ namespace Tests
             }
 
             Assert.Null(TileUtils.ResolveTile(new IntVector2(33, 1)).GetItem("Items"));
+            Assert.Equal(7, canFilled);
+            Assert.Equal(0, trashCan.Content);
             Assert.Equal(7, filled);
             Assert.True(QuerySystem.Query<int>("GetHour") >= 16);
             Assert.Equal(0, dumpster.Content);
