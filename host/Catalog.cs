@@ -56,7 +56,7 @@ namespace Host
             new object[] { "PlateCounter", 1, 2, BLOCKER, SLOT },
             new object[] { "ClinicBed", 1, 1, SEAT },
             new object[] { "MedicineCabinet", 1, 1, BLOCKER },
-            new object[] { "TrashCanSmall", 1, 2, BLOCKER, SLOT },
+            new object[] { "TrashCan", 1, 2, BLOCKER, SLOT },
             new object[] { "TrashDumpster", 1, 2, BLOCKER, SLOT },
             new object[] { "Bookshelf", 1, 1, BLOCKER },
             new object[] { "Computer", 1, 1, SEAT },

@@ -150,7 +150,7 @@ namespace Host
             Mapper("KitchenSinkManager", "KitchenSinkManager", "KitchenSink", cookTasks);
             Mapper("PlateCounterManager", "PlateCounterManager", "PlateCounter", cookTasks);
             Mapper("LitterManager", "LitterManager", "Litter", janitorTasks);
-            Mapper("TrashCanManager", "TrashCanManager", "TrashCanSmall", janitorTasks);
+            Mapper("TrashCanManager", "TrashCanManager", "TrashCan", janitorTasks);
             Mapper("TrashDumpsterManager", "TrashDumpsterManager", "TrashDumpster", janitorTasks);
             Add(Root("ObjectsRoot"), "ObjectsManager", "pool", pool);
             Add(Root("ZoneRoot"), "ZoneManager", "pool", pool);

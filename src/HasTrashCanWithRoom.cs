@@ -19,8 +19,12 @@ namespace Game
             {
                 return false;
             }
-            ObjectsManager.ResolveNearestObject("TrashCanSmall", tile.Position, result, objectData =>
-                objectData.GetComponent<TrashCan>().Room > 0 && CachedComponent.Character.CanReach(objectData.GetRandomSlot().Position));
+            // A dismantle marker shares the can's item id but has no TrashCan.
+            ObjectsManager.ResolveNearestObject("TrashCan", tile.Position, result, objectData =>
+            {
+                TrashCan trashCan = objectData.GetComponent<TrashCan>();
+                return trashCan != null && trashCan.Room > 0 && CachedComponent.Character.CanReach(objectData.GetRandomSlot().Position);
+            });
             CachedComponent.TrashCan = result.Count > 0 ? result[0].GetComponent<TrashCan>() : null;
             return CachedComponent.TrashCan != null;
         }

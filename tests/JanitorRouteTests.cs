@@ -88,7 +88,7 @@ namespace Tests
             SimpleList<ObjectData> found = new SimpleList<ObjectData>();
             ObjectsManager.ResolveNearestObject("TrashDumpster", new IntVector2(42, 0), found);
             TrashDumpster dumpster = Assert.Single(found).GetComponent<TrashDumpster>();
-            ObjectsManager.ResolveNearestObject("TrashCanSmall", new IntVector2(35, 1), found);
+            ObjectsManager.ResolveNearestObject("TrashCan", new IntVector2(35, 1), found);
             TrashCan trashCan = Assert.Single(found).GetComponent<TrashCan>();
             int filled = 0;
             int canFilled = 0;
@@ -128,6 +128,26 @@ namespace Tests
             Assert.NotEmpty(cleaned);
             // Walked, but not a floor.
             Assert.Null(TileUtils.ResolveTile(new IntVector2(33, 1)).GetItem("Dirt"));
+        }
+
+        [Fact]
+        public void ATrashCanSavedWithLitterIsLoadedWithItAndEmptiedIntoTheDumpster()
+        {
+            Play(LOAD + "click ObjectsToggle\nclick Dumpster\ntile 42 0\nclick\nclick Trash can\ntile 35 1\nclick\nclick ObjectsToggle\nwait 1\n");
+            SimpleList<ObjectData> found = new SimpleList<ObjectData>();
+            ObjectsManager.ResolveNearestObject("TrashCan", new IntVector2(35, 1), found);
+            Assert.Single(found).GetComponent<TrashCan>().Content = 3;
+            Play("key Escape\nclick SettingsPanel/Save\ntype SavePanel/FileName Can\nclick SavePanel/Save\nclick Ok\nclick SavePanel/Back\n"
+                + "click SettingsPanel/Load\nclick Can\nclick LoadPanel/Load\nwait 4\nclick StaffToggle\nclick Janitor\ntile 34 4\nclick\nclick StaffToggle\nkey 3\n");
+            ObjectsManager.ResolveNearestObject("TrashCan", new IntVector2(35, 1), found);
+            TrashCan trashCan = Assert.Single(found).GetComponent<TrashCan>();
+            ObjectsManager.ResolveNearestObject("TrashDumpster", new IntVector2(42, 0), found);
+            TrashDumpster dumpster = Assert.Single(found).GetComponent<TrashDumpster>();
+            Assert.Equal(3, trashCan.Content);
+            Play("wait 30\n");
+
+            Assert.Equal(0, trashCan.Content);
+            Assert.Equal(3, dumpster.Content);
         }
     }
 }
