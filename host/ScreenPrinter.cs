@@ -232,9 +232,10 @@ namespace Host
         private static string Texts(GameObject go)
         {
             List<string> texts = new List<string>();
-            if (!string.IsNullOrEmpty(Text(go)))
+            string own = Text(go);
+            if (!string.IsNullOrEmpty(own))
             {
-                texts.Add(Text(go));
+                texts.Add(own);
             }
             Collect(go.transform, texts);
             return texts.Count == 0 ? "" : " " + string.Join(" | ", texts);

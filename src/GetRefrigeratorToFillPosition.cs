@@ -39,7 +39,10 @@ namespace Game {
             return GoapResult.FAILED;
         }
 
-        private static bool IsNotFull(ObjectData objectData) {
+        /// <summary>
+        /// Whether the object is a refrigerator with room for a food crate.
+        /// </summary>
+        internal static bool IsNotFull(ObjectData objectData) {
             var refrigerator = objectData.GetComponent<Refrigerator>();
             return refrigerator != null && !refrigerator.IsFull;
         }

@@ -19,7 +19,7 @@ namespace Game {
             }
             refrigerators.Clear();
             ObjectsManager.ResolveNearestObject("Refrigerator", workerTile.Position, refrigerators,
-                objectData => !objectData.GetComponent<Refrigerator>().IsFull);
+                GetRefrigeratorToFillPosition.IsNotFull);
             return refrigerators.Count > 0;
         }
     }
