@@ -396,14 +396,14 @@ namespace Game
         }
 
         /// <summary>
-        /// Sends one enrol request for each room with at least one free seat, and leaves filling
-        /// the seats to the listeners.
+        /// Sends one enrol request for each usable room with at least one free seat, and leaves
+        /// filling the seats to the listeners.
         /// </summary>
         public void RequestStudentsUntilFilled()
         {
             foreach (Classroom classroom in Components)
             {
-                if (classroom.GetAvailableSlotCount() > 0)
+                if (classroom.Valid && classroom.GetAvailableSlotCount() > 0)
                 {
                     Signal signal = GameSignals.ENROLL_STUDENTS;
                     signal.ClearParameters();

@@ -184,6 +184,20 @@ namespace Tests
         }
 
         [Fact]
+        public void StartingTheYearEnrolsNoStudentsIntoAClassroomWhoseWallsAreNotBuiltYet()
+        {
+            string output = Session.Play(CLASSROOM + "click BuildToggle\nclick Wall\ndrag 31 5 33 5\ndrag 35 5 37 5\ndrag 31 11 37 11\n"
+                + "drag 31 6 31 10\ndrag 37 6 37 10\nclick Floor\ndrag 32 6 36 10\nclick BuildToggle\nclick ZonesToggle\nclick Classroom\nclick Freshman\ndrag 32 6 36 10\n"
+                + "click ObjectsToggle\nclick Student chair\ntile 33 7\nclick\n"
+                + TEACHER.Substring(CLASSROOM.Length) + "click StartSchoolYear\nwait 1\nshow\n");
+
+            string started = Printed(output, "show", 0);
+            Assert.DoesNotContain("error:", output);
+            Assert.Equal(2, Number(started, @"Students:  (\d+)"));
+            Assert.DoesNotContain("[StartSchoolYear]", started);
+        }
+
+        [Fact]
         public void ADayPassesAndItsCashflowIsPaid()
         {
             string output = Session.Play(TEACHER + "click StartSchoolYear\nwait 1\nshow\nwait 190\nshow\n");
