@@ -379,8 +379,10 @@ namespace Game
 
                 Health healthComponent = student.GetComponent<Health>();
                 Assertion.AssertNotNull(healthComponent);
-                // Sickness ends at the year change for everyone, whether they pass or not.
+                // Sickness ends at the year change for everyone, whether they pass or not, and with it
+                // a plan made to get well.
                 healthComponent.RecoverFromSickness();
+                student.Replan();
 
                 StudentExamResult examResult = student.ExamResult;
 

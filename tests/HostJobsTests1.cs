@@ -227,10 +227,24 @@ namespace Tests
         [Fact]
         public void J14_TheLastDayOfTheYearEndsInExamsAndTheirResults()
         {
-            // The saved clock set to the year's last day (DaysPerYear is 365).
+            // The saved clock set to the year's last afternoon (DaysPerYear is 365), past the day's sickness check, and
+            // the students hungry with their health worn out: a student falls sick the morning the year ends, plans to
+            // go home sick, and is cured by the year change.
             string save = Path.Combine(saves, "Saves", "Test High.xml");
-            File.WriteAllText(save, Regex.Replace(File.ReadAllText(save), "<DayTimer Day=\"1\"", "<DayTimer Day=\"365\""));
-            string output = PlayLoaded("show\nkey 3\nwait 120\nshow\nclick Continue\nwait 2\nshow\nclick NextYear\nwait 4\nshow\n");
+            File.WriteAllText(save, Regex.Replace(File.ReadAllText(save).Replace("<DayTimer Day=\"1\" Hour=\"8\"", "<DayTimer Day=\"365\" Hour=\"16\"")
+                .Replace("InternalValue=\"100\"", "InternalValue=\"0\""), "<Need Name=\"Food\" Value=\"[\\d.]+\"", "<Need Name=\"Food\" Value=\"5\""));
+            TextWriter stderr = Console.Error;
+            StringWriter errors = new StringWriter();
+            Console.SetError(errors);
+            string output;
+            try
+            {
+                output = PlayLoaded("show\nkey 3\nwait 120\nshow\nclick Continue\nwait 2\nshow\nclick NextYear\nwait 4\nshow\nwait 8\n");
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
 
             Assert.StartsWith("Day 365, ", Shown(output, 0));
             string exams = Shown(output, 1);
@@ -244,6 +258,8 @@ namespace Tests
             Assert.DoesNotContain("-- YearEndResults", nextYear);
             Assert.Contains("+200: Tuition income", nextYear);
             Assert.Contains("Students:  2", nextYear);
+            // A plan made to get well ends with the sickness.
+            Assert.Equal(string.Empty, errors.ToString());
         }
 
         [Fact]
