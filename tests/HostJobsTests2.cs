@@ -187,33 +187,35 @@ namespace Tests
             Assert.InRange(int.Parse(at.Groups[2].Value), 6, 10);
         }
 
-        [Fact]
-        public void ATeacherRestsInTheNearestFacultyRoom()
+        /// <summary>
+        /// Plays the faculty school with the lines from the last class (Art, 14-15) to 16:00 and checks the teacher then
+        /// stands in the room whose floor starts at column left (5 wide, rows 6-10).
+        /// </summary>
+        private void AssertTheTeacherIsInTheRoomAfterTheLastClass(string lines, int left)
         {
-            // After the last class (Art, 14-15) the teacher walks to the faculty room, not to the zone drawn later.
-            string text = Play(FACULTY + "show\nwait 17\nshow\n");
+            string text = Play(FACULTY + lines + "show\nwait 17\nshow\n");
 
             Assert.StartsWith("Day 1, 14:", Printed(text, "show", 0));
             string shown = Printed(text, "show", 1);
             Assert.StartsWith("Day 1, 16:", shown);
             Match at = Regex.Match(shown, @"\n  Teacher [A-Za-z ]+ at (\d+) (\d+)\n");
-            Assert.InRange(int.Parse(at.Groups[1].Value), 33, 37);
+            Assert.InRange(int.Parse(at.Groups[1].Value), left, left + 4);
             Assert.InRange(int.Parse(at.Groups[2].Value), 6, 10);
+        }
+
+        [Fact]
+        public void ATeacherRestsInTheNearestFacultyRoom()
+        {
+            // After the last class the teacher walks to the faculty room, not to the zone drawn later.
+            AssertTheTeacherIsInTheRoomAfterTheLastClass("", 33);
         }
 
         [Fact]
         public void ADetentionRoomsTeacherStaysInItAfterTheLastClass()
         {
             // The same school with the classroom made a detention room: its teacher goes to no faculty room.
-            string text = Play(FACULTY + "click ZonesToggle\nclick Edit zones\ntile 25 8\nclick\nclick Edit classroom\nclick Detention\n"
-                + "click ClassroomDetails/Close\nclick ZonesToggle\nshow\nwait 17\nshow\n");
-
-            Assert.StartsWith("Day 1, 14:", Printed(text, "show", 0));
-            string shown = Printed(text, "show", 1);
-            Assert.StartsWith("Day 1, 16:", shown);
-            Match at = Regex.Match(shown, @"\n  Teacher [A-Za-z ]+ at (\d+) (\d+)\n");
-            Assert.InRange(int.Parse(at.Groups[1].Value), 23, 27);
-            Assert.InRange(int.Parse(at.Groups[2].Value), 6, 10);
+            AssertTheTeacherIsInTheRoomAfterTheLastClass("click ZonesToggle\nclick Edit zones\ntile 25 8\nclick\nclick Edit classroom\n"
+                + "click Detention\nclick ClassroomDetails/Close\nclick ZonesToggle\n", 23);
         }
 
         [Fact]
@@ -251,6 +253,19 @@ namespace Tests
         }
 
         /// <summary>
+        /// The health of the last student in the school's list who is sick, or null.
+        /// </summary>
+        private static Health SickStudent()
+        {
+            Health sick = null;
+            foreach (Student student in QuerySystem.Query<Common.ListDictionary<int, Student>>("GetAllStudents").Values)
+            {
+                sick = student.Health.IsSick ? student.Health : sick;
+            }
+            return sick;
+        }
+
+        /// <summary>
         /// A classroom with two students and, beside it, a clinic with its bed, cabinet and nurse, but no
         /// canteen: each hungry afternoon wears the students' health down until one falls sick one morning,
         /// is diagnosed and medicated by the nurse, rests on the clinic bed and recovers there that day, with
@@ -278,10 +293,7 @@ namespace Tests
                 for (int i = 0; i < 120 && patient == null; i++)
                 {
                     Play("wait 5\n");
-                    foreach (Student student in QuerySystem.Query<Common.ListDictionary<int, Student>>("GetAllStudents").Values)
-                    {
-                        patient = student.Health.IsSick ? student.Health : patient;
-                    }
+                    patient = SickStudent() ?? patient;
                 }
                 Assert.NotNull(patient);
                 day = QuerySystem.Query<int>("GetDay");
@@ -292,10 +304,7 @@ namespace Tests
                 // Saved and loaded between the diagnosis and the medication: the diagnosis is kept, the request is not.
                 Play("key Escape\nclick SettingsPanel/Save\ntype SavePanel/FileName Clinic\nclick SavePanel/Save\nclick Ok\nclick SavePanel/Back\n"
                     + "click SettingsPanel/Load\nclick Clinic\nclick LoadPanel/Load\nwait 4\nkey 3\n");
-                foreach (Student student in QuerySystem.Query<Common.ListDictionary<int, Student>>("GetAllStudents").Values)
-                {
-                    patient = student.Health.IsSick ? student.Health : patient;
-                }
+                patient = SickStudent() ?? patient;
                 Assert.True(patient.Diagnosed);
                 for (int i = 0; i < 120 && patient.IsSick; i++)
                 {
@@ -330,10 +339,7 @@ namespace Tests
             for (int i = 0; i < 120 && patient == null; i++)
             {
                 Play("wait 5\n");
-                foreach (Student student in QuerySystem.Query<Common.ListDictionary<int, Student>>("GetAllStudents").Values)
-                {
-                    patient = student.Health.IsSick ? student.Health : patient;
-                }
+                patient = SickStudent() ?? patient;
             }
             Assert.NotNull(patient);
             int day = QuerySystem.Query<int>("GetDay");
