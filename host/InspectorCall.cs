@@ -19,11 +19,6 @@ namespace Host
         /// </summary>
         public static readonly Dictionary<InputField, Action<string>> EDITS = new Dictionary<InputField, Action<string>>();
 
-        /// <summary>
-        /// What a slider calls when the player has moved it (every call wired on it, in order).
-        /// </summary>
-        public static readonly Dictionary<Slider, Action<float>> SLIDES = new Dictionary<Slider, Action<float>>();
-
         [SerializeField] private Component target;
         [SerializeField] private string method;
 
@@ -48,6 +43,7 @@ namespace Host
             Component component = target;
             InputField field = GetComponent<InputField>();
             Toggle toggle = GetComponent<Toggle>();
+            Slider slider = GetComponent<Slider>();
             if (field != null)
             {
                 EDITS[field] = text => info.Invoke(component, new object[] { text });
@@ -56,11 +52,9 @@ namespace Host
             {
                 toggle.onValueChanged.AddListener(value => info.Invoke(component, new object[] { value }));
             }
-            else if (GetComponent<Slider>() != null)
+            else if (slider != null)
             {
-                Action<float> slid;
-                SLIDES.TryGetValue(GetComponent<Slider>(), out slid);
-                SLIDES[GetComponent<Slider>()] = slid + (value => info.Invoke(component, new object[] { value }));
+                slider.onValueChanged.AddListener(value => info.Invoke(component, new object[] { value }));
             }
             else
             {

@@ -78,11 +78,6 @@ namespace Host
             if (slider != null)
             {
                 slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
-                Action<float> slid;
-                if (InspectorCall.SLIDES.TryGetValue(slider, out slid))
-                {
-                    slid(slider.value);
-                }
                 return;
             }
             InputField field = control.GetComponent<InputField>();

@@ -108,7 +108,6 @@ namespace Host
             EngineStandIn.Reset();
             SceneBuilder.AllRoots.Clear();
             InspectorCall.EDITS.Clear();
-            InspectorCall.SLIDES.Clear();
             Scenes.Register();
             SceneManager.LoadScene(Scenes.MAIN);
             EngineStandIn.Frame(FRAME);

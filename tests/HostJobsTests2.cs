@@ -451,6 +451,8 @@ namespace Tests
             session = null;
             text = Play("key Escape\nshow\n");
 
+            // The saved volumes reach the players again at the next start.
+            Assert.Equal(0.2f, Assert.Single(GameObject.Find("Bgm").GetComponentsInChildren<AudioSource>()).volume, 3);
             string settings = Printed(text, "show", 0);
             Assert.Contains("Music: 0.4", settings);
             Assert.Contains("Master: 0.5", settings);

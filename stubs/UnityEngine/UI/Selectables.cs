@@ -210,9 +210,22 @@ namespace UnityEngine.UI
     /// <summary>A value bar between minValue and maxValue.</summary>
     public class Slider : Selectable
     {
+        /// <summary>The callbacks of a change of value.</summary>
+        [Serializable]
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
         [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private float m_Value;
+        private readonly SliderEvent m_OnValueChanged = new SliderEvent();
+
+        /// <summary>Called with the new value when the value changes.</summary>
+        public SliderEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+        }
 
         /// <summary>The top of the range.</summary>
         public float maxValue
@@ -229,7 +242,17 @@ namespace UnityEngine.UI
         public virtual float value
         {
             get { return m_Value; }
-            set { m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); }
+            set
+            {
+                float newValue = Mathf.Clamp(value, m_MinValue, m_MaxValue);
+                if (m_Value == newValue)
+                {
+                    return;
+                }
+
+                m_Value = newValue;
+                m_OnValueChanged.Invoke(m_Value);
+            }
         }
     }
 
