@@ -16,7 +16,7 @@ namespace Game {
             var workerTile = TileUtils.ResolveTile(CachedComponent.WorldPosition);
             refrigerators.Clear();
             ObjectsManager.ResolveNearestObject("Refrigerator", workerTile.Position, refrigerators,
-                objectData => !objectData.GetComponent<Refrigerator>().IsFull);
+                GetRefrigeratorToFillPosition.IsNotFull);
             if (refrigerators.Count == 0 || !IsBeside(refrigerators[refrigerators.Count - 1], workerTile)) {
                 return GoapResult.FAILED;
             }
