@@ -23,9 +23,9 @@ namespace Game {
         }
 
         private void ExecuteUpdate() {
-            // GetKey is true on every frame the key is held, so holding it flips the toggle each
-            // of those frames.
-            if (!Input.GetKey(inputKey)) { return; }
+            // GetKeyDown is true only on the frame the key is pressed, so holding it flips the
+            // toggle once.
+            if (!Input.GetKeyDown(inputKey)) { return; }
 
             // The selector is found by GameObject name each time, e.g. the "Id.BuildSelector"
             // names set by BuildSelectorGroup.
