@@ -18,7 +18,7 @@ namespace Game
 			// found, the old camera's object is switched off before the swap.
 			if (cam != null)
 			{
-				if (canvas.worldCamera != null)
+				if (canvas.worldCamera != null && canvas.worldCamera != cam)
 				{
 					canvas.worldCamera.gameObject.SetActive(false);
 				}
