@@ -94,7 +94,9 @@ namespace Game {
         /// </summary>
         public override void ResetStates () {
             base.ResetStates ();
-            ResetRateOfChangeToAll ();
+            for (int needCtr = 0; needCtr < needs.Count; needCtr++) {
+                needs[needCtr].ResetRateOfChange ();
+            }
             ResetAll ();
         }
 
