@@ -352,6 +352,7 @@ namespace Host
             Add(go, "GoalSelector", "goapAgent", Get(go, "GoapAgent"));
             // What the pointer hits to hover and select the character (CharacterSelectionHandler).
             go.AddComponent<CircleCollider2D>();
+            go.layer = LayerMask.NameToLayer("World");
             return go;
         }
 

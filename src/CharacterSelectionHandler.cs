@@ -77,7 +77,7 @@ namespace Game {
             Vector2 point = worldPosition;
             // A small probe at the cursor; the NonAlloc call reuses the buffer with no per-frame
             // allocation.
-            int count = Physics2D.OverlapCircleNonAlloc (point, 0.05f, results);
+            int count = Physics2D.OverlapCircleNonAlloc (point, 0.05f, results, 1 << layer);
 
             if (count == 0) {
                 RemoveHover ();

@@ -33,6 +33,9 @@ namespace UnityEngine
             get { return transformValue; }
         }
 
+        /// <summary>The object's layer index (see LayerMask.NameToLayer).</summary>
+        public int layer { get; set; }
+
         /// <summary>The object itself.</summary>
         public GameObject gameObject
         {

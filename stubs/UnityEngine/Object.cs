@@ -165,6 +165,7 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(source.transform.GetType(), source.name);
             copy.activeSelfValue = source.activeSelf;
+            copy.layer = source.layer;
             map[source] = copy;
             foreach (Component component in source.components)
             {

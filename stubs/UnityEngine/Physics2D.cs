@@ -21,13 +21,13 @@ namespace UnityEngine
     /// <summary>2D physics queries.</summary>
     public static class Physics2D
     {
-        /// <summary>Fills results with the enabled circle colliders on active objects overlapping the circle; returns how many.</summary>
-        public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results)
+        /// <summary>Fills results with the enabled circle colliders on active objects of the masked layers overlapping the circle; returns how many.</summary>
+        public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask)
         {
             int count = 0;
             foreach (GameObject go in World.objects)
             {
-                if (!go.activeInHierarchy)
+                if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0)
                 {
                     continue;
                 }
