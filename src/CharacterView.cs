@@ -221,11 +221,13 @@ namespace Game
             if (orientation == ObjectOrientation.DOWN)
             {
                 combinedMesh.SetUvs(bodyHandle, bodyTiledTexture.GetUvs(bodySet.DownSpriteId));
+                combinedMesh.SelfTransform.SetLocalYEuler(0f);
             }
 
             if (orientation == ObjectOrientation.UP)
             {
                 combinedMesh.SetUvs(bodyHandle, bodyTiledTexture.GetUvs(bodySet.UpSpriteId));
+                combinedMesh.SelfTransform.SetLocalYEuler(0f);
             }
 
             if (orientation == ObjectOrientation.RIGHT)
