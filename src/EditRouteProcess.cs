@@ -188,8 +188,8 @@ namespace Game
 
                 if (IsValidPosition(tile))
                 {
-                    // currentPosition, not the tile, is written; it tracks the last tile the
-                    // cursor reached.
+                    // The release tile, the one just checked, is written.
+                    currentPosition.Set(tileSelector.CurrentPosition);
                     routeManager.UpdateWaypoint(selectedRoute, waypointIndex, currentPosition);
                 }
 
