@@ -24,6 +24,8 @@ namespace Game
 
         private System.Action finishAction;
 
+        private bool playing;
+
         private const string IDLE = "Idle";
 
         private const string PLAY = "Play";
@@ -98,6 +100,7 @@ namespace Game
                             }
 
                             owner.SendEvent(FINISHED);
+                            playing = false;
                         });
                 })
             );
@@ -119,6 +122,11 @@ namespace Game
 
         private void Play(ISignalParameters parameters)
         {
+            if (playing) {
+                return;
+            }
+            playing = true;
+
             // Both callbacks are cleared first so actions from an earlier request are never
             // reused.
             this.transitionAction = null;
