@@ -53,7 +53,7 @@ namespace Game
             }
 
             // Reaching this line leaves result unchanged.
-            return GoapResult.SUCCESS;
+            return GoapResult.FAILED;
         }
     }
 }
