@@ -60,11 +60,10 @@ namespace Game {
             if(pathMover.IsDone) {
                 return GoapBrain.GoapResult.SUCCESS;
             }
-            // On a failed move the path is searched again from the current position; the Restart
-            // result is ignored, so the action keeps running even if no path is found.
+            // On a failed move the path is searched again from the current position; the action
+            // fails if no path is found.
             if(pathMover.HasFailed) {
-                Restart();
-                return GoapBrain.GoapResult.RUNNING;
+                return Restart();
             }
             return GoapBrain.GoapResult.RUNNING;
         }
