@@ -437,6 +437,11 @@ namespace Game
         /// </summary>
         private void ProceedToCancel()
         {
+            if (currentAppliedGrant == null)
+            {
+                return;
+            }
+
             // Applied is cleared before the button refresh, so every available entry gets its
             // Apply button back.
             currentAppliedGrant.Applied = false;
