@@ -44,12 +44,12 @@ namespace Game
 			}
 
 			var objects = nurse.ZoneHandler.Zone.GetObjects(MEDICINE_CABINET);
-			if(objects == null){
+			if(objects == null || !objects.Any()){
 				return false;
 			}
 
-			// When GetObjects returns an empty, non-null set, Range(0,0) is 0 and ElementAt
-			// throws.
+			// An empty set returns false above, so Range always yields an index ElementAt
+			// can use.
 			int index = Random.Range(0, objects.Count());
 			ObjectData objectData = objects.ElementAt(index);
 			CharacterSlot characterSlot = objectData.GetRandomSlot();
