@@ -45,10 +45,14 @@ namespace Game
 
             loadToggle.isOn = modData.Load;
             // Workshop mods hide the load toggle while not installed or still downloading. Mods
-            // without a workshop item leave its visibility unchanged.
+            // without a workshop item always show it.
             if (modData.WorkshopItem != null)
             {
                 loadToggle.gameObject.SetActive(modData.WorkshopItem.IsInstalled && !modData.WorkshopItem.IsDownloading);
+            }
+            else
+            {
+                loadToggle.gameObject.SetActive(true);
             }
         }
 
