@@ -50,11 +50,12 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Takes the first name whose random object provides a random slot. The slot field stays as
-		/// it was when no name succeeds.
+		/// Takes the first name whose random object provides a random slot. The slot field is null
+		/// when no name succeeds.
 		/// </summary>
 		private void ResolveSlot(Zone zone)
 		{
+			slot = null;
 			for (int i = 0; i < objects.Length; i++)
 			{
 				var obj = zone.GetRandomObject(objects[i]);
