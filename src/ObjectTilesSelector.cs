@@ -207,15 +207,14 @@ namespace Game
             // Shifts the cursor so the object's centre, not its corner, follows the pointer.
             Vector3 cursorPoint = mousePosition - minTileOffset;
             
-            minTile = grid.ResolveTileAtWorld(cursorPoint);
+            Tile newMinTile = grid.ResolveTileAtWorld(cursorPoint);
 
-            if(minTile == null)
+            if(newMinTile == null)
             {
                 return;
             }
 
-            minTilePos.Set(minTile.Cell.x, minTile.Cell.y);
-            maxTilePos.Set(minTile.Cell.x + rotatedLayout.Width - 1, minTile.Cell.y + rotatedLayout.Height - 1);
+            maxTilePos.Set(newMinTile.Cell.x + rotatedLayout.Width - 1, newMinTile.Cell.y + rotatedLayout.Height - 1);
 
             Tile maxTile = grid.GetTile(maxTilePos);
             
@@ -224,6 +223,9 @@ namespace Game
             {
                 return;
             }
+
+            minTile = newMinTile;
+            minTilePos.Set(minTile.Cell.x, minTile.Cell.y);
 
             // Centre lies halfway between the min and max tile centres.
             center = minTile.Cell.CenterWorldPosition;

@@ -137,6 +137,15 @@ namespace Tests
         }
 
         [Fact]
+        public void AnObjectMovedOverTheMapsEdgeIsPlacedWhereItLastFitted()
+        {
+            // The table's right end would be off the map on tile 63.
+            string text = Play("click ObjectsToggle\nclick Canteen table\ntile 62 8\ntile 63 8\nclick\nclick ObjectsToggle\nmap 60 7 4 3\n");
+
+            Assert.Contains(" 8   aa", Printed(text, "map", 0));
+        }
+
+        [Fact]
         public void ADrawnJanitorRouteIsGivenToTheHiredJanitor()
         {
             string text = Play("click StaffToggle\nclick Janitor\ntile 34 4\nclick\nclick Janitor routes\nclick New route\n"
