@@ -497,7 +497,11 @@ namespace Game
 
             for(int i = 0; i < removeList.Count; i++)
             {
-                RemoveObject(removeList[i]);
+                // Mounted objects may already have been removed along with their structure.
+                if(objectsMap.ContainsKey(removeList[i].ObjectId))
+                {
+                    RemoveObject(removeList[i]);
+                }
             }
 
             removeList.Clear();
