@@ -229,9 +229,12 @@ namespace Game {
             routeMap.Clear();
             waypointMap.Clear();
 
-            // Safe to reset because every route it handed out has just been recycled; loading then
-            // reserves saved ids again.
+            // Every closed route it handed out has just been recycled; the open route keeps its id,
+            // so that id is reserved again, and loading then reserves saved ids again.
             idGenerator.Reset();
+            if (openRoute != null) {
+                idGenerator.SaveGenerated(openRoute.Id);
+            }
 
             newObjectQueue.Clear();
             removedObjectQueue.Clear();
