@@ -44,6 +44,7 @@ namespace Game
 
 		protected override void OnDestroy()
 		{
+			QuerySystem.RemoveResolver("IsStaffContextOpened");
 			base.OnDestroy();
 		}
 
