@@ -32,7 +32,7 @@ namespace Game {
 		}
 
 		private Texture2D Request(string id) {
-			// An unmapped id gives a null texture, which RequestSprite then dereferences.
+			// An unmapped id gives a null texture, for which RequestSprite returns a null sprite.
 			var path = pathMapping.GetStreamingPath(id);
 			if(string.IsNullOrEmpty(path)) {
 				return null;
@@ -67,6 +67,9 @@ namespace Game {
 		
 		public static Sprite RequestSprite(string id, Vector2 pivot) {
 			var texture = RequestTexture(id);
+			if(texture == null) {
+				return null;
+			}
 			// Pixels per unit is 64*12 = 768; each call makes a new Sprite, so callers should
 			// cache it.
 			var sprite = Sprite.Create(texture,new Rect(0,0,texture.width,texture.height), pivot, 64*12);
