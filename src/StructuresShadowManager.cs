@@ -20,6 +20,8 @@ namespace Game
 
         private Dictionary<int, StructureShadow> shadowMap = new Dictionary<int,StructureShadow>();
 
+        private Dictionary<int, int> shadowCounts = new Dictionary<int, int>();
+
 		protected override void Awake()
 		{
             base.Awake();
@@ -89,13 +91,22 @@ namespace Game
 
                     Tile tile = grid.GetTile(objectData.MinPos.x + x, objectData.MinPos.y + y);
 
+                    int key = tile.Position.GetHashCode();
+                    if (shadowMap.ContainsKey(key))
+                    {
+                        // The tile already has a shadow; count the extra owner instead.
+                        shadowCounts[key]++;
+                        continue;
+                    }
+
                     //create shadows on structure tiles
                     GameObject shadowGO = pool.Request("StructureShadow");
                     StructureShadow shadow = shadowGO.GetComponent<StructureShadow>();
                     shadow.Init(tile.Cell.CenterWorldPosition, grid.TileWorldWidth, grid.TileWorldHeight);
-                    // The key is the tile position's hash, so a second shadow on the same tile
-                    // overwrites the entry and the earlier shadow is no longer tracked.
-                    shadowMap[tile.Position.GetHashCode()] = shadow;
+                    // The key is the tile position's hash; one shadow is kept per tile and
+                    // shadowCounts tracks how many objects share it.
+                    shadowMap[key] = shadow;
+                    shadowCounts[key] = 1;
 
                 }
             }
@@ -133,8 +144,13 @@ namespace Game
                     Tile tile = grid.GetTile(objectData.MinPos.x + x, objectData.MinPos.y + y);
                     int hashCode = tile.Position.GetHashCode();
                     // The indexer throws if no shadow was recorded for this tile.
+                    if (--shadowCounts[hashCode] > 0)
+                    {
+                        continue;
+                    }
                     shadowMap[hashCode].Recycle();
                     shadowMap.Remove(hashCode);
+                    shadowCounts.Remove(hashCode);
                 }
             }
         }
