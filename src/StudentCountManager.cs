@@ -52,7 +52,10 @@ namespace Game
             // Clamped because a graduated student (year 5) or a reset one (year 0) can still be
             // removed, and its raw year would index outside the array.
             int yearLevel = Mathf.Clamp(student.YearLevel, 1, 4);
-            DecrementStudentCount(yearLevel);
+            if (!student.Graduated)
+            {
+                DecrementStudentCount(yearLevel);
+            }
 
             Signal signal = GameSignals.STUDENT_COUNT_CHANGED;
             signal.ClearParameters();
@@ -60,7 +63,7 @@ namespace Game
             signal.Dispatch();
 
             // A graduate was already taken off its old year when it was promoted, so removing it
-            // can push the counter below zero; the floor keeps the counts from going negative.
+            // does not count it off again; the floor keeps the counts from going negative.
             if (countPerYearLevel[yearLevel - 1] < 0)
             {
                 countPerYearLevel[yearLevel - 1] = 0;

@@ -302,6 +302,20 @@ namespace Tests
         }
 
         [Fact]
+        public void J15_AGraduateIsTakenOffTheSeniorsOnceAndTheNewSeniorKeepsItsSubsidy()
+        {
+            // Both pass on the year's last day: a senior graduates and leaves, a junior becomes the one senior.
+            string save = Path.Combine(saves, "Saves", "Test High.xml");
+            string text = File.ReadAllText(save).Replace("<DayTimer Day=\"1\"", "<DayTimer Day=\"365\"").Replace("Points=\"0\"", "Points=\"100\"");
+            text = Regex.Replace(text, "StudentId=\"0\" ClassroomZoneId=\"\\d+\" YearLevel=\"1\"", "StudentId=\"0\" ClassroomZoneId=\"-1\" YearLevel=\"4\"");
+            File.WriteAllText(save, Regex.Replace(text, "StudentId=\"1\" ClassroomZoneId=\"\\d+\" YearLevel=\"1\"",
+                "StudentId=\"1\" ClassroomZoneId=\"-1\" YearLevel=\"3\""));
+            string output = PlayLoaded("key 3\nwait 120\nclick Continue\nwait 2\nclick NextYear\nwait 4\nclick CashflowPanel\nshow\n");
+
+            Assert.Contains("\n      Senior  100\n", Screen(Shown(output, 0), "CashflowPanel"));
+        }
+
+        [Fact]
         public void J15_ToiletsAndARefrigeratorAddWaterAndElectricityAndTheRowFoldsThem()
         {
             string output = PlayLoaded("click CashflowPanel\nclick CashflowPanel/Close\nclick ObjectsToggle\nclick Toilet\ntile 30 8\nclick\n"
