@@ -23,6 +23,8 @@ namespace Game
 
 		private float previousNormalizedValue;
 
+		private float lastCompletedNormalizedValue;
+
 		public StudentSetInfoStat( string id, StudentSetInfoStat.ValueResolver valueResolver )
 		{
 			this.id = id;
@@ -96,8 +98,9 @@ namespace Game
 		{
 			// Captured before the new value is set, so it holds the result of the previous
 			// completed pass.
-			this.previousNormalizedValue = this.normalizedValue.Value;
-			this.normalizedValue.Value = this.Average / 100f;
+			this.previousNormalizedValue = this.lastCompletedNormalizedValue;
+			this.lastCompletedNormalizedValue = this.Average / 100f;
+			this.normalizedValue.Value = this.lastCompletedNormalizedValue;
 		}
 	}
 }
