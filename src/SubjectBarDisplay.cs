@@ -48,6 +48,10 @@ namespace Game
 
 		private void UpdateDisplay()
 		{
+			if (learningData == null)
+			{
+				return;
+			}
 			UpdateDisplay(learningData.Subject, (int)learningData.Points);
 		}
 
