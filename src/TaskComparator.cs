@@ -20,6 +20,9 @@ namespace Game {
             if (aIsDoneOrInvalid && !bIsDoneOrInvalid) {
                 return true;
             }
+            if (!aIsDoneOrInvalid && bIsDoneOrInvalid) {
+                return false;
+            }
             
             if (a.Priority == b.Priority) {
                 // if tasks have equal priorities, then the one with the
