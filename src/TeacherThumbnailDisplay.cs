@@ -74,6 +74,7 @@ namespace Game
 
                 // Unique bodies use their own set's texture, replacing the one Load fetched.
                 bodyTiledTexture = teacherData.BodySet.TiledTexture;
+                this.bodyImage.texture = bodyTiledTexture.Texture;
                 Vector2[] bodyTile = bodyTiledTexture.GetUvs(teacherData.BodySet.DownSpriteId);
                 // Each tile is made square using its width for both sides.
                 float bodyTileLength = bodyTile[1].x - bodyTile[0].x;
