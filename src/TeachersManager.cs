@@ -52,6 +52,8 @@ namespace Game {
       QuerySystem.RemoveResolver("GetAllTeachers");
       QuerySystem.RemoveResolver("GetTeacherCount");
       QuerySystem.RemoveResolver("GetTeacherWithId");
+      QuerySystem.RemoveResolver("FindTeacherWithSchedule");
+      QuerySystem.RemoveResolver("ComputeTeachersDailyWage");
     }
 
     /// <summary>
