@@ -63,10 +63,10 @@ public class TileShadowMesh : MonoBehaviour {
         float halfHeightWithOffset = height + (antiCullingOffset.y * 2);
         float halfHalfHeightWithOffset = halfHeightWithOffset * 0.5f;
 
-        vertices[8] = new Vector3(-halfHalfWidthWithOffset + offset.x * halfWidthWithOffset, -halfHalfHeightWithOffset + offset.y * halfHeightWithOffset);
-        vertices[9] = new Vector3(halfHalfWidthWithOffset + offset.x * halfWidthWithOffset, -halfHalfHeightWithOffset + offset.y * halfHeightWithOffset);
-        vertices[10] = new Vector3(-halfHalfWidthWithOffset + offset.x * halfWidthWithOffset, halfHalfHeightWithOffset + offset.y * halfHeightWithOffset);
-        vertices[11] = new Vector3(halfHalfWidthWithOffset + offset.x * halfWidthWithOffset, halfHalfHeightWithOffset + offset.y * halfHeightWithOffset);
+        vertices[8] = new Vector3(-halfHalfWidthWithOffset + offset.x * width, -halfHalfHeightWithOffset + offset.y * height);
+        vertices[9] = new Vector3(halfHalfWidthWithOffset + offset.x * width, -halfHalfHeightWithOffset + offset.y * height);
+        vertices[10] = new Vector3(-halfHalfWidthWithOffset + offset.x * width, halfHalfHeightWithOffset + offset.y * height);
+        vertices[11] = new Vector3(halfHalfWidthWithOffset + offset.x * width, halfHalfHeightWithOffset + offset.y * height);
 
         mesh.vertices = vertices;
 
