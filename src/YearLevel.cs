@@ -39,13 +39,13 @@ namespace Game
 			new YearLevel(1, "Freshmen", "FreshmenSubsidyPerStudent", "FreshmenTuitionPerStudent", "GetFreshmenCount");
 
 		public static readonly YearLevel SOPHOMORE =
-			new YearLevel(1, "Sophomore", "SophomoreSubsidyPerStudent", "SophomoreTuitionPerStudent", "GetSophomoreCount");
+			new YearLevel(2, "Sophomore", "SophomoreSubsidyPerStudent", "SophomoreTuitionPerStudent", "GetSophomoreCount");
 
 		public static readonly YearLevel JUNIOR =
-			new YearLevel(1, "Junior", "JuniorSubsidyPerStudent", "JuniorTuitionPerStudent", "GetJuniorCount");
+			new YearLevel(3, "Junior", "JuniorSubsidyPerStudent", "JuniorTuitionPerStudent", "GetJuniorCount");
 
 		public static readonly YearLevel SENIOR =
-			new YearLevel(1, "Senior", "SeniorSubsidyPerStudent", "SeniorTuitionPerStudent", "GetSeniorCount");
+			new YearLevel(4, "Senior", "SeniorSubsidyPerStudent", "SeniorTuitionPerStudent", "GetSeniorCount");
 
 		/// <summary>
 		/// Order matters: Convert indexes this array by year number minus one.
