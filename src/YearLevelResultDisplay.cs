@@ -21,7 +21,8 @@ namespace Game
             failLabel.text = failCount.ToString();
 
             // The ratio is passes over all results, e.g. 3 passes and 1 fail give 0.75.
-            float ratio = passCount / (float)(passCount + failCount);
+            int total = passCount + failCount;
+            float ratio = total > 0 ? passCount / (float)total : 0f;
             passPercentageLabel.UpdateDisplay(ratio.ToPercentText(), ratio);
         }
     }
