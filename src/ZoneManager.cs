@@ -696,7 +696,7 @@ namespace Game
 					int autoYearLevel = QueryManager.Query<GetAutoYearLevel, int>(GET_AUTO_YEAR_LEVEL);
 					Assertion.Assert(autoYearLevel > 0);
 
-					return zone.GetComponent<Classroom>().YearLevel == autoYearLevel;
+					return ResolveClassroom(zone).YearLevel == autoYearLevel;
 				}
 				else
 				{
