@@ -97,7 +97,7 @@ namespace Game
             {
                 GameObject newEntry = pool.Request(PREFAB_NAME);
                 newEntry.transform.SetParent(layoutRect);
-                newEntry.transform.localEulerAngles = VectorUtils.ONE;
+                newEntry.transform.localScale = VectorUtils.ONE;
                 ZoneRequirementDisplayEntry display = newEntry.GetComponent<ZoneRequirementDisplayEntry>();
                 Assertion.AssertNotNull(display);
                 display.Init(result);
