@@ -49,6 +49,7 @@ namespace Game
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            QuerySystem.RemoveResolver("IsGlobalPositionReserved");
         }
 
         private void Start()

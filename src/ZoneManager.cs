@@ -115,16 +115,14 @@ namespace Game
 			Common.QueryManager.RegisterProvider<GetZoneManager, ZoneManager>(request => this);
 		}
 
-		/// <summary>
-		/// The IsZoneEditMode and GetNearestZone resolvers are registered in Awake but are not
-		/// removed here.
-		/// </summary>
 		private void OnDestroy()
 		{			
 			Common.Query.QuerySystem.RemoveResolver("GetFirstZone");
 			Common.Query.QuerySystem.RemoveResolver("GetZonesOfType");
 			Common.Query.QuerySystem.RemoveResolver("GetZoneWithId");
 			Common.Query.QuerySystem.RemoveResolver("GetZoneAtTilePosition");
+			Common.Query.QuerySystem.RemoveResolver("IsZoneEditMode");
+			Common.Query.QuerySystem.RemoveResolver("GetNearestZone");
 			Common.Query.QuerySystem.RemoveResolver("GetAllZones");
 
 			Common.QueryManager.RemoveProvider<GetZoneManager>();
