@@ -1,6 +1,6 @@
 using Common.Signal;
 using TMPro;
-using TorsaNex.Steam.UI;
+using LapinerTools.Steam.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Common.Json;
-using TorsaNex.Steam.Data;
+using LapinerTools.Steam.Data;
 
 using UnityEngine;
 

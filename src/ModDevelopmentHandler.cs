@@ -7,7 +7,7 @@ using Common.Query;
 using Common.Query.Worker;
 using Common.Signal;
 using Common.Xml;
-using TorsaNex.Steam.Data;
+using LapinerTools.Steam.Data;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,9 +4,9 @@ using Common.Event;
 using Common.Query;
 using Common.Query.Worker;
 using Common.Signal;
-using TorsaNex.Steam;
-using TorsaNex.Steam.Data;
-using TorsaNex.Steam.UI;
+using LapinerTools.Steam;
+using LapinerTools.Steam.Data;
+using LapinerTools.Steam.UI;
 using UnityEngine;
 
 namespace Game

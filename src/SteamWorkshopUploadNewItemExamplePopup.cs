@@ -1,7 +1,7 @@
-using TorsaNex.Steam;
-using TorsaNex.Steam.Data;
-using TorsaNex.Steam.UI;
-using TorsaNex.uMyGUI;
+using LapinerTools.Steam;
+using LapinerTools.Steam.Data;
+using LapinerTools.Steam.UI;
+using LapinerTools.uMyGUI;
 using System.IO;
 using UnityEngine;
 

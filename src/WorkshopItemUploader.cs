@@ -1,6 +1,6 @@
 using Common.Signal;
-using TorsaNex.Steam;
-using TorsaNex.Steam.Data;
+using LapinerTools.Steam;
+using LapinerTools.Steam.Data;
 
 namespace Game
 {

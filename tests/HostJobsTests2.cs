@@ -76,7 +76,7 @@ namespace Tests
             }
             EngineStandIn.Reset();
             Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, null);
-            Environment.SetEnvironmentVariable(TorsaNex.Steam.SteamWorkshopMain.FOLDER_VARIABLE, null);
+            Environment.SetEnvironmentVariable(LapinerTools.Steam.SteamWorkshopMain.FOLDER_VARIABLE, null);
         }
 
         /// <summary>
@@ -482,7 +482,7 @@ namespace Tests
             Directory.CreateDirectory(Path.Combine(develop, "MyMod"));
             File.WriteAllText(Path.Combine(workshop, "101", "WorkshopItemInfo.xml"),
                 "<WorkshopItemInfo><PublishedFileId>101</PublishedFileId><Name>Red Walls</Name><OwnerName>Ann</OwnerName></WorkshopItemInfo>");
-            Environment.SetEnvironmentVariable(TorsaNex.Steam.SteamWorkshopMain.FOLDER_VARIABLE, workshop);
+            Environment.SetEnvironmentVariable(LapinerTools.Steam.SteamWorkshopMain.FOLDER_VARIABLE, workshop);
             try
             {
                 // The ticked Load is kept in SubscribedMods.xml (written every 5 s), so the next start installs the mod.

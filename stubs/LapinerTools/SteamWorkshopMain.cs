@@ -5,10 +5,10 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using Steamworks;
-using TorsaNex.Steam.Data;
+using LapinerTools.Steam.Data;
 using UnityEngine;
 
-namespace TorsaNex.Steam
+namespace LapinerTools.Steam
 {
     /// <summary>
     /// The workshop. Steam can't be had here, so the items are the subfolders of the folder that

@@ -1,6 +1,6 @@
 using System;
 
-namespace TorsaNex.Steam.Data
+namespace LapinerTools.Steam.Data
 {
 	public class EventArgsBase : EventArgs
 	{

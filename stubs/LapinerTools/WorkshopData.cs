@@ -2,7 +2,7 @@
 using System.Collections.Generic;
 using Steamworks;
 
-namespace TorsaNex.Steam.Data
+namespace LapinerTools.Steam.Data
 {
     /// <summary>A workshop item as a list shows it.</summary>
     public class WorkshopItem

@@ -1,12 +1,12 @@
 // Stands in for the Steam Workshop helper's UI parts: the browse list and the upload popup.
 using System.Collections.Generic;
 using Steamworks;
-using TorsaNex.Steam.Data;
-using TorsaNex.uMyGUI;
+using LapinerTools.Steam.Data;
+using LapinerTools.uMyGUI;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace TorsaNex.Steam.UI
+namespace LapinerTools.Steam.UI
 {
     /// <summary>
     /// The workshop browser: lists the first page of all items as child entries named

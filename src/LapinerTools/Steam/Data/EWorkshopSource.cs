@@ -1,7 +1,7 @@
-namespace TorsaNex.Steam.Data
+namespace LapinerTools.Steam.Data
 {
     /// <summary>
     /// Selects which set of workshop mods is listed.
     /// </summary>
     public enum EWorkshopSource { PUBLIC, SUBSCRIBED, OWNED }
-} // namespace TorsaNex.Steam.Data
+} // namespace LapinerTools.Steam.Data

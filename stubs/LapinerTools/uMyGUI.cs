@@ -1,10 +1,10 @@
 // Stands in for uMyGUI's popups as the Steam Workshop helper ships them: the popup manager, the base popup and the text popup.
 using System.Collections.Generic;
-using TorsaNex.Steam.UI;
+using LapinerTools.Steam.UI;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace TorsaNex.uMyGUI
+namespace LapinerTools.uMyGUI
 {
     /// <summary>
     /// Shows and hides popups by name. Each is made on first show as a child object of that name:
