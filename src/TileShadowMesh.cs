@@ -55,18 +55,17 @@ public class TileShadowMesh : MonoBehaviour {
         vertices[6] = new Vector3(-halfWidth + offset.x * width, halfHeight + offset.y * height);
         vertices[7] = new Vector3(halfWidth + offset.x * width, halfHeight + offset.y * height);
 
-        // Despite the name this is the full enlarged width, e.g. width 1 and offset 0.2 give 1.4,
-        // so the outer quad spans ±0.7.
-        float halfWidthWithOffset = width + (antiCullingOffset.x * 2);
-        float halfHalfWidthWithOffset = halfWidthWithOffset * 0.5f;
+        // The full enlarged width, e.g. width 1 and offset 0.2 give 1.4, so the outer quad spans ±0.7.
+        float widthWithOffset = width + (antiCullingOffset.x * 2);
+        float halfWidthWithOffset = widthWithOffset * 0.5f;
 
-        float halfHeightWithOffset = height + (antiCullingOffset.y * 2);
-        float halfHalfHeightWithOffset = halfHeightWithOffset * 0.5f;
+        float heightWithOffset = height + (antiCullingOffset.y * 2);
+        float halfHeightWithOffset = heightWithOffset * 0.5f;
 
-        vertices[8] = new Vector3(-halfHalfWidthWithOffset + offset.x * width, -halfHalfHeightWithOffset + offset.y * height);
-        vertices[9] = new Vector3(halfHalfWidthWithOffset + offset.x * width, -halfHalfHeightWithOffset + offset.y * height);
-        vertices[10] = new Vector3(-halfHalfWidthWithOffset + offset.x * width, halfHalfHeightWithOffset + offset.y * height);
-        vertices[11] = new Vector3(halfHalfWidthWithOffset + offset.x * width, halfHalfHeightWithOffset + offset.y * height);
+        vertices[8] = new Vector3(-halfWidthWithOffset + offset.x * width, -halfHeightWithOffset + offset.y * height);
+        vertices[9] = new Vector3(halfWidthWithOffset + offset.x * width, -halfHeightWithOffset + offset.y * height);
+        vertices[10] = new Vector3(-halfWidthWithOffset + offset.x * width, halfHeightWithOffset + offset.y * height);
+        vertices[11] = new Vector3(halfWidthWithOffset + offset.x * width, halfHeightWithOffset + offset.y * height);
 
         mesh.vertices = vertices;
 
