@@ -37,7 +37,7 @@ namespace Game {
 
         #endregion Serialized Data To Save
 
-        private float millisPerGameMinute;
+        private float secondsPerGameMinute;
         private TimeReference timeReference;
         private float polledTime;
 
@@ -104,7 +104,7 @@ namespace Game {
         private void Start () {
             // Read once in Start. Until Start runs, timeReference stays null and ExecuteUpdate
             // does nothing.
-            millisPerGameMinute = QuerySystem.Query<float> ("GetSecondsPerGameMinute");
+            secondsPerGameMinute = QuerySystem.Query<float> ("GetSecondsPerGameMinute");
             timeReference = TimeReferencePool.GetInstance ().Get ("WorldTimeline");
 
             ResetRateOfChangeToAll ();
@@ -136,8 +136,8 @@ namespace Game {
             // One UpdateNeeds per whole game minute, catching up if a frame was long. Example:
             // interval 0.5 and delta 1.2 give two updates and carry 0.2. The interval must be
             // positive or this loop never ends.
-            while (polledTime >= millisPerGameMinute) {
-                polledTime -= millisPerGameMinute;
+            while (polledTime >= secondsPerGameMinute) {
+                polledTime -= secondsPerGameMinute;
                 UpdateNeeds ();
             }
         }

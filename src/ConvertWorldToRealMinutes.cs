@@ -7,7 +7,7 @@ namespace Game
     [Group("Game.Common")]
     public class ConvertWorldToRealMinutes : GoapAtomAction
     {
-        private static float MILLIS_PER_MINUTE = -1f;
+        private static float SECONDS_PER_GAME_MINUTE = -1f;
 
         public NamedFloat gameWorldMinutes {
             get; 
@@ -24,13 +24,12 @@ namespace Game
         {
             // The factor is fetched once and shared by every instance; a non-positive value means
             // it has not been resolved yet.
-            if (MILLIS_PER_MINUTE <= 0f) {
-                MILLIS_PER_MINUTE = QuerySystem.Query<float>("GetSecondsPerGameMinute");
+            if (SECONDS_PER_GAME_MINUTE <= 0f) {
+                SECONDS_PER_GAME_MINUTE = QuerySystem.Query<float>("GetSecondsPerGameMinute");
             }
               
-            // Despite the field name, the query returns seconds per game minute, so 30 game
-            // minutes at 2 s each gives 60.
-            result.Value = gameWorldMinutes.Value * MILLIS_PER_MINUTE;
+            // 30 game minutes at 2 s each gives 60.
+            result.Value = gameWorldMinutes.Value * SECONDS_PER_GAME_MINUTE;
           
             return GoapResult.SUCCESS;
         }

@@ -23,7 +23,7 @@ namespace Game {
         /// Tasks this doer gave up on are skipped when reserving, until ClearFailedTasks runs.
         /// </summary>
         private HashSet<Task> failedTasks = new HashSet<Task>();
-        private float millisPerGameMinute;
+        private float secondsPerGameMinute;
         [SerializeField] private string objectCarried;
         private CarryType carryType;
         private ITaskManager taskManager;
@@ -49,9 +49,9 @@ namespace Game {
         }
 
         private void Start() {
-            millisPerGameMinute =
+            secondsPerGameMinute =
                 QuerySystem.Query<float>("GetSecondsPerGameMinute");
-            Assertion.Assert(millisPerGameMinute > 0);
+            Assertion.Assert(secondsPerGameMinute > 0);
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Game {
         /// Example: effort 30 at rate 1.5 with 0.5 per game minute gives 30 / 1.5 * 0.5 = 10.
         /// </summary>
         public float ComputeRealtimeWorkDuration(float effortRequired) {
-            return effortRequired / effortRate * millisPerGameMinute;
+            return effortRequired / effortRate * secondsPerGameMinute;
         }
 
         /// <summary>
