@@ -35,11 +35,11 @@ namespace Game
             Assertion.AssertNotNull(janitor);
         }
 
-        public override void OnPathReached(Tile path)
+        public override void OnPathReached(Tile tile)
         {
             if (pathCountdown == 0)
             {
-                CheckObjectsInRange(path);
+                CheckObjectsInRange(tile);
                 // Checks again every JanitorRange-1 tiles, with a minimum of 1, so consecutive
                 // scan squares overlap; e.g. range 3 scans every 2 tiles over a 7x7 area.
                 pathCountdown = Mathf.Max(1, JANITOR_RANGE.Value - 1);
@@ -54,9 +54,9 @@ namespace Game
             get { return locations.Count > 0; }
         }
 
-        private void CheckObjectsInRange(Tile path)
+        private void CheckObjectsInRange(Tile tile)
         {
-            IntVector2 tilePosition = path.Position;
+            IntVector2 tilePosition = tile.Position;
             minX = tilePosition.x - JANITOR_RANGE.Value;
             minY = tilePosition.y - JANITOR_RANGE.Value;
             maxX = tilePosition.x + JANITOR_RANGE.Value;

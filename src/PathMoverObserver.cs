@@ -6,8 +6,8 @@ namespace Game
     public interface PathMoverObserver
     {
         /// <summary>
-        /// The argument is the tile that was reached, even though the parameter is named "path".
+        /// The argument is the tile that was reached.
         /// </summary>
-        void OnPathReached(Tile path);
+        void OnPathReached(Tile tile);
     }
 } // namespace Game

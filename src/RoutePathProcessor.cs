@@ -5,7 +5,7 @@ namespace Game {
     /// </summary>
     public abstract class RoutePathProcessor : AcademiaComponent, PathMoverObserver {
 
-        public abstract void OnPathReached(Tile path);
+        public abstract void OnPathReached(Tile tile);
 
         /// <summary>
         /// When true, traversal of the route should pause.
