@@ -115,7 +115,7 @@ namespace Game
 		float CellHeight {get{ return gridSystem.cells[0].WorldHeight;
 			}}
 
-		void CreateCell(int rowId, int columnId, bool generateVegetation)
+		void CreateCell(int column, int row, bool generateVegetation)
 		{
 			GameObject terrainGeo = pool.Request("GroundTileQuad");
 			terrainGeo.SetActive(true);
@@ -124,7 +124,7 @@ namespace Game
 			
 			// The noise value decides grass or dirt, the tile alpha and vegetation, so all three
 			// follow one pattern.
-			float perlin = Mathf.PerlinNoise(seed * rowId,seed * columnId);
+			float perlin = Mathf.PerlinNoise(seed * column,seed * row);
 			if (perlin <= PERLIN_MIDDLE)
 			{
 				// Only the grass/dirt split follows the seed. Which of the four variants is used
@@ -153,8 +153,8 @@ namespace Game
 			 
 			// The grid is centred on the origin. With scale 10 and width 1, index 0 lands at -4.5,
 			// and then at -3.375 after the 0.75 multiplier.
-			float x = rowId * CellWidth - gridSystem.transform.localScale.x / 2f + CellWidth / 2f;
-			float y = columnId * CellHeight - gridSystem.transform.localScale.y / 2f + CellHeight / 2f;
+			float x = column * CellWidth - gridSystem.transform.localScale.x / 2f + CellWidth / 2f;
+			float y = row * CellHeight - gridSystem.transform.localScale.y / 2f + CellHeight / 2f;
 			terrainGeo.transform.position = new Vector3(x* multiplier,y* multiplier,1);
 			terrainGeo.transform.SetParent(transform);
 
@@ -164,7 +164,7 @@ namespace Game
 
 			// Only low-noise cells try for a tree or bush; the generator can still place nothing.
 			if (generateVegetation && perlin < propsGenerator.BushModifier) {
-				StartCoroutine(CreateProp(perlin,new IntVector2(rowId,columnId)) );
+				StartCoroutine(CreateProp(perlin,new IntVector2(column,row)) );
 			}
 		}
 
