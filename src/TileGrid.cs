@@ -39,11 +39,11 @@ namespace Game
 			}
 			Assertion.Assert(c == tiles.Count);
 
-			for (int y = 0; y < tgs.columnCount; y++)
+			for (int x = 0; x < tgs.columnCount; x++)
 			{
-				for (int x = 0; x < tgs.rowCount; x++)
+				for (int y = 0; y < tgs.rowCount; y++)
 				{
-					PrepareNeighbors(y, x);
+					PrepareNeighbors(x, y);
 				}
 			}
 			// Bounds are taken from the first and last tiles, treated as the bottom-left and
