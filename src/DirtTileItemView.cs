@@ -156,14 +156,14 @@ namespace Game
 		private static void PrepareUvMaps()
 		{
 			UV_MAP.Clear ();
-			float one = 1.0f/4.0f;
+			float cellSize = 1.0f/4.0f;
 			for (int row = 0; row < 4; row++)
 			{
 				for (int col = 0; col < 4; col++)
 				{
 					int key = row * 4 + col;
-					Vector2 u1 = new Vector2 (col*one, row*one);
-					Vector2 u2 = new Vector2 ((col+1)*one, (row+1)*one);
+					Vector2 u1 = new Vector2 (col*cellSize, row*cellSize);
+					Vector2 u2 = new Vector2 ((col+1)*cellSize, (row+1)*cellSize);
 					Vector2[] map = new Vector2[4];
 					// Corner order is bottom-left, bottom-right, top-left, top-right and must
 					// match TileQuad's vertex order.
