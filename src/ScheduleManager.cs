@@ -74,7 +74,7 @@ namespace Game
 		{
 			waitCheckHomeHour = fsm.AddState(WAIT_CHECK_HOME_HOUR);
 			waitEverybodyHome = fsm.AddState("WaitEverybodyHome");
-			var nextMonthTransition = fsm.AddState("NextDayTransition");
+			var nextDayTransition = fsm.AddState("NextDayTransition");
 			waitResetHour = fsm.AddState("WaitResetHour");
 
 			waitEverybodyHome.AddAction(new FsmDelegateAction(waitEverybodyHome, owner =>
@@ -83,7 +83,7 @@ namespace Game
 				StartCoroutine(WaitEverybodyHome());
 			}));
 
-			nextMonthTransition.AddAction(new FsmDelegateAction(nextMonthTransition, owner =>
+			nextDayTransition.AddAction(new FsmDelegateAction(nextDayTransition, owner =>
 			{
 				// Sends FINISHED right away, so this state lasts only one entry.
 				GameSignals.TRANSITION_TO_NEXT_DAY.Dispatch();
@@ -91,9 +91,9 @@ namespace Game
 			}));
 
 			waitCheckHomeHour.AddTransition(FINISHED, waitEverybodyHome);
-			waitEverybodyHome.AddTransition(EVERYBODY_HOME, nextMonthTransition);
-			waitEverybodyHome.AddTransition(FORCE_END_DAY, nextMonthTransition);
-			nextMonthTransition.AddTransition(FINISHED, waitResetHour);
+			waitEverybodyHome.AddTransition(EVERYBODY_HOME, nextDayTransition);
+			waitEverybodyHome.AddTransition(FORCE_END_DAY, nextDayTransition);
+			nextDayTransition.AddTransition(FINISHED, waitResetHour);
 			waitResetHour.AddTransition(FINISHED, waitCheckHomeHour);
 
 			fsm.Start(WAIT_CHECK_HOME_HOUR);
