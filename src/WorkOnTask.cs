@@ -40,16 +40,16 @@ namespace Game {
         /**============================================================================================================*/
         private void PrepareFsm() {
             // Waiting while working
-            var state0 = fsm.AddState(WORK);
+            var workState = fsm.AddState(WORK);
             // Decides if there are more work tiles for the current work task
-            var state1 = fsm.AddState("HasMore");
-            var state2 = fsm.AddState("MoveToNext");
+            var hasMoreState = fsm.AddState("HasMore");
+            var moveToNextState = fsm.AddState("MoveToNext");
             done = fsm.AddState("Done");
             {// WORK ACTIONS
-                var wait = new TimedWaitAction(state0, "WorldTimeline", FINISHED);
+                var wait = new TimedWaitAction(workState, "WorldTimeline", FINISHED);
                 
-                state0.AddAction(new FsmDelegateAction(
-                    state0,
+                workState.AddAction(new FsmDelegateAction(
+                    workState,
                     owner => {
                         // A zero duration fires FINISHED at once, but the wait is still
                         // initialised afterwards.
@@ -62,10 +62,10 @@ namespace Game {
                     null,
                     owner => character.StopHandsAnimation()
                 ));
-                state0.AddAction(wait);
+                workState.AddAction(wait);
             }
             {// HAS MORE ACTIONS
-                state1.AddAction(new FsmDelegateAction(state1, owner => {
+                hasMoreState.AddAction(new FsmDelegateAction(hasMoreState, owner => {
                     // For example with 3 tiles, indices 0 and 1 move on and index 2 goes to Done.
                     if(workIndex + 1 < workTiles.Count) {
                         owner.SendEvent(YES);
@@ -77,8 +77,8 @@ namespace Game {
             }
             {
                 
-                var move = new MoveAction(state2);
-                state2.AddAction(new FsmDelegateAction(state2, owner => {
+                var move = new MoveAction(moveToNextState);
+                moveToNextState.AddAction(new FsmDelegateAction(moveToNextState, owner => {
                     workIndex++;
                     var targetTile = workTiles[workIndex];
                     // Move time is distance over speed, so 1.5 world units at speed 0.5 take 3
@@ -91,13 +91,13 @@ namespace Game {
                         duration,
                         FINISHED);
                 }));
-                state2.AddAction(move);
+                moveToNextState.AddAction(move);
             }
             // The cycle is Work, HasMore, MoveToNext, Work again, until HasMore sends NO to Done.
-            state0.AddTransition(FINISHED, state1);
-            state1.AddTransition(YES, state2);
-            state1.AddTransition(NO, done);
-            state2.AddTransition(FINISHED, state0);
+            workState.AddTransition(FINISHED, hasMoreState);
+            hasMoreState.AddTransition(YES, moveToNextState);
+            hasMoreState.AddTransition(NO, done);
+            moveToNextState.AddTransition(FINISHED, workState);
         }
         /**============================================================================================================*/
         public override GoapResult Start(GoapAgent agent) {
