@@ -279,18 +279,18 @@ namespace Game
 		private void UpdatePortrait()
 		{
 			Vector2[] faceUv = faceHeadTiledTexture.GetUvs(student.View.FaceSet.DownSpriteId);
-			float width1 = faceUv[1].x - faceUv[0].x;
-			Rect faceRect = new Rect(faceUv[0].x, faceUv[0].y, width1, width1);
+			float faceWidth = faceUv[1].x - faceUv[0].x;
+			Rect faceRect = new Rect(faceUv[0].x, faceUv[0].y, faceWidth, faceWidth);
 			faceImage.uvRect = faceRect;
 
 			Vector2[] headUv = faceHeadTiledTexture.GetUvs(student.View.HeadSet.DownSpriteId);
-			float width2 = headUv[1].x - headUv[0].x;
-			Rect headRect = new Rect(headUv[0].x, headUv[0].y, width2, width2);
+			float headWidth = headUv[1].x - headUv[0].x;
+			Rect headRect = new Rect(headUv[0].x, headUv[0].y, headWidth, headWidth);
 			headImage.uvRect = headRect;
 
 			Vector2[] bodyUv = bodyTiledTexture.GetUvs(student.View.BodySet.DownSpriteId);
-			float width3 = bodyUv[1].x - bodyUv[0].x;
-			Rect bodyRect = new Rect(bodyUv[0].x, bodyUv[0].y, width3, width3);
+			float bodyWidth = bodyUv[1].x - bodyUv[0].x;
+			Rect bodyRect = new Rect(bodyUv[0].x, bodyUv[0].y, bodyWidth, bodyWidth);
 			bodyImage.uvRect = bodyRect;
 		}
 
