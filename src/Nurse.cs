@@ -144,10 +144,10 @@ namespace Game{
 
 			instanceWriter.WriteProperties(writer, this);
 
-			var gos = gameObject.GetComponents<AcademiaComponent>();
-			foreach(var t in gos){
-				if(t != this){
-					t.Serialize(writer);
+			var components = gameObject.GetComponents<AcademiaComponent>();
+			foreach(var component in components){
+				if(component != this){
+					component.Serialize(writer);
 				}
 			}
 
@@ -159,11 +159,11 @@ namespace Game{
 
 			// Each component finds its data by its type name; components with no matching child
 			// keep their current state.
-			var gos = gameObject.GetComponents<AcademiaComponent>();
-			foreach(var t in gos){
-				var child = node.FindFirstNodeInChildren(t.GetType().Name);
+			var components = gameObject.GetComponents<AcademiaComponent>();
+			foreach(var component in components){
+				var child = node.FindFirstNodeInChildren(component.GetType().Name);
 				if(child != null){
-					t.Deserialize(child);
+					component.Deserialize(child);
 				}
 			}
 		}
