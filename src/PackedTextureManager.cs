@@ -47,12 +47,12 @@ namespace Game
 
 		private void Pack( ISignalParameters parameters )
 		{
-			DateTime now = DateTime.Now;
+			DateTime start = DateTime.Now;
 			this.Pack();
-			DateTime now2 = DateTime.Now;
+			DateTime end = DateTime.Now;
 			Debug.LogFormat( "Packing took {0} seconds.", new object[]
 			{
-				( now2 - now ).TotalSeconds
+				( end - start ).TotalSeconds
 			} );
 		}
 
