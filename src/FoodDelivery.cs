@@ -124,8 +124,8 @@ namespace Game {
 				// time, so speed changes between visits apply.
 				waitDeliveryDuration.AddAction(new FsmDelegateAction(waitDeliveryDuration, delegate (FsmState owner) {
 					StopWheels();
-					float spgm = QuerySystem.Query<float>("GetSecondsPerGameMinute");
-					wait.Init(FOOD_DELIVERY_DURATION.Value * spgm);
+					float secondsPerGameMinute = QuerySystem.Query<float>("GetSecondsPerGameMinute");
+					wait.Init(FOOD_DELIVERY_DURATION.Value * secondsPerGameMinute);
 
 					// One carry task per crate; if the target tile cannot be resolved, no tasks
 					// are made but stock stays, and the wait times out instead.

@@ -116,8 +116,8 @@ namespace Game {
 				// collection starts at arrival.
 				waitPickupDuration.AddAction(new FsmDelegateAction(waitPickupDuration, delegate (FsmState owner) {
 					StopWheels();
-					float spgm = QuerySystem.Query<float>("GetSecondsPerGameMinute");
-					wait.Init(TRASH_PICKUP_DURATION.Value * spgm);
+					float secondsPerGameMinute = QuerySystem.Query<float>("GetSecondsPerGameMinute");
+					wait.Init(TRASH_PICKUP_DURATION.Value * secondsPerGameMinute);
 					StartTrashCollection();
 				}));
 
