@@ -194,8 +194,8 @@ namespace Game
             totalPoints += overallTable.ResolvePoints(cleanlinessGrade);
             var maximumPoints = overallTable.ResolvePoints("A");
             const int CRITERIA_COUNT = 2;
-            var finalGrade = maximumPoints * CRITERIA_COUNT;
-            var finalRate = ((float)totalPoints / (float)finalGrade) * 100.0f;
+            var maximumTotalPoints = maximumPoints * CRITERIA_COUNT;
+            var finalRate = ((float)totalPoints / (float)maximumTotalPoints) * 100.0f;
             UpdateGrade("Overall", finalRate, finalGradeLabel);
         }
 
