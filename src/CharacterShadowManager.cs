@@ -125,7 +125,7 @@ namespace Game
             int currentHour = (int)parameters.GetParameter("Hour");
             // Hour 9 gives (9 - 6) / 12 = 0.25; the timer is resynced to the hour so drift never
             // builds up.
-            float dayRatio = (float)(currentHour - startHour) / (float)(endHour - startHour);
+            float dayRatio = (currentHour - startHour) / (endHour - startHour);
             timer.SetPolledTime(wholeDuration * dayRatio);
 
             UpdateShadows(dayRatio);

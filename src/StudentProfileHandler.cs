@@ -174,9 +174,8 @@ namespace Game
 
 		private void UpdateYearLevel()
 		{
-			// The student's year is cast to int and clamped by Convert, so an unexpected value
-			// still shows a label.
-			yearLabel.text = YearLevel.Convert((int)student.YearLevel).LocalizedDescription;
+			// The student's year is clamped by Convert, so an unexpected value still shows a label.
+			yearLabel.text = YearLevel.Convert(student.YearLevel).LocalizedDescription;
 		}
 
 		private void UpdateStatus()
