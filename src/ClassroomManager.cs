@@ -207,9 +207,9 @@ namespace Game
                 for (int row = 0; row < layout.Height; row++)
                 {
                     int flagValue = layout.GetFlagValue(col, row);
-                    // Bit 2 of a layout cell marks a tile where a pupil sits. For example, a
-                    // two-tile bench with the flag on both cells adds two seats.
-                    if ((flagValue & 2) == 0)
+                    // A character slot is a tile where a pupil sits. For example, a two-tile bench
+                    // with the flag on both cells adds two seats.
+                    if ((flagValue & TileItemLayout.CHARACTER_SLOT) == 0)
                     {
                         continue;
                     }
@@ -243,7 +243,7 @@ namespace Game
                 for (int row = 0; row < layout.Height; row++)
                 {
                     int flagValue = layout.GetFlagValue(col, row);
-                    if ((flagValue & 2) == 0)
+                    if ((flagValue & TileItemLayout.CHARACTER_SLOT) == 0)
                     {
                         continue;
                     }

@@ -6,10 +6,10 @@ namespace Game
 	/// </summary>
 	public class ObjectOrientation
 	{
-		public static readonly ObjectOrientation DOWN = new ObjectOrientation(0, "Down", "DownSprite", 64);
-		public static readonly ObjectOrientation LEFT = new ObjectOrientation(1, "Left", "LeftSprite", 128);
-		public static readonly ObjectOrientation UP = new ObjectOrientation(2, "Up", "UpSprite", 32);
-		public static readonly ObjectOrientation RIGHT = new ObjectOrientation(3, "Right", "RightSprite", 256);
+		public static readonly ObjectOrientation DOWN = new ObjectOrientation(0, "Down", "DownSprite", TileItemLayout.DOWN_ORIENTATION);
+		public static readonly ObjectOrientation LEFT = new ObjectOrientation(1, "Left", "LeftSprite", TileItemLayout.LEFT_ORIENTATION);
+		public static readonly ObjectOrientation UP = new ObjectOrientation(2, "Up", "UpSprite", TileItemLayout.UP_ORIENTATION);
+		public static readonly ObjectOrientation RIGHT = new ObjectOrientation(3, "Right", "RightSprite", TileItemLayout.RIGHT_ORIENTATION);
 		public static readonly ObjectOrientation[] ALL = {DOWN, LEFT, UP, RIGHT};
 		
 		private readonly int index;

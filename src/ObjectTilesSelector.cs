@@ -121,8 +121,7 @@ namespace Game
                     highlighter.Init(flag);
                     highlighter.SetLayoutPosition(x, y);
                     
-                    // Bit 2 of the layout flag marks a character slot.
-                    if((flag & 2) > 0)
+                    if((flag & TileItemLayout.CHARACTER_SLOT) > 0)
                     {
                         highlighter.ShowCharacterSlot();
                     }

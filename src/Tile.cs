@@ -162,9 +162,7 @@ namespace Game
 		{
 			get
 			{
-				// Flag bits used here: 2 is character slot, 4 is student blocker, 8 is physical
-				// blocker.
-				return (itemFlags & 2) > 0;
+				return (itemFlags & TileItemLayout.CHARACTER_SLOT) > 0;
 			}
 		}
 
@@ -172,7 +170,7 @@ namespace Game
 		{
 			get
 			{
-				return (itemFlags & 8) > 0;
+				return (itemFlags & TileItemLayout.PHYSICAL_BLOCKER) > 0;
 			}
 		}
 
@@ -180,7 +178,7 @@ namespace Game
 		{
 			get
 			{
-				return (itemFlags & 4) > 0;
+				return (itemFlags & TileItemLayout.STUDENT_BLOCKER) > 0;
 			}
 		}
 

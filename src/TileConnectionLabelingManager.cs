@@ -183,7 +183,7 @@ namespace Game
 
 		private static bool HasPhysicalBlocker(ObjectData objectData, int tileFlag)
 		{
-			return (tileFlag & 8) > 0;
+			return (tileFlag & TileItemLayout.PHYSICAL_BLOCKER) > 0;
 		}
 
 		/// <summary>
