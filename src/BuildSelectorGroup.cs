@@ -147,7 +147,7 @@ namespace Game {
         private void UpdateDisplay() {
             // One grid column goes to the retained selector, so a row of 5 shows 4 paged
             // selectors; the start of page 2 is 1 + 2*4 = 9.
-            int maxSelectorsPerPage = gridLayoutGroup.constraintCount - 1;
+            int maxSelectorsPerPage = gridLayoutGroup.constraintCount - RETAINED_SELECTORS;
             int startIndex = RETAINED_SELECTORS + (currentPage * maxSelectorsPerPage);
 
             // Everything past the retained selectors is hidden first, then the retained ones and
@@ -179,7 +179,7 @@ namespace Game {
                 return;
             }
 
-            int maxSelectorsPerPage = gridLayoutGroup.constraintCount - 1;
+            int maxSelectorsPerPage = gridLayoutGroup.constraintCount - RETAINED_SELECTORS;
             int startIndex = RETAINED_SELECTORS + (currentPage * maxSelectorsPerPage);
 
             for (int i = RETAINED_SELECTORS; i < selectors.Count; ++i) {

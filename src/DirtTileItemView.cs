@@ -130,15 +130,15 @@ namespace Game
 		/// </summary>
 		public void UpdateDirt(float dirtValue)
 		{
-			if (dirtValue >= 76f) {
+			if (dirtValue >= DirtData.DIRT_LEVEL3) {
 				tileQuad.gameObject.SetActive (true);
 				tileQuadLevel2.gameObject.SetActive (true);
 				tileQuadLevel3.gameObject.SetActive (true);
-			} else if (dirtValue >= 51f) {
+			} else if (dirtValue >= DirtData.DIRT_LEVEL2) {
 				tileQuad.gameObject.SetActive (true);
 				tileQuadLevel2.gameObject.SetActive (true);
 				tileQuadLevel3.gameObject.SetActive (false);
-			} else if (dirtValue >= 26f) {
+			} else if (dirtValue >= DirtData.DIRT_LEVEL1) {
 				tileQuad.gameObject.SetActive (true);
 				tileQuadLevel2.gameObject.SetActive (false);
 				tileQuadLevel3.gameObject.SetActive (false);

@@ -388,7 +388,7 @@ namespace Game
 
                 if (examResult.PassedSchoolYear)
                 {
-                    if (student.YearLevel == 1)
+                    if (student.YearLevel == StudentYearLevel.FRESHMEN)
                     {
                         ++newStudentCount;
                     }
