@@ -101,9 +101,7 @@ namespace Game
 			Assertion.AssertNotNull(ability, scheduleEntry.SubjectId, teacher.gameObject);
 
 			float abilityCalc = (ability.Points / 100.0f) * 50.0f;
-			float output = motivationCalc + abilityCalc;
-
-			return output;
+			return motivationCalc + abilityCalc;
 		}
 	}
 }

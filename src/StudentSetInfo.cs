@@ -47,8 +47,6 @@ namespace Game
 
 		public StudentSetInfo()
 		{
-			string id = MOTIVATION;
-
 			// Resolvers for motivation, health and discipline are static methods, so one delegate
 			// is cached and shared by all instances; the need resolvers read through this instance
 			// and are made per instance.
@@ -57,23 +55,21 @@ namespace Game
 				StudentSetInfo.motivationResolver = new StudentSetInfoStat.ValueResolver( GetMotivation );
 			}
 
-			AddStat( new StudentSetInfoStat( id, StudentSetInfo.motivationResolver ) );
-			string id2 = HEALTH;
+			AddStat( new StudentSetInfoStat( MOTIVATION, StudentSetInfo.motivationResolver ) );
 
 			if ( StudentSetInfo.healthResolver == null )
 			{
 				StudentSetInfo.healthResolver = new StudentSetInfoStat.ValueResolver( GetHealth );
 			}
 
-			AddStat( new StudentSetInfoStat( id2, StudentSetInfo.healthResolver ) );
-			string id3 = DISCIPLINE;
+			AddStat( new StudentSetInfoStat( HEALTH, StudentSetInfo.healthResolver ) );
 
 			if ( StudentSetInfo.disciplineResolver == null )
 			{
 				StudentSetInfo.disciplineResolver = new StudentSetInfoStat.ValueResolver( GetDiscipline );
 			}
 
-			AddStat( new StudentSetInfoStat( id3, StudentSetInfo.disciplineResolver ) );
+			AddStat( new StudentSetInfoStat( DISCIPLINE, StudentSetInfo.disciplineResolver ) );
 			AddStat( new StudentSetInfoStat( FOOD, new StudentSetInfoStat.ValueResolver( GetFood ) ) );
 			AddStat( new StudentSetInfoStat( FUN, new StudentSetInfoStat.ValueResolver( GetFun ) ) );
 			AddStat( new StudentSetInfoStat( ENERGY, new StudentSetInfoStat.ValueResolver( GetEnergy ) ) );
