@@ -34,27 +34,27 @@ class WallOutlineItemView : TileItemView
     /// </summary>
     private static readonly WallLinkEntry[] WALL_ENTRIES =
     {
-        new WallLinkEntry(0, true, false, false, false),            // UP
-        new WallLinkEntry(1, false, true, false, false),            // DOWN
-        new WallLinkEntry(2, false, false, true, false),            // LEFT
-        new WallLinkEntry(3, false, false, false, true),            // RIGHT
+        new WallLinkEntry(UP, true, false, false, false),
+        new WallLinkEntry(DOWN, false, true, false, false),
+        new WallLinkEntry(LEFT, false, false, true, false),
+        new WallLinkEntry(RIGHT, false, false, false, true),
     
-        new WallLinkEntry(4, true, false, true, false),             // UP LEFT
-        new WallLinkEntry(5, true, false, false, true),             // UP RIGHT
-        new WallLinkEntry(6, false, true, true, false),             // DOWN LEFT
-        new WallLinkEntry(7, false, true, false, true),             // DOWN RIGHT
+        new WallLinkEntry(UP_LEFT, true, false, true, false),
+        new WallLinkEntry(UP_RIGHT, true, false, false, true),
+        new WallLinkEntry(DOWN_LEFT, false, true, true, false),
+        new WallLinkEntry(DOWN_RIGHT, false, true, false, true),
 
-        new WallLinkEntry(8, true, true, false, false),             // UP DOWN
-        new WallLinkEntry(9, false, false, true, true),             // LEFT RIGHT
+        new WallLinkEntry(UP_DOWN, true, true, false, false),
+        new WallLinkEntry(LEFT_RIGHT, false, false, true, true),
 
-        new WallLinkEntry(10, false, true, true, true),             // DOWN LEFT RIGHT
-        new WallLinkEntry(11, true, true, true, false),             // UP DOWN LEFT
-        new WallLinkEntry(12, true, true, false, true),             // UP DOWN RIGHT
-        new WallLinkEntry(13, true, false, true, true),             // UP LEFT RIGHT
+        new WallLinkEntry(DOWN_LEFT_RIGHT, false, true, true, true),
+        new WallLinkEntry(UP_DOWN_LEFT, true, true, true, false),
+        new WallLinkEntry(UP_DOWN_RIGHT, true, true, false, true),
+        new WallLinkEntry(UP_LEFT_RIGHT, true, false, true, true),
 
-        new WallLinkEntry(14, false, false, false, false),          // NONE
+        new WallLinkEntry(NONE, false, false, false, false),
 
-        new WallLinkEntry(15, true, true, true, true)               // UP DOWN LEFT RIGHT
+        new WallLinkEntry(UP_DOWN_LEFT_RIGHT, true, true, true, true)
     };
 
     [SerializeField]
