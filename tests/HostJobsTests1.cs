@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs J7-J17 played as a person types them into the start (host/). A school with a freshman
+    /// Jobs played as a person types them into the start (host/). A school with a freshman
     /// classroom, its teacher and two enrolled students is played and saved once; each test loads that
     /// save from the title screen and plays its job.
     /// </summary>
@@ -112,7 +112,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J7_ClickingTheTeacherOpensItsContextAndFireRemovesIt()
+        public void ClickingTheTeacherOpensItsContextAndFireRemovesIt()
         {
             (string teacher, string tile) = Saved("Teacher");
             string output = PlayLoaded("tile " + tile + "\nclick\nshow\nclick Fire\nwait 1\nshow\n");
@@ -125,7 +125,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J8_TheStaffListsCountEachTypeAndFireAfterConfirmation()
+        public void TheStaffListsCountEachTypeAndFireAfterConfirmation()
         {
             string teacher = Saved("Teacher").Name;
             string output = PlayLoaded("click StaffList\nshow\nclick StaffPopulation/Teachers/List/StaffThumbnailDisplay/Fire\nshow\n"
@@ -148,7 +148,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J5_AClassroomRenamedInItsDetailsKeepsTheName()
+        public void AClassroomRenamedInItsDetailsKeepsTheName()
         {
             const string DETAILS = "tile 24 8\nclick\nclick OpenClassroomDetails\n";
             string output = PlayLoaded("click ZonesToggle\nclick Edit zones\n" + DETAILS + "type Name Room 101\nclick ClassroomDetails/Close\n"
@@ -158,7 +158,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9_ASecondTeacherIsChosenForTheClassroomInItsDetails()
+        public void ASecondTeacherIsChosenForTheClassroomInItsDetails()
         {
             // The second candidate, dropped outside the classroom, then chosen in the classroom's details.
             const string HIRE = "click StaffToggle\nclick Teacher\nclick Candidate2\nclick Hire\ntile 31 8\nclick\nclick StaffToggle\n"
@@ -177,7 +177,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9_EachTeacherComesToTheirOwnClassroomAtClassTime()
+        public void EachTeacherComesToTheirOwnClassroomAtClassTime()
         {
             // A sophomore classroom right of the freshman one, built, zoned and given the second candidate;
             // the freshman teacher comes from the entrance (30-33, rows 0-1) the next morning, nearer the
@@ -203,7 +203,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J11_TransfereesAdmittedOnTheLastDayOfTheIntervalArriveNextMorning()
+        public void TransfereesAdmittedOnTheLastDayOfTheIntervalArriveNextMorning()
         {
             // The saved intake counter set to the interval's last day (TransfereesArrivalDayInterval is 7).
             string save = Path.Combine(saves, "Saves", "Test High.xml");
@@ -225,7 +225,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14_TheLastDayOfTheYearEndsInExamsAndTheirResults()
+        public void TheLastDayOfTheYearEndsInExamsAndTheirResults()
         {
             // The saved clock set to the year's last afternoon (DaysPerYear is 365), past the day's sickness check, and
             // the students hungry with their health worn out: a student falls sick the morning the year ends, plans to
@@ -263,7 +263,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J15_TheCashflowPanelListsSubsidyAndWagesAndFiringChangesIt()
+        public void TheCashflowPanelListsSubsidyAndWagesAndFiringChangesIt()
         {
             string output = PlayLoaded("click CashflowPanel\nshow\nclick CashflowPanel/Close\ntile " + Saved("Teacher").Tile
                 + "\nclick\nclick Fire\nshow\n");
@@ -280,7 +280,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J15_AfterTheYearEndThePromotedStudentsBringTheirNewYearsSubsidy()
+        public void AfterTheYearEndThePromotedStudentsBringTheirNewYearsSubsidy()
         {
             // The saved clock set to the year's last day and every subject learnt, so both students pass; the
             // second made a sophomore (as a transferee is), promoted after the freshman.
@@ -302,7 +302,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J15_AGraduateIsTakenOffTheSeniorsOnceAndTheNewSeniorKeepsItsSubsidy()
+        public void AGraduateIsTakenOffTheSeniorsOnceAndTheNewSeniorKeepsItsSubsidy()
         {
             // Both pass on the year's last day: a senior graduates and leaves, a junior becomes the one senior.
             string save = Path.Combine(saves, "Saves", "Test High.xml");
@@ -316,7 +316,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J15_ToiletsAndARefrigeratorAddWaterAndElectricityAndTheRowFoldsThem()
+        public void ToiletsAndARefrigeratorAddWaterAndElectricityAndTheRowFoldsThem()
         {
             string output = PlayLoaded("click CashflowPanel\nclick CashflowPanel/Close\nclick ObjectsToggle\nclick Toilet\ntile 30 8\nclick\n"
                 + "tile 32 8\nclick\nclick Refrigerator\ntile 34 8\nclick\nkey 3\nwait 30\nclick ObjectsToggle\nclick CashflowPanel\nshow\n"
@@ -334,7 +334,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J16_ClickingATileAZoneOrAStudentOpensItsContextOrProfile()
+        public void ClickingATileAZoneOrAStudentOpensItsContextOrProfile()
         {
             string output = PlayLoaded("tile 24 8\nclick\nshow\nclick TileContext/Close\nclick ZonesToggle\nclick Edit zones\ntile 24 8\nclick\n"
                 + "show\nclick TileContext/Close\nclick ZonesToggle\ntile " + Saved("Student").Tile + "\nclick\nshow\nclick StudentProfile/Close\nshow\n");
@@ -354,7 +354,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J17_AppliedGrantPaysItsAdvanceShowsItsDetailsAndItsToDoList()
+        public void AppliedGrantPaysItsAdvanceShowsItsDetailsAndItsToDoList()
         {
             string output = PlayLoaded("show\nclick Grants\nclick GrantsPanel/Available/Entries/BulletPointEntry/Select\nshow\n"
                 + "click GrantsPanel/Available/Entries/BulletPointEntry/Action\nwait 1\nshow\nclick First students/Action\nshow\n");

@@ -17,16 +17,16 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Framework part 2 through game code: [Persist] properties of game classes written by
+    /// The framework through game code: [Persist] properties of game classes written by
     /// InstanceWriter come back through InstanceLoader; an Fsm runs a TimedWaitAction to its finish
     /// event; SimpleXmlReader reads the game's save and SubscribedMods.xml files.
     /// </summary>
     [Collection("EngineStandIn")]
-    public class FrameworkPart2Tests : IDisposable
+    public class FrameworkThroughGameCodeTests : IDisposable
     {
         private const string FINISHED = "Finished";
 
-        public FrameworkPart2Tests()
+        public FrameworkThroughGameCodeTests()
         {
             EngineStandIn.Reset();
             TimeReferencePool.GetInstance().Add("WorldTimeline");
