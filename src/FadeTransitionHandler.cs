@@ -24,8 +24,6 @@ namespace Game
 
         private System.Action finishAction;
 
-        private bool playing;
-
         private const string IDLE = "Idle";
 
         private const string PLAY = "Play";
@@ -100,7 +98,6 @@ namespace Game
                             }
 
                             owner.SendEvent(FINISHED);
-                            playing = false;
                         });
                 })
             );
@@ -122,10 +119,10 @@ namespace Game
 
         private void Play(ISignalParameters parameters)
         {
-            if (playing) {
+            // A request arriving mid-fade is ignored and keeps the running transition's callbacks.
+            if (fsm.GetCurrentState().GetName() != IDLE) {
                 return;
             }
-            playing = true;
 
             // Both callbacks are cleared first so actions from an earlier request are never
             // reused.
