@@ -37,10 +37,10 @@ namespace Game {
 
 		private IEnumerator DoInfiniteProcess() {
 			while(Application.isPlaying) {
-				// Removals go first so a handler both added and removed within one cycle is not
+				// Additions go first so a handler both added and removed within one cycle is not
 				// left in the map.
-				RemoveEntries();
 				AddNewEntries();
+				RemoveEntries();
 				
 				// Handlers are added and removed only through the lists, never during this loop,
 				// since changing the dictionary while iterating it would throw.
