@@ -35,9 +35,9 @@ namespace Game
 
 		void Deactivate()
 		{
-			for (int i = 0; i < activateObjects.Length; ++i)
+			for (int i = 0; i < deactivateObjects.Length; ++i)
 			{
-				activateObjects[i].Deactivate();
+				deactivateObjects[i].Deactivate();
 			}
 		}
 	}
