@@ -110,9 +110,6 @@ namespace Game
                 return;
             }
             
-            // The flag is set before the Dirt check, so a Dirt tile leaves the panel marked open
-            // without showing it, and later opens are ignored until CLOSE_TILE_CONTEXT arrives.
-            opened = true;
             Tile tile = parameters.GetParameter("Tile") as Tile;
             TileItem tileItem = parameters.GetParameter("TileItem") as TileItem;
             this.tileItem = tileItem;
@@ -123,6 +120,7 @@ namespace Game
                 return;
             }
             
+            opened = true;
             ProcessButtons(tileItem);
             ProcessLabel(tileItem);
 
