@@ -168,6 +168,7 @@ namespace Game
             StudentSlot slot = classroom.GetEmptySlot();
             Assertion.Assert(slot != null);
 
+            slot.Reserve(studentId);
             AssignSlot(slot);
         }
 
