@@ -30,6 +30,8 @@ namespace Game
 
 			// If the patient is already inside a slot, use that slot
 			Tile tile = TileUtils.ResolveTile(CachedComponent.SelfTransform.position);
+			// IsUsableSlot checks reachability from the tile that base.Resolve would set.
+			currentTile = tile;
 			if(tile != null)
 			{
 				IQueryRequest request = QuerySystem.Start("GetCharacterSlotAtTilePosition");

@@ -18,7 +18,7 @@ namespace Game
 	{
 		private string[] objects;
 
-		private Tile currentTile = null;
+		protected Tile currentTile = null;
 
 
 		public NamedString slotId { get; set; }
