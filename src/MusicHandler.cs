@@ -17,6 +17,9 @@ namespace Game {
         private SoundClipLibrary library;
         private AudioClip currentClip;
 
+        // The mapped signals' listeners, kept so OnDestroy can remove them.
+        private Signal.SignalListener[] mappedListeners;
+
         #region FSM
         private Fsm fsm;
 
@@ -47,11 +50,19 @@ namespace Game {
             PrepareFsm();
 
             Assertion.Assert(mappingEntries.Length > 0);
+            mappedListeners = new Signal.SignalListener[mappingEntries.Length];
             for (int i = 0; i < mappingEntries.Length; ++i) {
                 var entry = mappingEntries[i];
                 // The lambda captures this iteration's entry, so each signal switches to its own
                 // clip id.
-                GameSignals.GetSignal(entry.SignalName).AddListener(parameters => { ChangeMusic(entry.SoundClipId); });
+                mappedListeners[i] = parameters => { ChangeMusic(entry.SoundClipId); };
+                GameSignals.GetSignal(entry.SignalName).AddListener(mappedListeners[i]);
+            }
+        }
+
+        private void OnDestroy() {
+            for (int i = 0; i < mappedListeners.Length; ++i) {
+                GameSignals.GetSignal(mappingEntries[i].SignalName).RemoveListener(mappedListeners[i]);
             }
         }
         #endregion

@@ -19,7 +19,8 @@ namespace Tests
     /// <summary>
     /// The framework through game code: [Persist] properties of game classes written by
     /// InstanceWriter come back through InstanceLoader; an Fsm runs a TimedWaitAction to its finish
-    /// event; SimpleXmlReader reads the game's save and SubscribedMods.xml files.
+    /// event; SimpleXmlReader reads the game's save and SubscribedMods.xml files; a destroyed
+    /// MusicHandler leaves its signal.
     /// </summary>
     [Collection("EngineStandIn")]
     public class FrameworkThroughGameCodeTests : IDisposable
@@ -285,6 +286,33 @@ namespace Tests
                 Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, null);
                 Directory.Delete(folder, true);
             }
+        }
+
+        [Fact]
+        public void ADestroyedMusicHandlerNoLongerAnswersItsSignal()
+        {
+            GameObject go = new GameObject("Music");
+            go.SetActive(false);
+            MusicHandler music = go.AddComponent<MusicHandler>();
+            SoundClipEntry theme = new SoundClipEntry();
+            EngineStandIn.SetField(theme, "id", "Theme");
+            EngineStandIn.SetField(theme, "clip", AudioClip.Create("Theme", 44100, 1, 44100, false));
+            SignalMappedSoundEntry mapping = new SignalMappedSoundEntry();
+            EngineStandIn.SetField(mapping, "signalName", "AddToWallsCombiner");
+            EngineStandIn.SetField(mapping, "soundClipId", "Theme");
+            EngineStandIn.SetField(music, "entries", new[] { theme });
+            EngineStandIn.SetField(music, "mappingEntries", new[] { mapping });
+            EngineStandIn.SetField(music, "musicSource", go.AddComponent<AudioSource>());
+            go.SetActive(true);
+            UnityEngine.Object.DestroyImmediate(go);
+
+            // A handler still listening starts a fade on its destroyed object, which never ends, and fails the next
+            // change of music as one asked for mid-fade.
+            GameSignals.ADD_TO_WALLS_COMBINER.Dispatch();
+            EngineStandIn.RunFrames(30, 0.1f);
+            Exception failure = Record.Exception(() => GameSignals.ADD_TO_WALLS_COMBINER.Dispatch());
+
+            Assert.Null(failure);
         }
 
         [Fact]
