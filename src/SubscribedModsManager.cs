@@ -98,6 +98,10 @@ namespace Game
         {
             base.OnDestroy();
 
+            SteamWorkshopMain.Instance.OnItemListLoaded -= OnItemListLoaded;
+            SteamWorkshopMain.Instance.OnSubscribed -= OnSubscribed;
+            SteamWorkshopMain.Instance.OnInstalled -= OnInstalled;
+            SteamWorkshopMain.Instance.OnUnsubscribed -= OnUnsubscribed;
             QuerySystem.RemoveResolver("HasSubsribedMod");
         }
 
@@ -137,6 +141,11 @@ namespace Game
         {
             SteamWorkshopMain.Instance.GetItemList((uint)page, (WorkshopItemListEventArgs p_itemListArgs) => {
                 uMyGUI_PopupManager.Instance.HidePopup("loading");
+                // The subscribed list comes a page at a time; the pages after this one follow.
+                if (!p_itemListArgs.IsError && page < p_itemListArgs.ItemList.PagesItems)
+                {
+                    LoadItems(page + 1);
+                }
             });
         }
 
@@ -237,12 +246,16 @@ namespace Game
 
 
         /// <summary>
-        /// Mods whose WorkshopItem is set but are missing from the subscribed list are dropped;
-        /// local development mods have no WorkshopItem and are never dropped here.
+        /// Mods whose WorkshopItem is set but are missing from every page of the subscribed list
+        /// are dropped after its last page; local development mods have no WorkshopItem and are
+        /// never dropped here.
         /// </summary>
         private void ProcessItems(WorkshopItemList itemList)
         {
-            processedItems.Clear();
+            if (itemList.Page <= 1)
+            {
+                processedItems.Clear();
+            }
             foreach (WorkshopItem item in itemList.Items)
             {
                 if (item.IsSubscribed)
@@ -250,6 +263,11 @@ namespace Game
                     ProcessItem(item);
                     processedItems.Add(item.SteamId);
                 }
+            }
+
+            if (itemList.Page < itemList.PagesItems)
+            {
+                return;
             }
 
             // Collected first because Unsubscribe removes from modMap, which cannot change while

@@ -11,6 +11,8 @@ using Common.Signal;
 using Common.Time;
 using Common.Xml;
 using Game;
+using LapinerTools.Steam;
+using LapinerTools.Steam.Data;
 using UnityEngine;
 using Xunit;
 
@@ -19,8 +21,8 @@ namespace Tests
     /// <summary>
     /// The framework through game code: [Persist] properties of game classes written by
     /// InstanceWriter come back through InstanceLoader; an Fsm runs a TimedWaitAction to its finish
-    /// event; SimpleXmlReader reads the game's save and SubscribedMods.xml files; a destroyed
-    /// MusicHandler leaves its signal.
+    /// event; SimpleXmlReader reads the game's save and SubscribedMods.xml files; the subscribed mods follow
+    /// the workshop's pages; a destroyed MusicHandler leaves its signal.
     /// </summary>
     [Collection("EngineStandIn")]
     public class FrameworkThroughGameCodeTests : IDisposable
@@ -283,6 +285,38 @@ namespace Tests
             }
             finally
             {
+                Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, null);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void ModsSubscribedOnBothPagesOfTheWorkshopStayWhenThePagesAreListedInTurn()
+        {
+            // 51 items fill two pages of 50; the first and the last are subscribed.
+            string folder = Path.Combine(Path.GetTempPath(), "fw2-" + Guid.NewGuid().ToString("N"));
+            string workshop = Path.Combine(folder, "Workshop");
+            for (int id = 1; id <= 51; id++)
+            {
+                Directory.CreateDirectory(Path.Combine(workshop, id.ToString()));
+            }
+            File.WriteAllText(Path.Combine(workshop, "subscribed.txt"), "1\n51\n");
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, folder);
+            Environment.SetEnvironmentVariable(SteamWorkshopMain.FOLDER_VARIABLE, workshop);
+            try
+            {
+                SubscribedModsManager manager = NewModsManager();
+                SteamWorkshopMain.Instance.Sorting = new WorkshopSortMode(Steamworks.EUGCQuery.k_EUGCQuery_RankedByVote, EWorkshopSource.PUBLIC);
+                SteamWorkshopMain.Instance.GetItemList(1, null);
+                SteamWorkshopMain.Instance.GetItemList(2, null);
+                ulong[] kept = manager.Mods.Select(mod => mod.SteamId).OrderBy(id => id).ToArray();
+                UnityEngine.Object.DestroyImmediate(manager.gameObject);
+
+                Assert.Equal(new ulong[] { 1, 51 }, kept);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(SteamWorkshopMain.FOLDER_VARIABLE, null);
                 Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, null);
                 Directory.Delete(folder, true);
             }

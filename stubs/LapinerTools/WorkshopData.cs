@@ -32,6 +32,10 @@ namespace LapinerTools.Steam.Data
     /// <summary>One page of a workshop query.</summary>
     public class WorkshopItemList
     {
+        /// <summary>The page's number, from 1.</summary>
+        public uint Page { get; set; }
+        /// <summary>How many pages the query's items fill.</summary>
+        public uint PagesItems { get; set; }
         /// <summary>The items of the page.</summary>
         public List<WorkshopItem> Items { get; } = new List<WorkshopItem>();
     }
