@@ -66,11 +66,11 @@ namespace LapinerTools.Steam
             {
                 HashSet<ulong> subscribed = ReadSubscribed();
                 string owner = SteamFriends.GetPersonaName();
-                IEnumerable<WorkshopItem> items = ItemIds().Select(id => ReadItem(id, subscribed)).Where(item =>
+                List<WorkshopItem> items = ItemIds().Select(id => ReadItem(id, subscribed)).Where(item =>
                     Sorting.SOURCE == EWorkshopSource.PUBLIC
                     || (Sorting.SOURCE == EWorkshopSource.SUBSCRIBED && item.IsSubscribed)
-                    || (Sorting.SOURCE == EWorkshopSource.OWNED && item.OwnerName == owner));
-                args.ItemList = new WorkshopItemList { Page = page, PagesItems = (uint)((items.Count() + PAGE_SIZE - 1) / PAGE_SIZE) };
+                    || (Sorting.SOURCE == EWorkshopSource.OWNED && item.OwnerName == owner)).ToList();
+                args.ItemList = new WorkshopItemList { Page = page, PagesItems = (uint)((items.Count + PAGE_SIZE - 1) / PAGE_SIZE) };
                 args.ItemList.Items.AddRange(items.Skip((int)(page - 1) * PAGE_SIZE).Take(PAGE_SIZE));
                 Log("listed page " + page + " of " + Sorting.SOURCE + ": " + args.ItemList.Items.Count + " items");
             }
